@@ -1,0 +1,15 @@
+using QUAVOVEL.Models;
+using QUAVOVEL.Core;
+using Xamarin.Forms;
+using QUAVOVEL.Core.App;
+
+namespace QUAVOVEL.Media
+{
+    /// <summary>
+    /// Location of a picked or captured photo on disk.
+    /// </summary>
+    public class GMMediaFile
+    {
+        public string Path { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace QUAVOVEL.Models
+{
+	public enum GMCardType
+	{
+		/// <summary>
+		/// Unknown is the default value 0.
+		/// </summary>
+		Unknown,
+		VISA,
+		MC			
+	}
+}
