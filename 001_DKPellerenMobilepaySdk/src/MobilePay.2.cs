@@ -496,6 +496,19 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			return result;
 		}
 
+		/// <summary>
+		/// The intent that opens the store page of the MobilePay app.
+		/// </summary>
+		[Register ("createDownloadMobilePayIntent", "(Landroid/content/Context;)Landroid/content/Intent;", "GetCreateDownloadMobilePayIntent_Landroid_content_Context_Handler")]
+		public virtual Intent CreateDownloadMobilePayIntent (Context p0) {
+			if (id_createDownloadMobilePayIntent_Landroid_content_Context_ == IntPtr.Zero)
+				id_createDownloadMobilePayIntent_Landroid_content_Context_ = JNIEnv.GetMethodID (class_ref, "createDownloadMobilePayIntent", "(Landroid/content/Context;)Landroid/content/Intent;");
+			JValue[] args = new JValue[] { new JValue (p0) };
+			if (GetType () == ThresholdType)
+				return Java.Lang.Object.GetObject<Intent> (JNIEnv.CallObjectMethod (Handle, id_createDownloadMobilePayIntent_Landroid_content_Context_, args), JniHandleOwnership.TransferLocalRef);
+			return Java.Lang.Object.GetObject<Intent> (JNIEnv.CallNonvirtualObjectMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "createDownloadMobilePayIntent", "(Landroid/content/Context;)Landroid/content/Intent;"), args), JniHandleOwnership.TransferLocalRef);
+		}
+
 		static Delegate GetCreatePaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_Handler () {
 			if (cb_createPaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_ == null)
 				cb_createPaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_ = JNINativeWrapper.CreateDelegate ((Func<IntPtr, IntPtr, IntPtr, IntPtr>) n_CreatePaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_);
@@ -509,6 +522,20 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			// returns as a new local reference.
 			IntPtr result = JNIEnv.ToLocalJniHandle (__this.CreatePaymentIntent (p0));
 			return result;
+		}
+
+		/// <summary>
+		/// The intent that starts the payment in the MobilePay app; its answer comes back to the
+		/// activity's OnActivityResult and goes to HandleResult.
+		/// </summary>
+		[Register ("createPaymentIntent", "(Ldk/pelleren/mobilepay/sdk/model/Payment;)Landroid/content/Intent;", "GetCreatePaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_Handler")]
+		public virtual Intent CreatePaymentIntent (DK.Pelleren.Mobilepay.Sdk.Model.Payment p0) {
+			if (id_createPaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_ == IntPtr.Zero)
+				id_createPaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_ = JNIEnv.GetMethodID (class_ref, "createPaymentIntent", "(Ldk/pelleren/mobilepay/sdk/model/Payment;)Landroid/content/Intent;");
+			JValue[] args = new JValue[] { new JValue (p0) };
+			if (GetType () == ThresholdType)
+				return Java.Lang.Object.GetObject<Intent> (JNIEnv.CallObjectMethod (Handle, id_createPaymentIntent_Ldk_pelleren_mobilepay_sdk_model_Payment_, args), JniHandleOwnership.TransferLocalRef);
+			return Java.Lang.Object.GetObject<Intent> (JNIEnv.CallNonvirtualObjectMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "createPaymentIntent", "(Ldk/pelleren/mobilepay/sdk/model/Payment;)Landroid/content/Intent;"), args), JniHandleOwnership.TransferLocalRef);
 		}
 
 		static Delegate GetGetCertificateHandler () {
@@ -553,6 +580,21 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			__this.HandleResult (p0, p1, p2);
 		}
 
+		/// <summary>
+		/// Reads the payment app's answer (result code and data from OnActivityResult) and calls
+		/// the matching OnSuccess, OnFailure or OnCancel of the callback.
+		/// </summary>
+		[Register ("handleResult", "(ILandroid/content/Intent;Ldk/pelleren/mobilepay/sdk/ResultCallback;)V", "GetHandleResult_ILandroid_content_Intent_Ldk_pelleren_mobilepay_sdk_ResultCallback_Handler")]
+		public virtual void HandleResult (int p0, Intent p1, IResultCallback p2) {
+			if (id_handleResult_ILandroid_content_Intent_Ldk_pelleren_mobilepay_sdk_ResultCallback_ == IntPtr.Zero)
+				id_handleResult_ILandroid_content_Intent_Ldk_pelleren_mobilepay_sdk_ResultCallback_ = JNIEnv.GetMethodID (class_ref, "handleResult", "(ILandroid/content/Intent;Ldk/pelleren/mobilepay/sdk/ResultCallback;)V");
+			JValue[] args = new JValue[] { new JValue (p0), new JValue (p1), new JValue (p2) };
+			if (GetType () == ThresholdType)
+				JNIEnv.CallVoidMethod (Handle, id_handleResult_ILandroid_content_Intent_Ldk_pelleren_mobilepay_sdk_ResultCallback_, args);
+			else
+				JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "handleResult", "(ILandroid/content/Intent;Ldk/pelleren/mobilepay/sdk/ResultCallback;)V"), args);
+		}
+
 		static Delegate GetInit_Ljava_lang_String_Handler () {
 			if (cb_init_Ljava_lang_String_ == null)
 				cb_init_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((Action<IntPtr, IntPtr, IntPtr>) n_Init_Ljava_lang_String_);
@@ -564,6 +606,25 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			// A Java null string becomes a managed null before Init is called.
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.Init (p0);
+		}
+
+		/// <summary>
+		/// The overloads below also pass the certificate bytes and the country.
+		/// </summary>
+		[Register ("init", "(Ljava/lang/String;)V", "GetInit_Ljava_lang_String_Handler")]
+		public virtual void Init (string p0) {
+			if (id_init_Ljava_lang_String_ == IntPtr.Zero)
+				id_init_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "init", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue[] args = new JValue[] { new JValue (native_p0) };
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_init_Ljava_lang_String_, args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "init", "(Ljava/lang/String;)V"), args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate GetInit_Ljava_lang_String_arrayBHandler () {
@@ -584,6 +645,30 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 				JNIEnv.CopyArray (p1, native_p1);
 		}
 
+		/// <summary>
+		/// The certificate bytes go to Java as a new array, and Java's changes are copied back.
+		/// </summary>
+		[Register ("init", "(Ljava/lang/String;[B)V", "GetInit_Ljava_lang_String_arrayBHandler")]
+		public virtual void Init (string p0, byte[] p1) {
+			if (id_init_Ljava_lang_String_arrayB == IntPtr.Zero)
+				id_init_Ljava_lang_String_arrayB = JNIEnv.GetMethodID (class_ref, "init", "(Ljava/lang/String;[B)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = JNIEnv.NewArray (p1);
+			try {
+				JValue[] args = new JValue[] { new JValue (native_p0), new JValue (native_p1) };
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_init_Ljava_lang_String_arrayB, args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "init", "(Ljava/lang/String;[B)V"), args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				if (p1 != null) {
+					JNIEnv.CopyArray (native_p1, p1);
+					JNIEnv.DeleteLocalRef (native_p1);
+				}
+			}
+		}
+
 		static Delegate GetInit_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_Handler () {
 			if (cb_init_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_ == null)
 				cb_init_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_ = JNINativeWrapper.CreateDelegate ((Action<IntPtr, IntPtr, IntPtr, IntPtr, IntPtr>) n_Init_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_);
@@ -601,6 +686,27 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 				JNIEnv.CopyArray (p1, native_p1);
 		}
 
+		[Register ("init", "(Ljava/lang/String;[BLdk/pelleren/mobilepay/sdk/Country;)V", "GetInit_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_Handler")]
+		public virtual void Init (string p0, byte[] p1, Country p2) {
+			if (id_init_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_ == IntPtr.Zero)
+				id_init_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_ = JNIEnv.GetMethodID (class_ref, "init", "(Ljava/lang/String;[BLdk/pelleren/mobilepay/sdk/Country;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = JNIEnv.NewArray (p1);
+			try {
+				JValue[] args = new JValue[] { new JValue (native_p0), new JValue (native_p1), new JValue (p2) };
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_init_Ljava_lang_String_arrayBLdk_pelleren_mobilepay_sdk_Country_, args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "init", "(Ljava/lang/String;[BLdk/pelleren/mobilepay/sdk/Country;)V"), args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				if (p1 != null) {
+					JNIEnv.CopyArray (native_p1, p1);
+					JNIEnv.DeleteLocalRef (native_p1);
+				}
+			}
+		}
+
 		static Delegate GetInit_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_Handler () {
 			if (cb_init_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_ == null)
 				cb_init_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_ = JNINativeWrapper.CreateDelegate ((Action<IntPtr, IntPtr, IntPtr, IntPtr>) n_Init_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_);
@@ -613,6 +719,22 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			// The Country argument is mapped to a wrapper without taking over its reference.
 			Country p1 = Java.Lang.Object.GetObject<Country> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.Init (p0, p1);
+		}
+
+		[Register ("init", "(Ljava/lang/String;Ldk/pelleren/mobilepay/sdk/Country;)V", "GetInit_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_Handler")]
+		public virtual void Init (string p0, Country p1) {
+			if (id_init_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_ == IntPtr.Zero)
+				id_init_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_ = JNIEnv.GetMethodID (class_ref, "init", "(Ljava/lang/String;Ldk/pelleren/mobilepay/sdk/Country;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue[] args = new JValue[] { new JValue (native_p0), new JValue (p1) };
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_init_Ljava_lang_String_Ldk_pelleren_mobilepay_sdk_Country_, args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "init", "(Ljava/lang/String;Ldk/pelleren/mobilepay/sdk/Country;)V"), args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate GetIsMobilePayInstalled_Landroid_content_Context_Handler () {
@@ -630,6 +752,19 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			return result;
 		}
 
+		/// <summary>
+		/// Whether the MobilePay app is on the device; false where Java answers nothing.
+		/// </summary>
+		[Register ("isMobilePayInstalled", "(Landroid/content/Context;)Z", "GetIsMobilePayInstalled_Landroid_content_Context_Handler")]
+		public virtual bool IsMobilePayInstalled (Context p0) {
+			if (id_isMobilePayInstalled_Landroid_content_Context_ == IntPtr.Zero)
+				id_isMobilePayInstalled_Landroid_content_Context_ = JNIEnv.GetMethodID (class_ref, "isMobilePayInstalled", "(Landroid/content/Context;)Z");
+			JValue[] args = new JValue[] { new JValue (p0) };
+			if (GetType () == ThresholdType)
+				return JNIEnv.CallBooleanMethod (Handle, id_isMobilePayInstalled_Landroid_content_Context_, args);
+			return JNIEnv.CallNonvirtualBooleanMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "isMobilePayInstalled", "(Landroid/content/Context;)Z"), args);
+		}
+
 		static Delegate GetSetCertificate_arrayBHandler () {
 			if (cb_setCertificate_arrayB == null)
 				cb_setCertificate_arrayB = JNINativeWrapper.CreateDelegate ((Action<IntPtr, IntPtr, IntPtr>) n_SetCertificate_arrayB);
@@ -645,6 +780,25 @@ namespace DK.Pelleren.Mobilepay.Sdk {
 			// Java array.
 			if (p0 != null)
 				JNIEnv.CopyArray (p0, native_p0);
+		}
+
+		[Register ("setCertificate", "([B)V", "GetSetCertificate_arrayBHandler")]
+		public virtual void SetCertificate (byte[] p0) {
+			if (id_setCertificate_arrayB == IntPtr.Zero)
+				id_setCertificate_arrayB = JNIEnv.GetMethodID (class_ref, "setCertificate", "([B)V");
+			IntPtr native_p0 = JNIEnv.NewArray (p0);
+			try {
+				JValue[] args = new JValue[] { new JValue (native_p0) };
+				if (GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (Handle, id_setCertificate_arrayB, args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setCertificate", "([B)V"), args);
+			} finally {
+				if (p0 != null) {
+					JNIEnv.CopyArray (native_p0, p0);
+					JNIEnv.DeleteLocalRef (native_p0);
+				}
+			}
 		}
 	}
 }

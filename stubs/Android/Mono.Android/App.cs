@@ -1,0 +1,294 @@
+// Stand-in for Mono.Android (Android.App): Android is a device; not available here.
+// The host (stubs/Launcher) creates the application and the activity and drives their life
+// cycle through Instrumentation, as Android does; dialogs, notifications and intents go to its
+// screen (Host.Screen), which answers them.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.App
+{
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ApplicationAttribute : Attribute
+	{
+		public string Name { get; set; }
+		public bool Debuggable { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ActivityAttribute : Attribute
+	{
+		public ConfigChanges ConfigurationChanges { get; set; }
+		public ScreenOrientation ScreenOrientation { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Class)]
+	public sealed class ServiceAttribute : Attribute
+	{
+		public bool Enabled { get; set; }
+		public bool Exported { get; set; }
+	}
+
+	public enum Result
+	{
+		Canceled = 0,
+		Ok = -1,
+	}
+
+	public class Application : ContextWrapper
+	{
+		public Application () { Context = this; }
+		protected Application (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { Context = this; }
+
+		/// <summary>The running application.</summary>
+		public static Context Context { get; private set; }
+
+		public virtual void OnCreate () { }
+
+		public interface IActivityLifecycleCallbacks : IJavaObject
+		{
+			void OnActivityCreated (Activity activity, Bundle savedInstanceState);
+			void OnActivityDestroyed (Activity activity);
+			void OnActivityPaused (Activity activity);
+			void OnActivityResumed (Activity activity);
+			void OnActivitySaveInstanceState (Activity activity, Bundle outState);
+			void OnActivityStarted (Activity activity);
+			void OnActivityStopped (Activity activity);
+		}
+	}
+
+	public class Activity : ContextWrapper
+	{
+		Window window;
+
+		public Activity () { Current = this; }
+		protected Activity (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { Current = this; }
+
+		/// <summary>The activity on screen; notifications' intents go to it.</summary>
+		internal static Activity Current { get; private set; }
+
+		public Intent Intent { get; set; }
+		public bool IsFinishing { get; private set; }
+		public bool IsDestroyed { get; private set; }
+		public Window Window => window ?? (window = new Window (this));
+
+		protected virtual void OnCreate (Bundle savedInstanceState) { }
+		protected virtual void OnStart () { }
+		protected virtual void OnResume () { }
+		protected virtual void OnPause () { }
+		protected virtual void OnStop () { }
+		protected virtual void OnDestroy () { IsDestroyed = true; }
+		protected virtual void OnNewIntent (Intent intent) { }
+		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
+		public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
+		public virtual void OnBackPressed () { Finish (); }
+
+		public void Finish () { IsFinishing = true; }
+
+		/// <summary>The answer ("pick &lt;file&gt;") comes back as OnActivityResult with the file in the extra "path".</summary>
+		public void StartActivityForResult (Intent intent, int requestCode)
+		{
+			Host.Screen.Intent (intent.ToString (), file => Host.MainLoop.Post (() =>
+				OnActivityResult (requestCode, file == null ? Result.Canceled : Result.Ok, new Intent ().PutExtra ("path", file))));
+		}
+
+		internal void Create (Bundle state) => OnCreate (state);
+		internal void Start () => OnStart ();
+		internal void Resume () => OnResume ();
+		internal void Pause () => OnPause ();
+		internal void Stop () => OnStop ();
+		internal void Destroy () => OnDestroy ();
+		internal void NewIntent (Intent intent) => OnNewIntent (intent);
+		internal void ActivityResult (int requestCode, Result resultCode, Intent data) => OnActivityResult (requestCode, resultCode, data);
+	}
+
+	/// <summary>How the system calls into the app's components.</summary>
+	public class Instrumentation : Java.Lang.Object
+	{
+		public void CallApplicationOnCreate (Application app) => app.OnCreate ();
+		public void CallActivityOnCreate (Activity activity, Bundle icicle) => activity.Create (icicle);
+		public void CallActivityOnStart (Activity activity) => activity.Start ();
+		public void CallActivityOnResume (Activity activity) => activity.Resume ();
+		public void CallActivityOnPause (Activity activity) => activity.Pause ();
+		public void CallActivityOnStop (Activity activity) => activity.Stop ();
+		public void CallActivityOnDestroy (Activity activity) => activity.Destroy ();
+		public void CallActivityOnNewIntent (Activity activity, Intent intent) => activity.NewIntent (intent);
+		/// <summary>Answers a StartActivityForResult, as the started activity's finish would.</summary>
+		public void CallActivityOnResult (Activity activity, int requestCode, Result resultCode, Intent data) => activity.ActivityResult (requestCode, resultCode, data);
+	}
+
+	public abstract class Service : ContextWrapper
+	{
+		protected Service () { }
+
+		public abstract IBinder OnBind (Intent intent);
+		public virtual void OnCreate () { }
+		public virtual void OnDestroy () { }
+		public virtual void OnStart (Intent intent, int startId) { }
+		public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId)
+		{
+			OnStart (intent, startId);
+			return StartCommandResult.Sticky;
+		}
+		public virtual void OnTaskRemoved (Intent rootIntent) { }
+		public void StopSelf () => OnDestroy ();
+	}
+
+	public abstract class IntentService : Service
+	{
+		protected IntentService () { }
+		protected IntentService (string name) { }
+
+		public override IBinder OnBind (Intent intent) => null;
+
+		protected abstract void OnHandleIntent (Intent intent);
+	}
+
+	[Flags]
+	public enum StartCommandFlags
+	{
+	}
+
+	public enum StartCommandResult
+	{
+		Sticky = 1,
+		NotSticky = 2,
+	}
+
+	public class Dialog : Java.Lang.Object
+	{
+		public virtual void Show () { }
+	}
+
+	public class AlertDialog : Dialog
+	{
+		readonly List<Button> buttons = new List<Button> ();
+
+		AlertDialog (Builder builder)
+		{
+			Title = builder.Title;
+			Message = builder.Message;
+			if (builder.Positive != null) buttons.Add (builder.Positive);
+			if (builder.Negative != null) buttons.Add (builder.Negative);
+		}
+
+		public string Title { get; }
+		public string Message { get; }
+
+		/// <summary>-1: positive, -2: negative (DialogButtonType).</summary>
+		public Button GetButton (int whichButton) => buttons.Find (b => b.Id == whichButton);
+
+		/// <summary>Waits on the screen for "answer &lt;button&gt;"; back cancels it.</summary>
+		public override void Show ()
+		{
+			var dialog = new Host.Screen.Dialog { Kind = "alert", Title = Title, Message = Message };
+			dialog.Buttons.AddRange (buttons.ConvertAll (b => b.Text));
+			dialog.Answer = answer => {
+				if (answer == null)
+					return true;
+				var button = buttons.Find (b => string.Equals (b.Text, answer.Trim (), StringComparison.OrdinalIgnoreCase));
+				if (button == null)
+					return false;
+				Host.MainLoop.Post (() => button.PerformClick ());
+				return true;
+			};
+			Host.Screen.Dialogs.Add (dialog);
+		}
+
+		public class Builder : Java.Lang.Object
+		{
+			readonly Context context;
+			internal string Title, Message;
+			internal Button Positive, Negative;
+
+			public Builder (Context context) { this.context = context; }
+
+			public Builder SetTitle (string title) { Title = title; return this; }
+			public Builder SetMessage (string message) { Message = message; return this; }
+			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { Positive = MakeButton (text, -1, handler); return this; }
+			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { Negative = MakeButton (text, -2, handler); return this; }
+
+			Button MakeButton (string text, int which, EventHandler<DialogClickEventArgs> handler)
+			{
+				var button = new Button (context) { Text = text, Id = which };
+				button.Click += (s, e) => handler?.Invoke (s, new DialogClickEventArgs (which));
+				return button;
+			}
+
+			public AlertDialog Show ()
+			{
+				var dialog = new AlertDialog (this);
+				dialog.Show ();
+				return dialog;
+			}
+		}
+	}
+
+	[Flags]
+	public enum NotificationDefaults
+	{
+		Vibrate = 2,
+	}
+
+	[Flags]
+	public enum PendingIntentFlags
+	{
+		UpdateCurrent = 134217728,
+	}
+
+	public sealed class PendingIntent : Java.Lang.Object
+	{
+		readonly Intent intent;
+
+		PendingIntent (Intent intent) { this.intent = intent; }
+
+		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent);
+
+		/// <summary>Delivers the intent to the activity on screen (a single-top activity gets OnNewIntent).</summary>
+		public void Send ()
+		{
+			var activity = Host.Screen.Activity as Activity ?? Activity.Current;
+			if (activity != null && !activity.IsDestroyed)
+				activity.NewIntent (intent);
+		}
+	}
+
+	public class Notification : Java.Lang.Object
+	{
+		public string Title { get; private set; }
+		public string Text { get; private set; }
+		public PendingIntent ContentIntent { get; private set; }
+
+		public class Builder : Java.Lang.Object
+		{
+			readonly Notification n = new Notification ();
+
+			public Builder (Context context) { }
+
+			public Builder SetAutoCancel (bool autoCancel) => this;
+			public Builder SetContentIntent (PendingIntent intent) { n.ContentIntent = intent; return this; }
+			public Builder SetContentText (string text) { n.Text = text; return this; }
+			public Builder SetContentTitle (string title) { n.Title = title; return this; }
+			public Builder SetDefaults (NotificationDefaults defaults) => this;
+			public Builder SetSmallIcon (int icon) => this;
+			public Builder SetSound (Android.Net.Uri sound) => this;
+			public Builder SetTicker (string tickerText) => this;
+			public Builder SetVibrate (long[] pattern) => this;
+			public Notification Build () => n;
+		}
+	}
+
+	public class NotificationManager : Java.Lang.Object
+	{
+		/// <summary>Into the tray; "tap" on it sends its content intent.</summary>
+		public void Notify (int id, Notification notification)
+		{
+			Host.Screen.Notify (id, notification.Title + ": " + notification.Text, () => notification.ContentIntent?.Send ());
+		}
+	}
+}
