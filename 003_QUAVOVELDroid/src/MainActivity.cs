@@ -63,7 +63,7 @@ namespace QUAVOVEL.Droid
 			GMLog.LogMethod (GetType(), "OnCreate");
 
 			GMPushIntentService.ResetRegistration();
-			GMDevicesService.PushEnvironment = Environment.Sandbox;
+			GMDevicesService.PushEnvironment = Environment.Development;
 			var app = Core.App.CurrentInstance;
 
 			if(!IsInitialized)
@@ -71,7 +71,7 @@ namespace QUAVOVEL.Droid
 				var appName = "Android";
 				Insights.Initialize ("INSIGHTS_API_KEY_PLACEHOLDER", ApplicationContext, false);
 
-				Insights.Identify(string.Format("{0}.android", ApplicationInfo.PackageName), new Dictionary<string, string> { { "name", appName }, { "Codename", AppCodename.QUAVOVEL.ToString() } });
+				Insights.Identify(string.Format("{0}.android", ApplicationInfo.PackageName), new Dictionary<string, string> { { "name", appName }, { "Codename", ApplicationConfiguration.AppCodename.ToString() } });
 
 				ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => {
 					if (sender is WebRequest) {

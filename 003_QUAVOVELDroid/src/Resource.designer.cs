@@ -12,7 +12,7 @@ namespace QUAVOVEL.Droid {
 		/// <summary>
 		/// Drawable resources
 		/// </summary>
-		public class Drawable {
+		public partial class Drawable {
 			
 			// aapt resource value: 0x7f020000
 			public const int abc_ab_share_pack_mtrl_alpha = 2130837504;
@@ -1591,7 +1591,7 @@ namespace QUAVOVEL.Droid {
 		/// <summary>
 		/// Resource ids.
 		/// </summary>
-		public class Id {
+		public partial class Id {
 			
 			// aapt resource value: 0x7f0d008f
 			public const int action0 = 2131558543;

@@ -28,7 +28,6 @@ using QUAVOVEL.Core;
 using QUAVOVEL.Dependencies;
 using QUAVOVEL.Droid.GCM;
 using QUAVOVEL.Droid.Helpers;
-using QUAVOVEL.Droid.UI;
 using QUAVOVEL.Location;
 using QUAVOVEL.Models;
 using QUAVOVEL.Notifications;
@@ -38,6 +37,8 @@ using Xamarin.Forms;
 using Point = Android.Graphics.Point;
 using Size = Xamarin.Forms.Size;
 using View = Android.Views.View;
+
+[assembly: Xamarin.Forms.Dependency(typeof(QUAVOVEL.Droid.Dependencies.GMPlatformHelperDroid))]
 
 namespace QUAVOVEL.Droid.Dependencies {
 	public class GMPlatformHelperDroid : IGMPlatformHelper {
@@ -80,6 +81,22 @@ namespace QUAVOVEL.Droid.Dependencies {
 		public Size GetSizeOfText (string text, double fontSize, double widthConstraint)
 		{
 			return Size.Zero;
+		}
+
+		/// <summary>
+		/// Steps down from maxFont one unit at a time until a single line of the text fits the
+		/// container; never returns less than minFont.
+		/// </summary>
+		public float FontSizeThatFits (Size containerSize, string text, float minFont, float maxFont)
+		{
+			var paint = new Paint ();
+			for (var size = maxFont; size > minFont; size -= 1) {
+				paint.TextSize = size;
+				if (size <= containerSize.Height && paint.MeasureText (text) <= containerSize.Width) {
+					return size;
+				}
+			}
+			return minFont;
 		}
 		#endregion
 
@@ -305,7 +322,7 @@ namespace QUAVOVEL.Droid.Dependencies {
 		/// snaps to that edge, one past the near edge stays on it, and one inside is kept. Example:
 		/// rect (10,10)-(20,20) with point (25,15) gives (20,15).
 		/// </summary>
-		private static Point ClosestToRect(Rect rect, Point point) {
+		private static Point ClosestToRect(Android.Graphics.Rect rect, Point point) {
 			Point retVal = new Point (rect.Left, rect.Top);
 			if (rect.Left + rect.Width () < point.X) {
 				retVal.X += rect.Width ();
@@ -427,7 +444,7 @@ namespace QUAVOVEL.Droid.Dependencies {
 					Java.Net.HttpURLConnection urlc = (Java.Net.HttpURLConnection)url.OpenConnection ();
 					urlc.ConnectTimeout = 7500;
 					urlc.Connect ();
-					if (urlc.ResponseCode == HttpStatus.Ok) {
+					if (urlc.ResponseCode == Java.Net.HttpStatus.Ok) {
 						GMLog.Log ("Host {0} is reachable", host);
 						return true;
 					} else {
@@ -994,7 +1011,7 @@ namespace QUAVOVEL.Droid.Dependencies {
 			if (!IsSubscribedToParse) {
 				return;
 			}
-			GMPushService.ProcessParseMessage (args.Payload, args.StringPayload);
+			Notifications.GMPushService.ProcessParseMessage (args.Payload, args.StringPayload);
 		}
 
 		/// <summary>

@@ -8,6 +8,8 @@ using Android.Content;
 using Android.App;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Dependency(typeof(QUAVOVEL.Droid.Dependencies.GMStorageManagerDroid))]
+
 namespace QUAVOVEL.Droid.Dependencies
 {
 	public class GMStorageManagerDroid : IGMStorageManager

@@ -9,7 +9,6 @@ using Android.OS;
 using Android.Runtime;
 
 using QUAVOVEL.Core.Control;
-using QUAVOVEL.Concrete;
 using QUAVOVEL.Notifications;
 
 using Newtonsoft.Json;

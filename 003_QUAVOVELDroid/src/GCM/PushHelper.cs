@@ -16,7 +16,6 @@ using Xamarin.Forms;
 
 using QUAVOVEL.Utils;
 using QUAVOVEL.Core;
-using QUAVOVEL.Concrete;
 using QUAVOVEL.UI;
 using QUAVOVEL.Notifications;
 using QUAVOVEL.Models;
@@ -135,7 +134,7 @@ namespace QUAVOVEL.Droid.GCM
         var type = typeInfo.Item1;
         var subType = typeInfo.Item2;
 
-        if (type == GMRemoteNotifications.MessageType.CancelOrder || type == GMRemoteNotifications.MessageType.OrderUpdateRequest) {
+        if (type == GMRemoteNotifications.MessageType.CarStatus || type == GMRemoteNotifications.MessageType.CarStatusWithCarID) {
           if (isAppActive) {
             GMToastNotificator.ShowToastNotification (message);
           }
@@ -149,7 +148,7 @@ namespace QUAVOVEL.Droid.GCM
             });
           }
         }
-        else if (type == GMRemoteNotifications.MessageType.BookTaxi) {
+        else if (type == GMRemoteNotifications.MessageType.BookingReference) {
 
           string referenceID = null;
           ParseUtils.ExtractValueFromServiceResult (extrasDict, "r", a => referenceID = a.ToString ());
@@ -166,12 +165,12 @@ namespace QUAVOVEL.Droid.GCM
           }
 
         }
-        else if (type == GMRemoteNotifications.MessageType.AppLaunchAlert || type == GMRemoteNotifications.MessageType.UpdateNotification) {
+        else if (type == GMRemoteNotifications.MessageType.OrderStatus || type == GMRemoteNotifications.MessageType.OrderStatusWithReferenceID) {
           // For these types the subtype holds a push order status.
           PushOrderStatus status = (PushOrderStatus)subType;
           GMOrderStatus orderStatus = GMPushService.GetOrderStatus (status);
 
-          // Order statuses other than Canceled and Pending produce no output.
+          // Order statuses other than Canceled and Finished produce no output.
           if (orderStatus == GMOrderStatus.Canceled) {
             if (isAppActive) {
               Device.BeginInvokeOnMainThread (() => {
@@ -183,7 +182,7 @@ namespace QUAVOVEL.Droid.GCM
               BuildAndSendSystemNotification (message, _ => {;});
             }
           }
-          else if (orderStatus == GMOrderStatus.Pending) {
+          else if (orderStatus == GMOrderStatus.Finished) {
             if (isAppActive) {
               GMToastNotificator.ShowToastNotification (message);
             }
@@ -197,7 +196,7 @@ namespace QUAVOVEL.Droid.GCM
           }
 
         }
-        else if (type == GMRemoteNotifications.MessageType.None) {
+        else if (type == GMRemoteNotifications.MessageType.Unknown) {
           if (isAppActive) {
             GMToastNotificator.ShowToastNotification (message);
           }
@@ -231,16 +230,16 @@ namespace QUAVOVEL.Droid.GCM
         int subtype = extras.GetInt ("RemoteMessageSubtype");
         GMRemoteNotifications.MessageType type = (GMRemoteNotifications.MessageType)types;
 
-        if (type == GMRemoteNotifications.MessageType.UpdateNotification || type == GMRemoteNotifications.MessageType.AppLaunchAlert) {
+        if (type == GMRemoteNotifications.MessageType.OrderStatusWithReferenceID || type == GMRemoteNotifications.MessageType.OrderStatus) {
           Device.BeginInvokeOnMainThread (() => QUAVOVEL.Core.App.Services.NotificationManager.Send<GMNotification> (new GMNotification (orderID), "ShowRating"));
         }
-        else if (type == GMRemoteNotifications.MessageType.CancelOrder || type == GMRemoteNotifications.MessageType.OrderUpdateRequest) {
+        else if (type == GMRemoteNotifications.MessageType.CarStatus || type == GMRemoteNotifications.MessageType.CarStatusWithCarID) {
           // Tracking mode starts only for subtype 2, and only if the app is running with a
           // logged-in user.
           if (subtype == 2 && App.IsAppRunning) {
             bool isLoggedIn = false;
             try {
-              if (App.CurrentUser != null && App.CurrentUser.AuthorizationStatus == AuthorizationStatus.LoggedIn) {
+              if (App.CurrentUser != null && App.CurrentUser.AuthorizationStatus == AuthorizationStatus.Authorized) {
                 isLoggedIn = true;
               }
             }

@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Gms.Analytics;
 
 using QUAVOVEL.Droid.Renderers;
-using QUAVOVEL.Droid.Services;
 
 namespace QUAVOVEL.Droid.Helpers
 {

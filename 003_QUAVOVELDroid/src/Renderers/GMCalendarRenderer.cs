@@ -13,17 +13,16 @@ using Xamarin.Forms.Platform.Android;
 using Java.Util;
 using Java.Text;
 using QUAVOVEL.Droid.Dependencies;
-using QUAVOVEL.Core.App;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.UI;
 using QUAVOVEL.Utils;
-using QUAVOVEL.DataAccess;
-using QUAVOVEL.DataAccess.Services;
 using QUAVOVEL.Location;
 using QUAVOVEL.Models;
 using QUAVOVEL.Views;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
+
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMCalendar), typeof(QUAVOVEL.Droid.Renderers.GMCalendarRenderer))]
 
 namespace QUAVOVEL.Droid.Renderers
 {

@@ -12,8 +12,9 @@ using QUAVOVEL.Droid.Dependencies;
 using QUAVOVEL.UI;
 using QUAVOVEL.Maps;
 using QUAVOVEL.Utils;
-using QUAVOVEL.Core.App.Services;
 using QUAVOVEL.Location;
+
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMImage), typeof(QUAVOVEL.Droid.Renderers.GMImageRenderer))]
 
 namespace QUAVOVEL.Droid.Renderers
 {

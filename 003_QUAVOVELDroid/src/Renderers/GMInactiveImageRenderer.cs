@@ -11,6 +11,8 @@ using QUAVOVEL.Views;
 using QUAVOVEL.Droid.Dependencies;
 using QUAVOVEL.UI;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMInactiveImage), typeof(QUAVOVEL.Droid.Renderers.GMInactiveImageRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     /// <summary>

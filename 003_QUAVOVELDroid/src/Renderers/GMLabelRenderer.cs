@@ -14,6 +14,8 @@ using QUAVOVEL.UI;
 using QUAVOVEL.Views;
 using QUAVOVEL.Droid.Dependencies;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMLabel), typeof(QUAVOVEL.Droid.Renderers.GMLabelRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     /// <summary>

@@ -12,6 +12,8 @@ using QUAVOVEL.Droid.Dependencies;
 using QUAVOVEL.UI;
 using QUAVOVEL.Views;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMLinkLabel), typeof(QUAVOVEL.Droid.Renderers.GMLinkLabelRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
 	/// <summary>

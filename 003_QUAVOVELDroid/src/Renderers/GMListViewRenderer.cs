@@ -14,6 +14,8 @@ using QUAVOVEL.Droid.Dependencies;
 using QUAVOVEL.Utils;
 using QUAVOVEL.Views;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMListView), typeof(QUAVOVEL.Droid.Renderers.GMListViewRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     /// <summary>

@@ -24,6 +24,8 @@ using QUAVOVEL.Models;
 using QUAVOVEL.Views;
 using QUAVOVEL.Droid.Renderers;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMMapView), typeof(QUAVOVEL.Droid.Renderers.GMMapViewRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     public class GMMapViewRenderer : Xamarin.Forms.Maps.Android.MapRenderer

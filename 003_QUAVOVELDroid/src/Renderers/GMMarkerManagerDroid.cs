@@ -11,7 +11,7 @@ using QUAVOVEL.Location;
 using QUAVOVEL.Maps;
 using QUAVOVEL.Views;
 using QUAVOVEL.Droid.Dependencies;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Utils;
 using QUAVOVEL.Models;
 using QUAVOVEL.Services;
@@ -156,13 +156,13 @@ namespace QUAVOVEL.Droid.Renderers
             {
 				// From uses the destination drawable and To the pick location drawable, as mapped
 				// here.
-				case (int)GMAnnotationTag.From:
+				case GMAnnotation.FromTag:
 					return Resource.Drawable.marker_destination;
-                case (int)GMAnnotationTag.To:
+                case GMAnnotation.ToTag:
                     return Resource.Drawable.map_pick_location;
-				case (int)GMAnnotationTag.MyCar:
+				case GMAnnotation.CarTrackingTag:
 					return Resource.Drawable.marker_car;
-				case (int)GMAnnotationTag.NearbyCar:
+				case GMAnnotation.NearbyCarTag:
 					return Resource.Drawable.marker_car;
 				default:
                     // An unknown tag returns -1, which is not a valid drawable resource for

@@ -24,6 +24,8 @@ using Android.Text;
 using System.Text;
  
 
+[assembly: ExportRenderer(typeof(MasterDetailPage), typeof(QUAVOVEL.Droid.Renderers.GMMasterDetailPageRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     public class GMMasterDetailPageRenderer : MasterDetailRenderer

@@ -10,6 +10,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Pages.GMNavigationPage), typeof(QUAVOVEL.Droid.Renderers.GMNavigationPageRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
   /// <summary>

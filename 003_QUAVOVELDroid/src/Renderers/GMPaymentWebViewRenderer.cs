@@ -23,6 +23,8 @@ using QUAVOVEL.Utils;
 using QUAVOVEL.Views;
 using System.Collections.Generic;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMPaymentWebView), typeof(QUAVOVEL.Droid.Renderers.GMPaymentWebViewRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     // Custom web view client for GMPaymentWebView - authorization header support

@@ -24,6 +24,8 @@ using QUAVOVEL.UI;
 using QUAVOVEL.Utils;
 using QUAVOVEL.Views;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMSearchBar), typeof(QUAVOVEL.Droid.Renderers.GMSearchBarRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
     // Custom search bar renderer with different clear button position and fixed placeholder color

@@ -6,6 +6,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.Widget;
 using QUAVOVEL.Views;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMSlider), typeof(QUAVOVEL.Droid.Renderers.GMSliderRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
 	internal class GMSliderChangeListener : Java.Lang.Object, SeekBar.IOnSeekBarChangeListener

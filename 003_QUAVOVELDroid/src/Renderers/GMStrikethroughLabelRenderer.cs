@@ -5,6 +5,8 @@ using Xamarin.Forms.Platform.Android;
 
 using QUAVOVEL.Utils;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMStrikethroughLabel), typeof(QUAVOVEL.Droid.Renderers.GMStrikethroughLabelRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
   /// <summary>

@@ -3,6 +3,9 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMTableView), typeof(QUAVOVEL.Droid.Renderers.GMTableViewRenderer))]
+[assembly: ExportCell(typeof(TextCell), typeof(QUAVOVEL.Droid.Renderers.TableSectionHeaderRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
   /// <summary>

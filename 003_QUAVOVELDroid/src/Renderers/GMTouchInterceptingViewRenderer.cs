@@ -7,6 +7,8 @@ using QUAVOVEL.UI;
 using QUAVOVEL.Droid.Dependencies;
 using QUAVOVEL.Views;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMTouchInterceptingView), typeof(QUAVOVEL.Droid.Renderers.GMTouchInterceptingViewRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
   /// <summary>

@@ -7,6 +7,8 @@ using Android.Widget;
 using QUAVOVEL.Models;
 using QUAVOVEL.Views;
 
+[assembly: ExportRenderer(typeof(QUAVOVEL.Views.GMUserRating), typeof(QUAVOVEL.Droid.Renderers.GMUserRatingRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
   public class GMUserRatingRenderer : ViewRenderer<GMUserRating, Android.Views.View>
@@ -31,7 +33,7 @@ namespace QUAVOVEL.Droid.Renderers
           }
         };
 
-        LayoutInflater inflater = Context.GetSystemService (Context.LayoutInflaterService) as LayoutInflater;
+        LayoutInflater inflater = Context.GetSystemService (Android.Content.Context.LayoutInflaterService) as LayoutInflater;
         var ratingBarLayout = inflater.Inflate(Resource.Layout.UserRatingLayout, null);
         nativeElement = (RatingBar)ratingBarLayout;
 

@@ -3,6 +3,8 @@ using Android.OS;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 
+[assembly: ExportCell(typeof(ViewCell), typeof(QUAVOVEL.Droid.Renderers.GMViewCellRenderer))]
+
 namespace QUAVOVEL.Droid.Renderers
 {
   public class GMViewCellRenderer : ViewCellRenderer
