@@ -96,7 +96,7 @@ namespace QUAVOVEL.Dependencies
 		/// <summary>
 		/// mainThread chooses whether the action runs on the UI thread after the delay.
 		/// </summary>
-		void InvokeAfter(TimeSpan delay, Action action, bool mainThread);
+		void InvokeAfter(TimeSpan delay, Action action, bool mainThread = true);
 
 		double PointsToPixels(double points);
 
@@ -137,7 +137,7 @@ namespace QUAVOVEL.Dependencies
 		/// </summary>
 		bool UnlockWithFingerprint(string reason, Action<FingerprintAuthorizationStatus> callback);
 
-		void UpdateStatusBarForPage(Page page, bool animated);
+		void UpdateStatusBarForPage(Page page, bool animated = true);
 
 		#endregion
 	}

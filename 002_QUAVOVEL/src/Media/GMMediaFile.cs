@@ -1,7 +1,6 @@
 using QUAVOVEL.Models;
 using QUAVOVEL.Core;
 using Xamarin.Forms;
-using QUAVOVEL.Core.App;
 
 namespace QUAVOVEL.Media
 {

@@ -1,5 +1,4 @@
 using System;
-using QUAVOVEL.Core.App;
 
 namespace QUAVOVEL.Models
 {
@@ -33,17 +32,5 @@ namespace QUAVOVEL.Models
 			get;
 			set;
 		} 
-	}
-
-	/// <summary>
-	/// Order of members sets their underlying values, so reordering changes any stored or compared
-	/// integer form.
-	/// </summary>
-	public enum AuthorizationStatus
-	{
-		Unauthorized,
-		Authorized,
-		Expired,
-		NotValidated
 	}
 }

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QUAVOVEL.Core.App;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Utils;
 using Xamarin.Forms;
 

@@ -128,7 +128,7 @@ namespace QUAVOVEL.Models
 					// Non-object array entries are skipped silently.
 					foreach (JObject att in (a as JArray).OfType<JObject>()) {
 						// Convert JSON to Dictionary so it can be parsed
-						Dictionary<string, object> newDictionary = att.ToDictionary(kvp => kvp.Key, kvp => kvp.Value as object);
+						Dictionary<string, object> newDictionary = ((IDictionary<string, JToken>)att).ToDictionary(kvp => kvp.Key, kvp => kvp.Value as object);
 
 						GMRouteStop stop = new GMRouteStop();
 						stop.UpdateFromDictionary(newDictionary);
@@ -141,7 +141,7 @@ namespace QUAVOVEL.Models
 				if (a is JArray) {
 					foreach (JObject att in (a as JArray).OfType<JObject>()) {
 						// Convert JSON to Dictionary so it can be parsed
-						Dictionary<string, object> newDictionary = att.ToDictionary(kvp => kvp.Key, kvp => kvp.Value as object);
+						Dictionary<string, object> newDictionary = ((IDictionary<string, JToken>)att).ToDictionary(kvp => kvp.Key, kvp => kvp.Value as object);
 
 						double latitude = 0;
 						double longitude = 0;

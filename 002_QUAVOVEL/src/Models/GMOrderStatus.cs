@@ -23,6 +23,7 @@ namespace QUAVOVEL.Models
 		Finished_NoPayment = 10,
 		BookingServiceFailed = 11,
 		PrePayOrder = 12,
-		DeletedByAdminOrBooking = 13
+		DeletedByAdminOrBooking = 13,
+		CustomerIdentificationNeeded
 	}
 }

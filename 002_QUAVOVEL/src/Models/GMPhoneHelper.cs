@@ -51,7 +51,7 @@ namespace QUAVOVEL.Models
 			// Validation always runs, whether or not a prefix was stripped, so a local number
 			// without any prefix can still return true. The third argument is passed as false in
 			// both methods of this class.
-			if (GMInputValidator.IsPhoneValid (fullNumber, country, false) == GMPhoneOrganizationError.None)
+			if (GMInputValidator.IsPhoneValid (fullNumber, country, false) == GMInputValidator.PhoneValidationResult.Valid)
 			{
 				return true;
 			}
@@ -96,7 +96,7 @@ namespace QUAVOVEL.Models
 			// The trimmed form is returned only when it validates as a local number. Otherwise the
 			// caller gets the input unchanged, so a prefix-matching number that fails validation
 			// keeps its prefix.
-			if (GMInputValidator.IsPhoneValid (trimmedNumber, country, false) == GMPhoneOrganizationError.None)
+			if (GMInputValidator.IsPhoneValid (trimmedNumber, country, false) == GMInputValidator.PhoneValidationResult.Valid)
 			{
 				return trimmedNumber;
 			}

@@ -1,5 +1,4 @@
 using System;
-using QUAVOVEL.Core.App;
 using QUAVOVEL.UI;
 
 namespace QUAVOVEL.Models

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using QUAVOVEL.Core.App;
 using QUAVOVEL.Dependencies;
 using QUAVOVEL.Location;
 using QUAVOVEL.Storage;

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using QUAVOVEL.ViewModels;
-using QUAVOVEL.View.Animations;
 using Xamarin.Forms.Xaml;
 
 namespace QUAVOVEL.Pages

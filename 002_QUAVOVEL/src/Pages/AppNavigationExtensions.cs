@@ -60,6 +60,11 @@ namespace QUAVOVEL.Pages
 			}
 		}
 
+		public static void CleanUpToolbarItems (this Page page)
+		{
+			page.ToolbarItems.Clear ();
+		}
+
 		public static async Task PresentAsync (this Page page, Page newPage, bool animated = true)
 		{
 			await page.Navigation.PushModalAsync (newPage, animated);

@@ -10,13 +10,11 @@ using Newtonsoft.Json;
 using Flurl;
 using Flurl.Http;
 
-using QUAVOVEL.Core.App;
-using QUAVOVEL.Core.App.Data;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.App;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Payments;
 using QUAVOVEL.Pages;
 using QUAVOVEL.Models;
-using QUAVOVEL.API;
 using QUAVOVEL.ViewModels;
 using QUAVOVEL.UI;
 using QUAVOVEL.Views;

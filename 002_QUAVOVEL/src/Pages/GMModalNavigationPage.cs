@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using QUAVOVEL.UI;
 using QUAVOVEL.Core;
-using QUAVOVEL.Analytics;
 
 namespace QUAVOVEL.Pages
 {

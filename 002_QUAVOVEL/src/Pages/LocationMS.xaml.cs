@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
-using QUAVOVEL.Model;
 
 namespace QUAVOVEL.Pages
 {

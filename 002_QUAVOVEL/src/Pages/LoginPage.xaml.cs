@@ -4,7 +4,6 @@ using QUAVOVEL.ViewModels;
 using QUAVOVEL.UI;
 using QUAVOVEL.Core;
 using QUAVOVEL.Models;
-using QUAVOVEL.Analytics;
 using Xamarin.Forms;
 using QUAVOVEL.Pages.DataValidators;
 
@@ -51,7 +50,7 @@ namespace QUAVOVEL.Pages
 		{
 			InitializeComponent ();
 
-			this.ViewModel = new GMRegisterUserViewModel (this, useEntireCreationProcess: false, useOnboarding: false);
+			this.ViewModel = new GMRegisterUserViewModel (this);
 
 			this.DisplayNavigationBarWithoutAnimation(showCancelButton: true, showActionButton: true, showNextButtonAsCheckmark: false);
 		}

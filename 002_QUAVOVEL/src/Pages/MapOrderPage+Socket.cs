@@ -202,7 +202,7 @@ namespace QUAVOVEL.Pages
 
 		private void DrawRouteOnMap(GMPosition[] routeData)
 		{
-			Map.SetCurrentRoute(routeData, isReverse : false);
+			Map.SetCurrentRoute(routeData);
 		}
 
 		private void DrawRouteIfPossible()

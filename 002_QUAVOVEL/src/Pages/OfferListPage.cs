@@ -1,4 +1,3 @@
-using QUAVOVEL.Models.Database;
 using QUAVOVEL.ViewModels;
 using QUAVOVEL.Views;
 using System;
@@ -6,7 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using QUAVOVEL.UI;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Models;
 
 using Xamarin.Forms;
@@ -406,7 +405,7 @@ namespace QUAVOVEL.Pages
 					UpdateStatusBar();
 					LoadOffers();
 				};
-				await Navigation.PushModalAsync(new GMModalNavigationPage(page, allowsBackButton: true, allowsCancel: false, allowsSave: false));
+				await Navigation.PushModalAsync(new GMModalNavigationPage(page));
 			}
 			else
 			{

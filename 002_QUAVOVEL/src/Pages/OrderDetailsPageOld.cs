@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using QUAVOVEL.Messages;
 using QUAVOVEL.Resources;
 using QUAVOVEL.UI;
 using QUAVOVEL.ViewModels;

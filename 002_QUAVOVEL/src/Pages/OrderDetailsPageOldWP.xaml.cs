@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using static QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Dependencies;
 using QUAVOVEL.Models;
 using QUAVOVEL.Resources;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using QUAVOVEL.Core.App.Services;
-using QUAVOVEL.Core.App.Services.Implementation;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Models;
 using QUAVOVEL.UI;
 using QUAVOVEL.ViewModels;

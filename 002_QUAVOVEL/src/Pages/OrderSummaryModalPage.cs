@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
-using QUAVOVEL.Messages;
 using QUAVOVEL.Models;
 using QUAVOVEL.Views;
 using QUAVOVEL.ViewModels;

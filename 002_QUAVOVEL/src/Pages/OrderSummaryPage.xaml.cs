@@ -1,14 +1,9 @@
 using System;
 using Xamarin.Forms;
-using QUAVOVEL.Helpers;
 using QUAVOVEL.ViewModels;
-using QUAVOVEL.Controllers;
 using QUAVOVEL.Core;
 using QUAVOVEL.Models;
 using QUAVOVEL.UI;
-using QUAVOVEL.UI.Components;
-using QUAVOVEL.Core.Extentions;
-using QUAVOVEL.Core.Converters;
 
 namespace QUAVOVEL.Pages
 { 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using QUAVOVEL.Core.App;
 using QUAVOVEL.UI;
 using QUAVOVEL.ViewModels;
 using QUAVOVEL.Models;
-using QUAVOVEL.Core.App.Services;
 
 namespace QUAVOVEL.Pages
 {

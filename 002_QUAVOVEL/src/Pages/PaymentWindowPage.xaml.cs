@@ -2,7 +2,7 @@ using System;
 using Xamarin.Forms;
 using QUAVOVEL.Views;
 using QUAVOVEL.UI;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using System.Threading.Tasks;
 
 namespace QUAVOVEL.Pages

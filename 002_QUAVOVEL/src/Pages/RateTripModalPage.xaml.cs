@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using static QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Models;
 using QUAVOVEL.UI;
 using QUAVOVEL.ViewModels;

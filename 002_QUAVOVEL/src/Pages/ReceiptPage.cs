@@ -8,8 +8,7 @@ using QUAVOVEL.Resources;
 using QUAVOVEL.ViewModels;
 using QUAVOVEL.Models;
 using QUAVOVEL.UI;
-using QUAVOVEL.Core.App.Services;
-using QUAVOVEL.Core.App.Services.Models;
+using static QUAVOVEL.Core.AppServiceAccessors;
 
 namespace QUAVOVEL.Pages
 {

@@ -1,8 +1,8 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using QUAVOVEL.Core.App;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.App;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.UI;
 using QUAVOVEL.Models;
 using QUAVOVEL.ViewModels;

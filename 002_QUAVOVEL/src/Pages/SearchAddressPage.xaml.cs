@@ -1,5 +1,5 @@
 using System;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Location;
 using QUAVOVEL.Pages.DataValidators;
 using QUAVOVEL.UI;

@@ -4,7 +4,6 @@ using QUAVOVEL.ViewModels;
 using QUAVOVEL.Models;
 using QUAVOVEL.UI;
 using QUAVOVEL.Core;
-using QUAVOVEL.Analytics;
 
 namespace QUAVOVEL.Pages
 {

@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 using QUAVOVEL.UI;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using System;
 
 namespace QUAVOVEL.Pages

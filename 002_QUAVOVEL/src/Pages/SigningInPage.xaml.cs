@@ -98,7 +98,7 @@ namespace QUAVOVEL.Pages
 
 		async void SignInCallback(AuthResponse status)
 		{
-			if (status == AuthResponse.Authorized)
+			if (status == AuthResponse.OK)
 			{
 				BeginFetchPosition();
 			}

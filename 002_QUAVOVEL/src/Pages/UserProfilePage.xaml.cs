@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using QUAVOVEL.Core.App;
-using QUAVOVEL.Core.App.Services;
 using QUAVOVEL.Pages.DataValidators;
+using QUAVOVEL.Core;
 using QUAVOVEL.UI;
 using QUAVOVEL.ViewModels;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using QUAVOVEL.Core;
-using QUAVOVEL.Core.App;
 using QUAVOVEL.Location;
 using QUAVOVEL.Models;
 using QUAVOVEL.Services;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using QUAVOVEL.Helper;
 
 namespace QUAVOVEL.Search
 {

@@ -11,8 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Net.Http;
 using QUAVOVEL.Utils;
-using QUAVOVEL.Core.App;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using System.Linq;
 using System.Globalization;
 
@@ -96,11 +95,13 @@ namespace QUAVOVEL.Services
 
         /// <summary>
         /// UseStaging is one-way for the process lifetime; nothing here switches back to the live
-        /// address.
+        /// address. The setting QUAVOVEL_API_URL (e.g. "http://127.0.0.1:5000/api/") replaces the
+        /// live address when set.
         /// </summary>
         public static Uri GetBaseUri()
         {
-            var baseURL = new Uri(BaseURL);
+            var setting = Environment.GetEnvironmentVariable("QUAVOVEL_API_URL");
+            var baseURL = new Uri(string.IsNullOrEmpty(setting) ? BaseURL : setting);
             if (useStaging)
             {
                 baseURL = new Uri(SandboxBaseURL);
@@ -261,7 +262,7 @@ namespace QUAVOVEL.Services
                         multiPartcontent.Add(content, attachment.Name, attachment.FileName);
                     }
 
-                    HttpResponseMessage httpResponse = await client.SendAsync(isPOST ? HttpMethod.Post : HttpMethod.Put, multiPartcontent, cancelToken);
+                    HttpResponseMessage httpResponse = await client.SendAsync(isPOST ? HttpMethod.Post : HttpMethod.Put, multiPartcontent, cancelToken ?? CancellationToken.None);
                     if (httpResponse.Content != null)
                     {
                         response = await httpResponse.Content.ReadAsByteArrayAsync();
@@ -318,7 +319,7 @@ namespace QUAVOVEL.Services
 		string GetAuthorizationToken()
 		{
             string token = null;
-			if (QUAVOVEL.Core.App.CurrentUser.AuthorizationStatus != AuthorizationStatus.NoAuthorizationInfo)
+			if (QUAVOVEL.Core.App.CurrentUser.AuthorizationStatus != AuthorizationStatus.Unauthorized)
 			{
 				token = QUAVOVEL.Core.App.CurrentUser.AuthToken.Token;
             }
@@ -588,7 +589,7 @@ namespace QUAVOVEL.Services
                             {
                                 LastStatusCode = flurlEx.Call.HttpStatus.Value;
                             }
-                            LastServerErrorResponse = flurlEx.Call.ErrorResponseBody;
+                            LastServerErrorResponse = await flurlEx.GetResponseStringAsync();
 
                             shouldReauthorize = LastStatusCode == HttpStatusCode.Unauthorized && QUAVOVEL.Core.App.CurrentUser.AuthToken != null && QUAVOVEL.Core.App.CurrentUser.AuthorizationStatus != AuthorizationStatus.NotValidated;
                             rethrowException = !shouldReauthorize;

@@ -6,7 +6,6 @@ using Flurl;
 using Flurl.Http;
 using Newtonsoft.Json;
 using QUAVOVEL.Core;
-using QUAVOVEL.Localization;
 using QUAVOVEL.Models;
 using QUAVOVEL.Utils;
 

@@ -1,5 +1,4 @@
 using QUAVOVEL.Core;
-using QUAVOVEL.Core.App;
 using QUAVOVEL.Models;
 using QUAVOVEL.Utils;
 using System;
@@ -42,6 +41,11 @@ namespace QUAVOVEL.Social
         public void SetAccessToken(string token)
         {
             this.Client.SetAccessToken(token);
+        }
+
+        public void SetUpSubscriptions()
+        {
+            App.Services.NotificationManager.Subscribe<GMNotification>(this, "FacebookLoggedInOutsideApp", OnFacebookLoggedInOutsideAppNotificationReceived);
         }
 
         public void SubscribeToNotifications()

@@ -2,7 +2,6 @@ using System;
 
 namespace QUAVOVEL.Social
 {
-    using FacebookManager;
     using Models;
 
     /// <summary>

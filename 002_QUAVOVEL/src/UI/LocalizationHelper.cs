@@ -2,6 +2,7 @@ using System;
 using QUAVOVEL.Core;
 using QUAVOVEL.Resources;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using System.Runtime.CompilerServices;
 
 namespace QUAVOVEL.UI

@@ -1,4 +1,3 @@
-using QUAVOVEL.Localizations;
 using QUAVOVEL.UI;
 using QUAVOVEL.Services;
 using Xamarin.Forms;

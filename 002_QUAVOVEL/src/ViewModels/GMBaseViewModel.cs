@@ -6,7 +6,7 @@ using QUAVOVEL.UI;
 using QUAVOVEL.Utils;
 using QUAVOVEL.Models;
 using QUAVOVEL.Services;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 
 namespace QUAVOVEL.ViewModels
 {
@@ -141,12 +141,15 @@ namespace QUAVOVEL.ViewModels
         /// localized "Error_TryAgain" text.
         /// </summary>
         protected void ReportAndShowError(Exception ex, string errorTitle, string errorMessage = null,
-                bool useInsights = true)
+                bool useInsights = true, bool silent = false)
         {
             GMLog.Log("{0}", ex);
 
             if (useInsights)
                 InsightsHelper.ReportException(ex);
+
+            if (silent)
+                return;
 
             ContentPage page = ParentPage ?? new ContentPage();
 

@@ -22,7 +22,7 @@ namespace QUAVOVEL.ViewModels
         private Action AfterDateRebuildCallback = null;
 
         public GMConfirmFlexxOrderViewModel(DateTime refDate, Action afterFlexxRebuildCallback, Action afterDatesRebuildCallback, ContentPage parentPage)
-            : base(isScheduleOrder: false, parentPage: parentPage)
+            : base(inCarPaymentOnly: false, parentPage: parentPage)
         {
             ReferenceDate = refDate;
             AfterFlexxRebuildCallback = afterFlexxRebuildCallback;
@@ -514,7 +514,7 @@ namespace QUAVOVEL.ViewModels
             {
                 // Any failure is reported and logged, and null is returned so the caller runs the
                 // failure path.
-                InsightsHelper.ReportException(ex, showDialog: true);
+                InsightsHelper.ReportException(ex, true);
                 ErrorHelper.LogError("Flexx order error", "Unable to fetch flexx data for route {0}: {1}", Order.TripOption.Company.ID, ex);
             }
 

@@ -393,7 +393,7 @@ namespace QUAVOVEL.ViewModels
             GMOrdersService service = new GMOrdersService();
             try
             {
-                GMPaymentType paymentType = CanSelectPaymentOptions ? GMPaymentType.Option : GMPaymentType.InCarOnly;
+                GMPaymentType paymentType = CanSelectPaymentOptions ? GMPaymentType.Unknown : GMPaymentType.InCar;
                 result = await service.PostOrder(Order, paymentType);  // asynchronously posting order
                 // Either identifier counts as a booked order, even if an error is also present.
                 if (result.OrderID != null || result.ReferenceID != null)

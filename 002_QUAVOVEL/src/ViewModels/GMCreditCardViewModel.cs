@@ -118,7 +118,7 @@ namespace QUAVOVEL.ViewModels
 				switch (Card.PaymentType) {
 					case GMPaymentType.InCar:
 						return InCarImage;
-					case GMPaymentType.RegularCard:
+					case GMPaymentType.InApp:
 						// The "mc" check also matches any brand name containing those letters, and
 						// is tested before Visa.
 						var cardType = Card.CardTypeName.ToLower();

@@ -14,7 +14,7 @@ using QUAVOVEL.Services;
 using QUAVOVEL.UI;
 using QUAVOVEL.ViewModels;
 
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 
 using QUAVOVEL.Utils;
 

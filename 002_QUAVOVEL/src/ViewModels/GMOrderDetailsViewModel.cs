@@ -4,7 +4,7 @@ using QUAVOVEL.Models;
 using QUAVOVEL.Services;
 using QUAVOVEL.UI;
 using Xamarin.Forms;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using QUAVOVEL.Utils;
 
 namespace QUAVOVEL.ViewModels

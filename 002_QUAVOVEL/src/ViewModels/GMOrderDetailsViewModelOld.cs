@@ -1,4 +1,4 @@
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using System;
 using System.Diagnostics.Contracts;
 using System.Linq;

@@ -11,7 +11,6 @@ using QUAVOVEL.UI;
 using QUAVOVEL.Models;
 using QUAVOVEL.Services;
 using QUAVOVEL.Utils;
-using QUAVOVEL.Core.App.Services;
 
 namespace QUAVOVEL.ViewModels
 {

@@ -216,11 +216,11 @@ namespace QUAVOVEL.ViewModels
 				String errorMessage = null;
 				// 404 is tested before the Facebook check, and 400 after it. Any other failure
 				// leaves the message null, so callers get false with no text.
-				if (service.LastStatusCode == 404)
+				if ((int)service.LastStatusCode == 404)
 					errorMessage = LocalizationHelper.GetLocalizedString("Error_EmailNotFound");
 				else if (service.IsFacebookUser())
 					errorMessage = LocalizationHelper.GetLocalizedString("Error_ThisIsAFacebookUser");
-				else if (service.LastStatusCode == 400)
+				else if ((int)service.LastStatusCode == 400)
 					errorMessage = LocalizationHelper.GetLocalizedString("Error_EmailNotFound");
 
 				Utilities.AddDiagnosticData(ex, Email ?? PhoneNumber);
@@ -311,7 +311,7 @@ namespace QUAVOVEL.ViewModels
 				errorTitle = LocalizationHelper.GetLocalizedString("Error");
 
 				String error = null;
-				if (service.LastStatusCode == 404)
+				if ((int)service.LastStatusCode == 404)
 					error = LocalizationHelper.GetLocalizedString("Error_CodeNotFound");
 
 				Utilities.AddDiagnosticData(ex, UserCode);

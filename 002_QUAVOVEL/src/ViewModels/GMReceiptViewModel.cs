@@ -1,12 +1,10 @@
 using System;
 using Xamarin.Forms;
-using Xamarin.Insights;
 using QUAVOVEL.UI;
 using QUAVOVEL.Utils;
 using QUAVOVEL.Services;
 using QUAVOVEL.Models;
-using QUAVOVEL.Managers;
-using QUAVOVEL.Core.App.Services;
+using static QUAVOVEL.Core.AppServiceAccessors;
 using System.Threading.Tasks;
 
 namespace QUAVOVEL.ViewModels

@@ -322,7 +322,7 @@ namespace QUAVOVEL.ViewModels
 					user.Profile = authToken.Item2;
 					user.Phone = authToken.Item2.Phone;
 
-					user.Save(cloned: false);
+					user.Save();
 				}
 
 				status = user.AuthorizationStatus;
@@ -382,7 +382,7 @@ namespace QUAVOVEL.ViewModels
 				{
 					Utilities.AddDiagnosticData(ex, service.GetDiagnosticData());
 
-					InsightsHelper.ReportException(ex, silent: false);
+					InsightsHelper.ReportException(ex, true);
 
 					ErrorHelper.LogError("Registration error", "{0}", ex);
 				}
@@ -445,7 +445,7 @@ namespace QUAVOVEL.ViewModels
 					// Marks the stored token as validated; this assumes authorization has already
 					// set AuthToken.
 					user.AuthToken.IsValidated = true;
-					user.Save(cloned: false);
+					user.Save();
 				}
 			}
 			catch (Exception ex)

@@ -92,7 +92,7 @@ namespace QUAVOVEL.ViewModels
 							{
 								App.CurrentUser.Email = profileData.Email;
 								App.CurrentUser.Name = profileData.Name;
-								App.CurrentUser.Save(cloned: false); 
+								App.CurrentUser.Save(); 
 							}
 						}
 
@@ -105,7 +105,7 @@ namespace QUAVOVEL.ViewModels
 				{
 					Device.BeginInvokeOnMainThread(() => 
 						{
-							ReportAndShowError(ex, LocalizationHelper.GetLocalizedString("Error_GetProfile"), errorGroup: null, silent: true);
+							ReportAndShowError(ex, LocalizationHelper.GetLocalizedString("Error_GetProfile"), silent: true);
 						});
 				}
 			}
@@ -267,7 +267,7 @@ namespace QUAVOVEL.ViewModels
 				App.CurrentUser.Name = string.IsNullOrWhiteSpace(EditedProfile.Name) ? null : EditedProfile.Name;
 				App.CurrentUser.Email = string.IsNullOrWhiteSpace(EditedProfile.Email) ? null : EditedProfile.Email;
 
-				App.CurrentUser.Save(cloned: false);
+				App.CurrentUser.Save();
 
 				// The avatar is uploaded after the profile is saved, so a failed upload leaves the
 				// name and email changes already saved. avatarData is not cleared, so each later

@@ -152,7 +152,7 @@ namespace QUAVOVEL.Views
             SelectedAnnotation = null;
         }
 
-        public void FitAndShowPoints(GMPosition[] points)
+        public void FitAndShowPoints(params GMPosition[] points)
         {
             CalculateMapSpanForRoute(
                 new Action<Xamarin.Forms.Maps.MapSpan>((Xamarin.Forms.Maps.MapSpan mapSpan) => { 

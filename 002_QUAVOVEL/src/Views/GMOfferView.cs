@@ -97,6 +97,11 @@ namespace QUAVOVEL.Views
             }
         }
 
+        public void AssociateTouchInterceptingView(GMTouchInterceptingView touchView)
+        {
+            touchView.AddTarget(this);
+        }
+
         protected override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);

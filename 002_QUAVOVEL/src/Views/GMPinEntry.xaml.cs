@@ -238,8 +238,12 @@ namespace QUAVOVEL.Views
 
         #region ui_state
 
-        public void Reset(bool clearValue = false)
+        public void Reset(bool clearValue = false, bool makeActive = false)
         {
+            if (makeActive)
+            {
+                FocusEntry();
+            }
             if (clearValue)
             {
                 PINEntry.Text = " ";

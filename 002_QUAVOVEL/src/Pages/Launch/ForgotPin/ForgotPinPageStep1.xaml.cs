@@ -1,8 +1,6 @@
 using System;
 using Xamarin.Forms;
 using QUAVOVEL.Core;
-using QUAVOVEL.Interfaces;
-using QUAVOVEL.Controllers;
 using QUAVOVEL.ViewModels;
 using QUAVOVEL.UI;
 using QUAVOVEL.Notifications;
@@ -57,7 +55,7 @@ namespace QUAVOVEL.Pages.Launch.ForgotPin
 			// inherits the busy state.
 			IsBusy = false;
 
-			if (result.AuthResponse == AuthResponse.Ok) {
+			if (result.AuthResponse == AuthResponse.OK) {
                 await this.NavigateForwardAsync(new ForgotPinPageStep2 (ViewModel), false);
 			} else {
 				// Any failure to send the code abandons the reset flow and returns to the root

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using QUAVOVEL.Core;
-using QUAVOVEL.Controllers;
 using System.Threading.Tasks;
 using QUAVOVEL.ViewModels;
 using QUAVOVEL.Notifications;
@@ -71,14 +70,14 @@ namespace QUAVOVEL.Pages.Launch.ForgotPin
 
 		async void GetSMSCodeCallback (SMSCodeResult result)
 		{
-			if (result.AuthResponse != AuthResponse.Ok) {
+			if (result.AuthResponse != AuthResponse.OK) {
 				await DisplayAlert ("", LocalizationHelper.GetLocalizedString("Error_CannotGetSMSCode"), LocalizationHelper.GetLocalizedString("OK"));
 			}
 		}
 
 		async void VerifySMSCodeCallback (AuthResponse status)
 		{
-			if (status == AuthResponse.Ok) {
+			if (status == AuthResponse.OK) {
 				await this.NavigateForwardAsync (new ForgotPinPageStep3 (ViewModel), true);
 			} else {
 				// The error stays visible until the next change to the code clears it.

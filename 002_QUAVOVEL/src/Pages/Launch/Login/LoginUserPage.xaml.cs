@@ -76,7 +76,7 @@ namespace QUAVOVEL.Pages.Launch.Login
 
 		async void LogInCallback (AuthResponse status)
 		{
-			if (status == AuthResponse.Ok) {
+			if (status == AuthResponse.OK) {
 
 				// The picture URL is optional; a null user or empty URL skips the image, and a
 				// malformed URL throws inside the Uri constructor.

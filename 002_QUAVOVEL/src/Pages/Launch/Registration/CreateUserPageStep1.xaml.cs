@@ -3,16 +3,12 @@ using System.Linq;
 using Xamarin.Forms;
 using QUAVOVEL.Utils;
 using QUAVOVEL.Core;
-using QUAVOVEL.DataAccessLayer;
 using QUAVOVEL.Models;
 using QUAVOVEL.ViewModels;
-using QUAVOVEL.Parser;
 using QUAVOVEL.Notifications;
-using QUAVOVEL.DataAccessLayer.Requests;
 using QUAVOVEL.Resources;
 using QUAVOVEL.Pages.Launch.Login;
 using QUAVOVEL.Pages.DataValidators;
-using QUAVOVEL.Pages.Home;
 using QUAVOVEL.UI;
 
 namespace QUAVOVEL.Pages.Launch.Registration {
@@ -61,7 +57,7 @@ namespace QUAVOVEL.Pages.Launch.Registration {
 		/// legacy accounts continue to step 2.
 		/// </summary>
 		async void GetSMSCodeCallback(SMSCodeResult result) {
-			if(result.AccountType == AccountType.ExistingAccount) {
+			if(result.AccountType == AccountType.PinAccount) {
 				await this.NavigateForwardAsync (new LoginUserPage (this.ViewModel.PhoneCountry.ISOCode, ViewModel.PhoneNumber), false);
 			}
 			else if(result.AccountType == AccountType.NewAccount) {

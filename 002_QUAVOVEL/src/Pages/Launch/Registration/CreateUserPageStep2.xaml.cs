@@ -3,12 +3,9 @@ using Xamarin.Forms;
 
 using QUAVOVEL.Utils;
 using QUAVOVEL.Core;
-using QUAVOVEL.DataAccessLayer;
 using QUAVOVEL.Models;
 using QUAVOVEL.ViewModels;
-using QUAVOVEL.Parser;
 using QUAVOVEL.Notifications;
-using QUAVOVEL.DataAccessLayer.Requests;
 using System.Threading.Tasks;
 using QUAVOVEL.Resources;
 using QUAVOVEL.UI;
@@ -72,14 +69,14 @@ namespace QUAVOVEL.Pages.Launch.Registration {
 		async void GetSMSCodeCallback(SMSCodeResult result) {
 			// Only failure is reported; on success the user stays on this page to type the new
 			// code.
-			if (result.AuthResponse != AuthResponse.Success) {
+			if (result.AuthResponse != AuthResponse.OK) {
 				await DisplayAlert ("", LocalizationHelper.GetLocalizedString ("Error_CannotGetSMSCode"), LocalizationHelper.GetLocalizedString ("OK"));
 			}
 		}
 
 
 		async void VerifySMSCodeCallback(AuthResponse status) {
-			if (status == AuthResponse.Success) {
+			if (status == AuthResponse.OK) {
 				// The same view model moves on, so the phone number and code stay available for
 				// the PIN steps.
 				await this.NavigateForwardAsync (new CreateUserPageStep3 (ViewModel), true);

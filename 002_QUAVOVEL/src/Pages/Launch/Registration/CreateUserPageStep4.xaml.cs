@@ -3,12 +3,9 @@ using Xamarin.Forms;
 
 using QUAVOVEL.Utils;
 using QUAVOVEL.Core;
-using QUAVOVEL.DataAccessLayer;
 using QUAVOVEL.Models;
 using QUAVOVEL.ViewModels;
-using QUAVOVEL.Parser;
 using QUAVOVEL.Notifications;
-using QUAVOVEL.DataAccessLayer.Requests;
 using System.Threading.Tasks;
 using QUAVOVEL.Resources;
 using QUAVOVEL.UI;

@@ -94,7 +94,7 @@ namespace QUAVOVEL.Pages.Launch.Registration
 		/// </summary>
 		async void CreateAccountCallback (AuthResponse status)
 		{
-			if (status == AuthResponse.Ok) {
+			if (status == AuthResponse.OK) {
                 // Short pause before the busy indicator is cleared and the loading page is shown.
                 await Task.Delay(450);
 

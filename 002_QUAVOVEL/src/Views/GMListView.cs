@@ -1,11 +1,17 @@
+using System;
 using Xamarin.Forms;
 
 namespace QUAVOVEL.Views
 {
-	public class GMPlainListView:ListView
+	public class GMListView:ListView
 	{
         // WP workaround
         public BindingBase GroupBindingWP { get; set; }
+
+        /// <summary>
+        /// Called by the platform renderer on touch down with the row index hit, or -1.
+        /// </summary>
+        public Action<int> OnTouchDown { get; set; }
 
         protected override void OnBindingContextChanged()
         {

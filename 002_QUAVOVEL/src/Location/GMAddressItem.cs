@@ -1,0 +1,18 @@
+using QUAVOVEL.ViewModels;
+
+namespace QUAVOVEL.Location
+{
+	/// <summary>
+	/// One line of the address search list: a search prediction (GeocodeID) or a known address.
+	/// </summary>
+	public class GMAddressItem : GMListItem
+	{
+		public GMAddress Address { get; set; }
+		public GeoType AddressType { get; set; }
+		public string FullAddress { get; set; }
+		public string GeocodeID { get; set; }
+		public int Index { get; set; }
+		public string Title { get; set; }
+		public string Subtitle { get; set; }
+	}
+}

@@ -1,0 +1,37 @@
+// Stand-in for Xamarin.Forms.Maps (not served by NuGet here): MapSpan, only the members 002 calls.
+using System;
+
+namespace Xamarin.Forms.Maps
+{
+    public sealed class MapSpan
+    {
+        // mean earth radius 6371 km: one degree of latitude is about 111.2 km
+        const double MetersPerDegreeLatitude = 6371000 * Math.PI / 180;
+
+        public Position Center { get; }
+        public double LatitudeDegrees { get; }
+        public double LongitudeDegrees { get; }
+
+        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
+        {
+            Center = center;
+            // at least one metre, at most the whole globe
+            LatitudeDegrees = Math.Min(Math.Max(latitudeDegrees, 1 / MetersPerDegreeLatitude), 180);
+            LongitudeDegrees = Math.Min(Math.Max(longitudeDegrees, 1 / MetersPerDegreeLatitude), 360);
+        }
+
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius)
+        {
+            var latitudeDegrees = 2 * radius.Meters / MetersPerDegreeLatitude;
+            // a degree of longitude shrinks with the cosine of the latitude
+            var longitudeDegrees = latitudeDegrees / Math.Max(Math.Cos(center.Latitude * Math.PI / 180), 1e-6);
+            return new MapSpan(center, latitudeDegrees, longitudeDegrees);
+        }
+
+        /// <summary>Zooms in by the factor (a factor below 1 widens the span).</summary>
+        public MapSpan WithZoom(double zoomFactor)
+        {
+            return new MapSpan(Center, LatitudeDegrees / zoomFactor, LongitudeDegrees / zoomFactor);
+        }
+    }
+}
