@@ -61,6 +61,7 @@ namespace QUAVOVEL.Droid
 		{
 			base.OnCreate (savedInstanceState);
 			GMLog.LogMethod (GetType(), "OnCreate");
+			StartService (new Intent (this, typeof (GMAppStatusCheckService)));
 
 			GMPushIntentService.ResetRegistration();
 			GMDevicesService.PushEnvironment = Environment.Development;

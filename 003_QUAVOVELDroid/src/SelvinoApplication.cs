@@ -34,6 +34,7 @@ namespace QUAVOVEL.Droid
             base.OnCreate();
 
             ActivityCallbacksListener = new GMActivityLifecycleCallbacks();
+            RegisterActivityLifecycleCallbacks(ActivityCallbacksListener);
 
             GMPlatformHelperDroid.CurrentActivityProvider = GetCurrentActivity;
 

@@ -34,6 +34,9 @@ namespace QUAVOVEL.Launcher
 		VisualElement focused;
 		bool disposed;
 
+		/// <summary>Rows of a list printed (the rest is scrolled off but can be tapped).</summary>
+		public static int MaxRows = 25;
+
 		/// <summary>The last screen printed.</summary>
 		public string ScreenText { get; private set; } = "";
 
@@ -92,13 +95,13 @@ namespace QUAVOVEL.Launcher
 			Host.Screen.TapNotification(notification);
 		});
 
-		/// <summary>Types text into the entry (editor, search bar, picker, date...) with this x:Name or placeholder.
+		/// <summary>Types text into the entry (editor, search bar, picker, date, slider...) with this x:Name or placeholder.
 		/// A text ending in "\n" also presses the keyboard's done key.</summary>
 		public string Type(string target, string text) => Do(() =>
 		{
-			var item = Find(target, i => i.Element is InputView || i.Element is Picker || i.Element is DatePicker || i.Element is TimePicker)
+			var item = Find(target, i => i.Element is InputView || i.Element is Picker || i.Element is DatePicker || i.Element is TimePicker || i.Element is Slider)
 				?? Find(target, i => i.Element != null && Inputs(i.Element).Any());
-			var element = item == null ? null : item.Element is InputView || item.Element is Picker || item.Element is DatePicker || item.Element is TimePicker
+			var element = item == null ? null : item.Element is InputView || item.Element is Picker || item.Element is DatePicker || item.Element is TimePicker || item.Element is Slider
 				? (VisualElement)item.Element : Inputs(item.Element).First();
 			if (element == null) { Host.Screen.Print("! no entry: " + target); return; }
 			var done = text.EndsWith("\\n");
@@ -109,7 +112,12 @@ namespace QUAVOVEL.Launcher
 				case Picker picker: picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(x => Matches(x, text))); break;
 				case DatePicker date: date.Date = DateTime.Parse(text, CultureInfo.InvariantCulture); break;
 				case TimePicker time: time.Time = TimeSpan.Parse(text, CultureInfo.InvariantCulture); break;
-				case InputView input: input.Text = text; break;
+				case Slider slider: slider.Value = double.Parse(text, CultureInfo.InvariantCulture); break;
+				case InputView input:
+					// Key by key over the selected old text, as a keyboard does (each key raises TextChanged).
+					if (text.Length == 0) input.Text = "";
+					for (var i = 1; i <= text.Length; i++) input.Text = text.Substring(0, i);
+					break;
 			}
 			if (done)
 			{
@@ -305,6 +313,7 @@ namespace QUAVOVEL.Launcher
 		string Render()
 		{
 			items.Clear();
+			faded = false;
 			var text = new StringBuilder();
 			foreach (var line in Host.Screen.TakeEvents()) text.AppendLine(line);
 			var inBackground = Host.Screen.InBackground;
@@ -345,23 +354,27 @@ namespace QUAVOVEL.Launcher
 			return text.ToString();
 		}
 
+		/// <summary>Walking an element with Opacity 0 (and what it holds): on the screen but unseen, so found by name and not printed.</summary>
+		bool faded;
+
 		void Add(StringBuilder text, int depth, Item item)
 		{
 			items.Add(item);
-			text.Append(' ', 2 * depth).AppendLine(item.Line);
+			if (!faded) text.Append(' ', 2 * depth).AppendLine(item.Line);
 		}
 
 		/// <param name="outerTap">The tap of the element around it (a tap on a label goes to the view or row under it).</param>
 		void Walk(StringBuilder text, Element element, int depth, Action outerTap = null)
 		{
 			if (element is VisualElement visual && !visual.IsVisible) return;
+			if (!faded && element is VisualElement faint && faint.Opacity == 0) { faded = true; Walk(text, element, depth, outerTap); faded = false; return; }
 			var name = NameOf(element);
 			var tap = TapOf(element);
 			string line = null, shown = null;
 			switch (element)
 			{
 				case Label label: shown = label.FormattedText?.ToString() ?? label.Text; line = "Label"; break;
-				case Button button: shown = button.Text; line = "Button"; break;
+				case Button button: shown = button.Text; line = "Button" + (button.ImageSource is FileImageSource icon ? " [" + icon.File + "]" : ""); break;
 				case ImageButton _: line = "Button"; break;
 				case SearchBar search: shown = search.Text; line = "SearchBar"; break;
 				case Entry entry: shown = entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text; line = "Entry"; break;
@@ -413,6 +426,7 @@ namespace QUAVOVEL.Launcher
 			for (var g = 0; g < cells.Count; g++) count += list.IsGroupingEnabled ? Group(g).Count : 1;
 			Add(text, depth, new Item { Name = name, Line = "List" + Describe(name, null) + " (" + count + " items)" + (list.IsRefreshing ? " (refreshing)" : ""), Element = list });
 			if (list.Header is Element header) Walk(text, header, depth + 1);
+			var shown = 0;
 			for (var g = 0; g < (list.IsGroupingEnabled ? cells.Count : 1); g++)
 			{
 				var group = list.IsGroupingEnabled ? Group(g) : cells;
@@ -421,9 +435,13 @@ namespace QUAVOVEL.Launcher
 				{
 					int groupIndex = list.IsGroupingEnabled ? g : -1, index = i;
 					var cell = group[i];
+					var length = text.Length;
 					WalkCell(text, cell, depth + 1, () => { if (groupIndex < 0) list.NotifyRowTapped(index, cell); else list.NotifyRowTapped(groupIndex, index, cell); });
+					if (++shown > MaxRows) text.Length = length;
+
 				}
 			}
+			if (shown > MaxRows) text.Append(' ', 2 * depth + 2).AppendLine("... " + (shown - MaxRows) + " more rows (scrolled off; tap finds them)");
 			if (list.Footer is Element footer) Walk(text, footer, depth + 1);
 		}
 

@@ -31,6 +31,7 @@ namespace QUAVOVEL.Launcher
 			{
 				Server = new BackendServer();
 				Server.Start();
+				Server.Log = line => { if (line.StartsWith("SMS to ")) Host.Screen.Print("[sms] " + line); };
 				api = Server.ApiUrl;
 				Environment.SetEnvironmentVariable("QUAVOVEL_API_URL", api);
 			}

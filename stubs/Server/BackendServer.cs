@@ -129,6 +129,24 @@ namespace QUAVOVEL.Server
 			}
 		}
 
+		/// <summary>
+		/// Books a trip now for the account with that phone, as the app's Orders call does (test set-up for the
+		/// after-trip jobs); AdvanceSteps(4) then finishes it. Returns the order's id.
+		/// </summary>
+		public string BookTrip(string phone, string companyId = "c1")
+		{
+			lock (sync)
+			{
+				var (c, n) = SplitPhone(phone, null);
+				var q = new Req { Body = JObject.FromObject(new {
+					From = new { StreetName = "Jernbanetorget", HouseNumber = "1", Municipality = "Oslo", Latitude = 59.9111, Longitude = 10.7528 },
+					To = new { StreetName = "Karl Johans gate", HouseNumber = "22", Municipality = "Oslo", Latitude = 59.9133, Longitude = 10.7389 } }) };
+				q.Query["companyID"] = companyId;
+				Book(FindByPhone(c, n) ?? throw new ArgumentException("No account with phone " + phone), q);
+				return orders[orders.Count - 1].Id;
+			}
+		}
+
 		#endregion
 
 		#region Request handling

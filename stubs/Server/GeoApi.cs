@@ -200,7 +200,7 @@ namespace QUAVOVEL.Server
 
 		static string CardForm(string ticket, string error) =>
 			(error == null ? "" : $"<p id=\"error\" style=\"color:red\">{WebUtility.HtmlEncode(error)}</p>") +
-			"<form id=\"card\" method=\"post\" action=\"/paymentView/save\">" +
+			"<form id=\"card\" method=\"get\" action=\"/paymentView/save\">" +
 			$"<input type=\"hidden\" name=\"ticket\" value=\"{ticket}\">" +
 			"<label>Card number <input name=\"number\" inputmode=\"numeric\" autocomplete=\"cc-number\"></label><br>" +
 			"<label>Month <input name=\"month\" size=\"2\"></label> <label>Year <input name=\"year\" size=\"4\"></label><br>" +

@@ -97,7 +97,7 @@ namespace QUAVOVEL.Pages
             if(trackingData != null) {
                 GMLog.CP("check in, after mode check: tracking data present");
                 ViewModel.CurrentCar = new GMCarTrackingViewModel(trackingData);
-                Map.SetTrackingMarkerPosition.Invoke(trackingData.CarID, trackingData.Position);
+                Map.SetCarMarker(trackingData.CarID, trackingData.Position);
             } else {
                 GMLog.CP("check in, after mode check: no tracking data");
                 ViewModel.CurrentCar = null;
@@ -556,7 +556,7 @@ namespace QUAVOVEL.Pages
             Map.ClearFromAnnotation();
             Map.ClearToAnnotation();
             Map.ClearNearbyCars();
-            Map.SetRoute(null);
+            Map.SetRoute?.Invoke(null);
 
             AddExitTrackingToolbarItem();
             RemovePrimaryToolbarItems();

@@ -251,6 +251,12 @@ namespace QUAVOVEL.Pages
             App.Services.UserDataService.PositionProvider = GetCheckInPosition;
 
             MenuItems = new List<GMMenuItem>();
+            AddMenuItem("Label_Profile", ShowProfileClicked);
+            AddMenuItem("Label_OrderHistory", ShowOrderHistory);
+            AddMenuItem("Label_Payment", ShowPaymentInfo);
+            AddMenuItem("Label_Share", ShowSharingOptions);
+            AddMenuItem("Label_Help", ShowHelp);
+            AddMenuItem("Label_Privacy", ShowPrivacy);
 
 			InitializeComponent ();
 
@@ -293,8 +299,7 @@ namespace QUAVOVEL.Pages
 
 			IsMapInteractive = true;
 
-            // MenuItems was just created empty above, so this loop adds nothing unless the list is
-            // filled before it runs.
+            // Windows Phone shows the menu entries as secondary toolbar items.
             if(MenuItems != null && Device.OS == TargetPlatform.WinPhone) {
                 // add menu items
                 foreach(GMMenuItem item in MenuItems) {
@@ -512,8 +517,7 @@ namespace QUAVOVEL.Pages
             base.OnDisappearing();
 			TearDownSubscriptions();
             // Re-subscribes "CheckIn" right after TearDownSubscriptions removed everything, so
-            // this page keeps receiving it while hidden, with OnBeforeLogOut as the begin
-            // callback.
+            // this page keeps receiving it while hidden.
             SubscribeToCheckInNotification();
 			Map.AreTouchEventsEnabled = false;
         }
@@ -522,7 +526,7 @@ namespace QUAVOVEL.Pages
         {
 			App.Services.NotificationManager.Subscribe<GMNotification>(this, "CheckIn", _ => 
 				{
-                    App.Services.UserDataService.OneTimeCheckIn(OnOneTimeCheckInSuccess, OnBeforeLogOut, OnCheckInFailure, true);
+                    App.Services.UserDataService.OneTimeCheckIn(OnOneTimeCheckInSuccess, OnBeginCheckIn, OnCheckInFailure, true);
 				});
         }
 
@@ -542,6 +546,13 @@ namespace QUAVOVEL.Pages
         private void ShowMenuClicked(object sender, EventArgs args)
         {
             App.CurrentInstance.ShowMenuTray();
+        }
+
+        private void AddMenuItem(string labelKey, EventHandler handler)
+        {
+            var item = new GMMenuItem { Label = LocalizationHelper.GetLocalizedString(labelKey) };
+            item.Selected += handler;
+            MenuItems.Add(item);
         }
 
 		private async void ShowPayForTripDialog(GMPayForTripUserAction data)

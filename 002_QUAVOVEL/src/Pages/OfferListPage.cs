@@ -246,6 +246,11 @@ namespace QUAVOVEL.Pages
 				});
 		}
 
+		void FilterPickerIndexChanged(object sender, EventArgs e)
+		{
+			SelectedFilterIndexChanged(sender, FilterPicker.SelectedIndex);
+		}
+
 		void NoOffersViewClicked(object sender, EventArgs e)
 		{
 			Device.OpenUri(new Uri("http://offers.example/tellus"));

@@ -83,9 +83,9 @@ namespace QUAVOVEL.ViewModels
 
 				case SortOrder.WaitingTime:
 					// Zero waiting time is treated as unknown and placed last; known values then
-					// sort from highest to lowest.
+					// sort from shortest to longest.
 					offers = offers.ThenByDescending(o => o.Cost.WaitingTimeValue != 0)
-					               .ThenByDescending(o => o.Cost.WaitingTimeValue);
+					               .ThenBy(o => o.Cost.WaitingTimeValue);
 					break;
 
 				case SortOrder.Rating:

@@ -55,7 +55,7 @@ namespace QUAVOVEL.Views
         {
             InitializeComponent();
 
-            // Created with a null argument and never read by the shown code.
+            // Created with a null argument; LoadOffers fetches the two inline offers through it.
             OffersViewModel = new GMOffersListViewModel(null);
 
             // Setup touch proxies
@@ -99,9 +99,14 @@ namespace QUAVOVEL.Views
         }
 
         /// <summary>
-        /// Called when the destination animation completes; it currently does nothing.
+        /// Called when the destination animation completes and when an address is found; the first
+        /// two offers are shown only in the destination step.
         /// </summary>
-        public void LoadOffers() { }
+        public void LoadOffers()
+        {
+            if (Step == FormStep.DestinationSelection)
+                OffersViewModel.LoadOffers(OffersLoaded, BeforeOfferLoad);
+        }
 
         /// <summary>
         /// Puts the form back to the pick-up step with the loading indicator showing and offers

@@ -252,6 +252,13 @@ namespace Host
 				page.IsPlatformEnabled = true;
 				page.SendAppearing();
 			}
+			// Every shown element has its renderer, and the activity lays each window out on the 360 x 640 dp screen.
+			foreach (var root in new[] { app.MainPage }.Concat(app.NavigationProxy.ModalStack).Where(p => p != null))
+			{
+				foreach (var view in root.Descendants().OfType<VisualElement>()) view.IsPlatformEnabled = true;
+				if (root is IMasterDetailPageController split && split.DetailBounds.Width <= 0) split.MasterBounds = split.DetailBounds = new Rectangle(0, 0, 360, 640);
+				if (root.Bounds != new Rectangle(0, 0, 360, 640)) root.Layout(new Rectangle(0, 0, 360, 640));
+			}
 		}
 
 		#endregion

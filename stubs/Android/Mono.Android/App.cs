@@ -50,6 +50,17 @@ namespace Android.App
 
 		public virtual void OnCreate () { }
 
+		readonly List<IActivityLifecycleCallbacks> lifecycleCallbacks = new List<IActivityLifecycleCallbacks> ();
+
+		/// <summary>The callbacks hear each activity's life cycle (the activity dispatches after its own On... method).</summary>
+		public void RegisterActivityLifecycleCallbacks (IActivityLifecycleCallbacks callback) => lifecycleCallbacks.Add (callback);
+
+		internal static void Dispatch (Action<IActivityLifecycleCallbacks> call)
+		{
+			if (Context is Application app)
+				app.lifecycleCallbacks.ForEach (call);
+		}
+
 		public interface IActivityLifecycleCallbacks : IJavaObject
 		{
 			void OnActivityCreated (Activity activity, Bundle savedInstanceState);
@@ -97,12 +108,12 @@ namespace Android.App
 				OnActivityResult (requestCode, file == null ? Result.Canceled : Result.Ok, new Intent ().PutExtra ("path", file))));
 		}
 
-		internal void Create (Bundle state) => OnCreate (state);
-		internal void Start () => OnStart ();
-		internal void Resume () => OnResume ();
-		internal void Pause () => OnPause ();
-		internal void Stop () => OnStop ();
-		internal void Destroy () => OnDestroy ();
+		internal void Create (Bundle state) { OnCreate (state); Application.Dispatch (c => c.OnActivityCreated (this, state)); }
+		internal void Start () { OnStart (); Application.Dispatch (c => c.OnActivityStarted (this)); }
+		internal void Resume () { OnResume (); Application.Dispatch (c => c.OnActivityResumed (this)); }
+		internal void Pause () { OnPause (); Application.Dispatch (c => c.OnActivityPaused (this)); }
+		internal void Stop () { OnStop (); Application.Dispatch (c => c.OnActivityStopped (this)); }
+		internal void Destroy () { OnDestroy (); Application.Dispatch (c => c.OnActivityDestroyed (this)); }
 		internal void NewIntent (Intent intent) => OnNewIntent (intent);
 		internal void ActivityResult (int requestCode, Result resultCode, Intent data) => OnActivityResult (requestCode, resultCode, data);
 	}
@@ -136,7 +147,30 @@ namespace Android.App
 			return StartCommandResult.Sticky;
 		}
 		public virtual void OnTaskRemoved (Intent rootIntent) { }
-		public void StopSelf () => OnDestroy ();
+		public void StopSelf ()
+		{
+			lock (running)
+				running.Remove (GetType ());
+			OnDestroy ();
+		}
+
+		static readonly Dictionary<Type, Service> running = new Dictionary<Type, Service> ();
+
+		/// <summary>Context.StartService: the first start creates the service (OnCreate); every start calls OnStartCommand.</summary>
+		internal static void Start (Intent intent)
+		{
+			Service service;
+			bool created = false;
+			lock (running)
+				if (!running.TryGetValue (intent.Component, out service))
+				{
+					running [intent.Component] = service = (Service) Activator.CreateInstance (intent.Component);
+					created = true;
+				}
+			if (created)
+				service.OnCreate ();
+			service.OnStartCommand (intent, default (StartCommandFlags), 1);
+		}
 	}
 
 	public abstract class IntentService : Service

@@ -56,6 +56,9 @@ namespace Android.Content
 		{
 			Host.Screen.Intent (intent.ToString ());
 		}
+
+		/// <summary>Starts (or, if it runs, calls again) the app's service that the intent names.</summary>
+		public virtual void StartService (Intent service) => Android.App.Service.Start (service);
 	}
 
 	public class ContextWrapper : Context

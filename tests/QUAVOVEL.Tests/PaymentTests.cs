@@ -1,0 +1,202 @@
+using System.Linq;
+using System.Net.Http;
+using Xamarin.Forms;
+using Xunit;
+
+namespace QUAVOVEL.Tests
+{
+	/// <summary>After a trip: pay (J23), add a card (J24), manage cards (J25), rate (J26), answer an operator message (J27).</summary>
+	[Collection("phone")]
+	public class PaymentTests
+	{
+		const string Phone = "98765432", Pin = "1357";
+
+		/// <summary>Registers, then lets the server take a trip of that company to its end; returns the order id.</summary>
+		static string FinishedTrip(PhoneSession s, string company = "c1")
+		{
+			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
+			var order = s.Server.BookTrip(Phone, company);
+			s.Server.AdvanceSteps(4);
+			return order;
+		}
+
+		/// <summary>Sends the server's card form as the card window would (for the signed-in user).</summary>
+		static void StoreCard(PhoneSession s, string number)
+		{
+			using var web = new HttpClient();
+			web.GetAsync(s.Server.BaseUrl + "/paymentView/save?number=" + number + "&month=12&year=30").Wait();
+		}
+
+		static int Count(PhoneSession s, string request) => s.Server.LogLines.Count(l => l.Contains(request));
+
+		[Fact]
+		public void PayForTripWithCard()
+		{
+			using var s = new PhoneSession();
+			var order = FinishedTrip(s);
+			StoreCard(s, "4111111111111111");
+			Assert.Contains("ConfirmPaymentPage", s.Run("tap MessagesToolbarItem", "wait 1"));
+			Assert.Contains("---- 1111", s.Screen);
+			Assert.Contains("EnterPINPage", s.Run("tap 1111"));
+			Assert.Contains("Error: Please try again.", s.Run("type PINEntry " + Pin));      // the charge answers unpaid
+			s.Server.SetPaid(order);
+			s.Run("answer OK", "tap 1111", "type PINEntry " + Pin, "wait 1");
+			Assert.Contains("paid with card 1", string.Join("\n", s.Server.LogLines));
+			Assert.DoesNotContain("ConfirmPaymentPage", s.WaitFor("RateTripModalPage", 5));  // the prompt stops; the next one comes
+		}
+
+		[Fact]
+		public void MobilePayNotInstalledOffersInstall()
+		{
+			using var s = new PhoneSession();
+			FinishedTrip(s);
+			s.Run("tap MessagesToolbarItem", "wait 1");
+			Assert.Contains("MobilePay is not installed", s.Run("tap MobilePay"));
+			Assert.Contains("ConfirmPaymentPage", s.Run("answer Yes"));
+			Assert.Equal(0, Count(s, "pay/setPayment"));
+		}
+
+		[Fact]
+		public void AddCardFromPaymentDialog()
+		{
+			using var s = new PhoneSession();
+			FinishedTrip(s);
+			s.Run("tap MessagesToolbarItem", "wait 1");
+			Assert.Contains("form -> /paymentView/save", s.Run("tap Add card"));
+			var screen = s.Run("open /paymentView/save?number=5555555555554444&month=11&year=29", "wait 1");
+			Assert.Contains("ConfirmPaymentPage", screen);
+			Assert.Contains("---- 4444", screen);
+			Assert.Contains("PaymentWindowPage", s.Run("tap Add card"));
+			screen = s.Run("tap Cancel", "wait 1");                                             // cancelling the form adds nothing
+			Assert.Contains("ConfirmPaymentPage", screen);
+			Assert.Single(screen.Split('\n'), l => l.Contains("----"));
+		}
+
+		[Fact]
+		public void ManageCardsFromMenu()
+		{
+			using var s = new PhoneSession();
+			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
+			StoreCard(s, "4111111111111111");
+			StoreCard(s, "5555555555554444");
+			s.Run("tap menu");
+			var screen = s.Run("tap Payment", "wait 1");
+			Assert.Contains("PaymentInfoPage", screen);
+			Assert.Contains("CardsListView (2 items)", screen);
+			s.Run("tap 4444", "wait 1");
+			Assert.Equal(1, Count(s, "payment/setDefault?Id=2"));
+			screen = s.Run("tap Delete", "wait 1");                                             // the first row's delete action
+			Assert.Equal(1, Count(s, "DELETE /api/Account/payment?Id=1"));
+			Assert.Contains("CardsListView (1 items)", screen);
+			Assert.DoesNotContain("1111", screen);
+		}
+
+		[Fact]
+		public void TappingTheDefaultCardSendsNothing()
+		{
+			using var s = new PhoneSession();
+			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
+			StoreCard(s, "4111111111111111");
+			StoreCard(s, "5555555555554444");
+			s.Run("tap menu", "tap Payment", "wait 1");
+			s.Run("tap 1111", "wait 1");                                                        // the first card stored is the default
+			Assert.Equal(0, Count(s, "setDefault"));
+			s.Run("tap 4444", "wait 1", "tap 4444", "wait 1");                                   // once default, a second tap sends nothing
+			Assert.Equal(1, Count(s, "setDefault"));
+		}
+
+		[Fact]
+		public void RateTrip()
+		{
+			using var s = new PhoneSession();
+			FinishedTrip(s, "c2");                                                             // paid in the car: only the rating is asked
+			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
+			Assert.Contains("RateTripModalPage", screen);
+			Assert.Contains("Jernbanetorget 1, Oslo", screen);
+			Assert.Contains("SendButton \"Send\" (disabled)", screen);
+			Assert.Contains("nothing happens on Send", s.Run("tap Send"));
+			s.Run("type RatingInput 4", "type CommentInput Friendly driver");
+			screen = s.Run("tap SendButton", "wait 1");
+			Assert.Contains("POST /api/Companies/rate/", string.Join("\n", s.Server.LogLines));
+			Assert.DoesNotContain("RateTripModalPage", screen);
+			s.Run("tap MessagesToolbarItem", "wait 1");                                         // nothing pending: just a check-in
+			Assert.DoesNotContain("RateTripModalPage", s.Screen);
+		}
+
+		[Fact]
+		public void AnswerOperatorMessageOnce()
+		{
+			using var s = new PhoneSession();
+			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
+			s.Server.PostMessage(Phone, "Road works", "Pick-ups at the station move to the north side.", new[] { "OK", "Call me" });
+			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
+			Assert.Contains("GenericModalDialogPage", screen);
+			Assert.Contains("Pick-ups at the station move to the north side.", screen);
+			Host.MainLoop.Post(() =>
+			{
+				var button = Application.Current.NavigationProxy.ModalStack.Last().Descendants().OfType<Button>().First(b => b.Text == "Call me");
+				button.SendClicked();
+				button.SendClicked();                                                           // a second tap while the first is in flight
+			});
+			Assert.DoesNotContain("GenericModalDialogPage", s.Run("wait 1"));
+			Assert.Equal(1, Count(s, "User/messageRead"));
+			Assert.Contains("actionIndex=1", s.Server.LogLines.Single(l => l.Contains("messageRead")));
+		}
+
+		[Fact]
+		public void PendingActionsComePayThenRateThenMessage()
+		{
+			using var s = new PhoneSession();
+			FinishedTrip(s);
+			s.Server.PostMessage(Phone, "Hello", "A message from the operator", new[] { "OK" });
+			Assert.Contains("ConfirmPaymentPage", s.Run("tap MessagesToolbarItem", "wait 1"));
+			Assert.Contains("RateTripModalPage", s.Run("tap Decline", "wait 1"));
+			Assert.Equal(1, Count(s, "pay/decline"));
+			Assert.Contains("GenericModalDialogPage", s.Run("tap Skip", "wait 1"));
+			Assert.Contains("A message from the operator", s.Screen);
+		}
+
+		[Fact]
+		public void ThirdFailedChargeClosesTheDialog()
+		{
+			using var s = new PhoneSession();
+			FinishedTrip(s);
+			StoreCard(s, "4111111111111111");
+			s.Run("tap MessagesToolbarItem", "wait 1");
+			for (var i = 0; i < 2; i++)
+			{
+				Assert.Contains("Error: Please try again.", s.Run("tap 1111", "type PINEntry " + Pin));
+				Assert.Contains("ConfirmPaymentPage", s.Run("answer OK"));
+			}
+			var screen = s.Run("tap 1111", "type PINEntry " + Pin);
+			Assert.Contains("[alert] Error:  [OK]", screen);
+			Assert.DoesNotContain("ConfirmPaymentPage", s.Run("answer OK", "wait 1"));
+			Assert.Equal(3, Count(s, "pay/accept"));
+		}
+
+		[Fact]
+		public void PaidTripInThisSessionIsNotAskedAgain()
+		{
+			using var s = new PhoneSession();
+			var order = FinishedTrip(s);
+			Host.MainLoop.Post(() => Core.App.CurrentUser.SuccessfulPayments.Add(order));
+			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
+			Assert.DoesNotContain("ConfirmPaymentPage", screen);
+			Assert.Contains("RateTripModalPage", screen);
+		}
+
+		[Fact]
+		public void WrongPinChargesNothing()
+		{
+			using var s = new PhoneSession();
+			FinishedTrip(s);
+			StoreCard(s, "4111111111111111");
+			s.Run("tap MessagesToolbarItem", "wait 1", "tap 1111");
+			var screen = s.Run("type PINEntry 2468");
+			Assert.Contains("[toast] Wrong PIN", screen);
+			Assert.Contains("EnterPINPage", screen);
+			Assert.Contains("ConfirmPaymentPage", s.Run("tap Cancel", "wait 1"));
+			Assert.Equal(0, Count(s, "pay/accept"));
+		}
+	}
+}
