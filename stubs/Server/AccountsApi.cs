@@ -223,6 +223,8 @@ namespace QUAVOVEL.Server
 						"Name", a.Name, "Email", a.Email, "Phone", FullPhone(a), "Picture", PictureUrl(a, q)));
 				}
 				case "PUT ":
+					if (!string.IsNullOrEmpty(q.Arg("Email")) && !System.Text.RegularExpressions.Regex.IsMatch(q.Arg("Email"), @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+						throw new Fail(400, "The e-mail address is not valid");
 					a.Name = q.Arg("Name") ?? a.Name;
 					a.Email = q.Arg("Email") ?? a.Email;
 					if (!string.IsNullOrEmpty(q.Arg("Password")))

@@ -163,14 +163,16 @@ namespace QUAVOVEL.Tests
 			FinishedTrip(s);
 			StoreCard(s, "4111111111111111");
 			s.Run("tap MessagesToolbarItem", "wait 1");
+			var dialog = Application.Current.NavigationProxy.ModalStack.Last();
 			for (var i = 0; i < 2; i++)
 			{
 				Assert.Contains("Error: Please try again.", s.Run("tap 1111", "type PINEntry " + Pin));
-				Assert.Contains("ConfirmPaymentPage", s.Run("answer OK"));
+				s.Run("answer OK");
+				Assert.Same(dialog, Application.Current.NavigationProxy.ModalStack.Last());
 			}
-			var screen = s.Run("tap 1111", "type PINEntry " + Pin);
-			Assert.Contains("[alert] Error:  [OK]", screen);
-			Assert.DoesNotContain("ConfirmPaymentPage", s.Run("answer OK", "wait 1"));
+			Assert.Contains("[alert] Error  [OK]", s.Run("tap 1111", "type PINEntry " + Pin));   // no retry offered
+			s.Run("answer OK", "wait 1");
+			Assert.DoesNotContain(dialog, Application.Current.NavigationProxy.ModalStack);       // closed (the still unpaid trip may come again)
 			Assert.Equal(3, Count(s, "pay/accept"));
 		}
 
@@ -182,7 +184,8 @@ namespace QUAVOVEL.Tests
 			Host.MainLoop.Post(() => Core.App.CurrentUser.SuccessfulPayments.Add(order));
 			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
 			Assert.DoesNotContain("ConfirmPaymentPage", screen);
-			Assert.Contains("RateTripModalPage", screen);
+			Assert.Equal(0, Count(s, "Account/payment"));
+			Assert.Contains("RateTripModalPage", s.Run("tap MessagesToolbarItem", "wait 1"));     // the next pending action
 		}
 
 		[Fact]

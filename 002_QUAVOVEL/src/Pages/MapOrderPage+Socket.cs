@@ -638,7 +638,7 @@ namespace QUAVOVEL.Pages
         }
 
         private void FetchAddressForCurrentMapPosition() {
-            GMPosition pos = Map.GetCurrentMapPosition();
+            GMPosition pos = Map.GetCurrentMapPosition?.Invoke();
             if(pos != null) { 
                 // A copy of the map position is passed, not the object returned by the map.
                 GMPosition newPos = new GMPosition(pos.Latitude, pos.Longitude);

@@ -592,6 +592,13 @@ namespace QUAVOVEL.Pages
 
 		async void OnDoneClicked ( object sender , EventArgs args )
 		{
+			// A standalone page was shown modally (as when the order is canceled below).
+			if ( isStandalone )
+			{
+				await Core.App.ModalNavigationSource.Navigation.PopModalAsync ();
+				return;
+			}
+
 			await Navigation.PopAsync ();
 		}
 		

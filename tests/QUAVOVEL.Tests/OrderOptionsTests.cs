@@ -1,0 +1,258 @@
+// Issue 8, jobs 5, 7 and 8: order options (J11), order for later (J12), campaign code (J13), tracking the car (J16),
+// pending alerts (J28), calling the company (J17); then the rules they rest on.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using QUAVOVEL.Core;
+using QUAVOVEL.Location;
+using QUAVOVEL.Models;
+using QUAVOVEL.Services;
+using QUAVOVEL.ViewModels;
+using Xunit;
+
+namespace QUAVOVEL.Tests
+{
+	[Collection("phone")]
+	public class OrderOptionsTests
+	{
+		const string Phone = "98765432";
+
+		/// <summary>Registers, picks Operahuset as destination, shows the offers and opens the company's confirm page.</summary>
+		static string OpenConfirmOrderPage(PhoneSession s, string company = "Taxi One")
+		{
+			s.Register(Phone);
+			s.Run("tap DestinationTouchView");
+			s.WaitFor("AddressSearchBar", 5);
+			s.Run("type AddressSearchBar Operahuset");
+			s.WaitFor("Kirsten Flagstads", 5);
+			s.Run("tap Operahuset", "tap Show offers");
+			s.WaitFor(company, 10);
+			s.Run("tap " + company);
+			return s.WaitFor("ConfirmOrderPage", 10);
+		}
+
+		static double Price(string screen) =>
+			double.Parse(Regex.Match(screen, "PriceValueLabel \"([0-9.,]+) ").Groups[1].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
+
+		#region jobs
+
+		[Fact]
+		public void OrderOptionsChangeTheOrderAndThePrice()
+		{
+			using var s = new PhoneSession();
+			var before = Price(OpenConfirmOrderPage(s));
+
+			s.Run("tap Big car");
+			var screen = s.Run("type PassengersSlider 2.4");
+			Assert.Contains("Slider PassengersSlider \"2\"", screen);        // snapped to the step "5 passengers"
+			s.Run("tap OK");
+			screen = s.WaitFor("Label \"5\"", 10);
+			Assert.True(Price(screen) > before, "a big car costs more");
+
+			s.Run("tap Order options", "tap Wheelchair: off", "tap OK");
+			s.Run("tap Message to the driver", "type \"Message to the driver\" Ring the bell", "tap OK");
+			screen = s.WaitFor("Ring the bell", 10);
+			Assert.Contains("Label \"Wheelchair\"", screen);
+			Assert.Contains(s.Server.LogLines, l => l.Contains("Companies/wPrice") && l.Contains("people=5") && l.Contains("properties=1"));
+		}
+
+		[Fact]
+		public void OrderForLaterShowsTheTimeAndAPastTimeMeansNow()
+		{
+			using var s = new PhoneSession();
+			OpenConfirmOrderPage(s);
+			var tomorrow = DateTime.Today.AddDays(1);
+
+			s.Run("tap Advance booking", "type OrderDatePicker " + tomorrow.ToString("yyyy-MM-dd"), "type OrderTimePicker 10:30", "tap OK");
+			var screen = s.WaitFor(tomorrow.ToString("dd.MM.yyyy") + " 10:30", 10);
+			Assert.Contains("Label \"" + tomorrow.ToString("dd.MM.yyyy") + " 10:30\"", screen);
+			Assert.Contains(s.Server.LogLines, l => l.Contains("startTime=" + tomorrow.ToString("yyyy-MM-dd") + "T10%3A30"));
+
+			// A time in the past: the order becomes an order for now again, no error.
+			s.Run("tap Advance booking", "type OrderDatePicker " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), "tap OK");
+			screen = s.WaitFor("ConfirmOrderPage", 5);
+			Assert.Matches("Label \"Advance booking\"\\s+Label \"No\"", screen);
+			Assert.DoesNotContain("[alert]", screen);
+		}
+
+		[Fact]
+		public void CampaignCodeUnknownIsInvalidKnownLowersThePrice()
+		{
+			using var s = new PhoneSession();
+			var before = Price(OpenConfirmOrderPage(s));
+
+			s.Run("tap Campaign code", "type \"Campaign code\" NOPE", "tap Verify code");
+			Assert.Contains("The code is not valid", s.WaitFor("The code is not valid", 5));
+			s.Run("type \"Campaign code\" WELCOME10", "tap Verify code");
+			Assert.Contains("The code is valid", s.WaitFor("The code is valid", 5));
+			s.Run("tap OK");
+			var screen = s.WaitFor("Campaign code WELCOME10", 10);
+			Assert.Contains("Label \"Campaign code WELCOME10\"", screen);
+			Assert.Equal(Math.Round(before * 0.9), Price(screen));
+		}
+
+		[Fact]
+		public void TrackingFollowsTheCarUntilTheTripEnds()
+		{
+			using var s = new PhoneSession();
+			s.Register(Phone);
+			s.Server.BookTrip(Phone, "c2");
+			s.Server.AdvanceSteps(1);
+
+			var screen = s.Run("tap MessagesToolbarItem");                // nothing pending: the button checks in
+			Assert.Contains("The car is on its way", screen);
+			Assert.Contains("City Cab", screen);
+			Assert.Contains("Button \"Back to order\"", screen);
+			Assert.Matches("Label \"[C]-20[12]\"", screen);
+
+			s.Server.AdvanceSteps(1);
+			Assert.Contains("The car has arrived", s.Run("tap MessagesToolbarItem"));
+
+			s.Server.AdvanceSteps(2);                                      // the trip is over
+			screen = s.Run("tap MessagesToolbarItem");
+			Assert.DoesNotContain("Back to order", screen);
+			Assert.Contains("RateTripModalPage", screen);                  // the pending rating opens by itself (J28)
+		}
+
+		[Fact]
+		public void MessagesButtonChecksInAndOpensThePendingMessage()
+		{
+			using var s = new PhoneSession();
+			s.Register(Phone);
+			var checkIns = s.Server.LogLines.Count(l => l.Contains("User/Start"));
+			var screen = s.Run("tap MessagesToolbarItem");
+			Assert.True(s.Server.LogLines.Count(l => l.Contains("User/Start")) > checkIns, "with nothing pending the button checks in");
+			Assert.Contains("MapOrderPage", screen);
+
+			s.Server.PostMessage(Phone, "Road works", "Expect delays at Oslo S.", new[] { "OK" });
+			screen = s.Run("tap MessagesToolbarItem");
+			Assert.Contains("Road works", screen);
+			Assert.Contains("Expect delays at Oslo S.", screen);
+		}
+
+		[Fact]
+		public void ConfirmOnAPhoneOnlyOfferDialsTheCompany()
+		{
+			using var s = new PhoneSession();
+			var screen = OpenConfirmOrderPage(s, "Phone Taxi");
+			Assert.Contains("Button ConfirmOrderButton \"Call\"", screen);
+			Assert.Contains("android.intent.action.DIAL dat=tel:+4722000003", s.Run("tap ConfirmOrderButton"));
+			Assert.DoesNotContain(s.Server.LogLines, l => l.Contains("POST /api/Orders"));
+		}
+
+		#endregion
+
+		#region rules
+
+		[Fact]
+		public void PassengerSliderStepsMapToCountsAndFractionsAreIgnored()
+		{
+			using var s = new PhoneSession();
+			App.CurrentUser.CurrentOrder = new GMOrder { Passengers = 1 };
+
+			var vm = new GMOrderPassengersViewModel();
+			Assert.Equal(1, vm.PassengersSliderValue);
+			Assert.Equal("1-4", vm.PassengersString);
+			vm.PassengersSliderValue = 2.5;                                // between two steps: no change
+			Assert.Equal(1, App.CurrentUser.CurrentOrder.Passengers);
+			vm.PassengersSliderValue = 2;
+			Assert.Equal(5, App.CurrentUser.CurrentOrder.Passengers);
+			vm.PassengersSliderValue = 13;
+			Assert.Equal("16", vm.PassengersString);
+			vm.PassengersSliderValue = 1;
+			Assert.Equal(1, App.CurrentUser.CurrentOrder.Passengers);
+
+			App.CurrentUser.CurrentOrder.Passengers = 7;
+			Assert.Equal(4, new GMOrderPassengersViewModel().PassengersSliderValue);
+
+			var exact = new GMOrderPassengersViewModel(useAllNumbers: true, available: 3, limit: 8);
+			Assert.Equal(7, exact.PassengersSliderValue);
+			Assert.True(exact.IsOverCapacity);
+			exact.PassengersSliderValue = 1;
+			Assert.Equal("1", exact.PassengersString);
+			Assert.Contains("3", exact.CapacityMessage);
+		}
+
+		[Fact]
+		public void OrderDateInTheFutureIsKeptAndNotAfterNowClearsIt()
+		{
+			using var s = new PhoneSession();
+			App.CurrentUser.CurrentOrder = new GMOrder { Passengers = 1 };
+			var order = App.CurrentUser.CurrentOrder;
+
+			var vm = new GMOrderDateSelectionViewModel();
+			Assert.Equal(DateTime.Today, vm.OrderDate.Date);              // no date yet: the pickers start at now
+			Assert.Equal(DateTime.MinValue, order.Date);
+
+			vm.OrderDate.Date = DateTime.Today.AddDays(2);
+			Assert.Equal(DateTime.Today.AddDays(2), order.Date.Date);
+			Assert.Equal(0, order.Date.Second);                            // seconds are dropped
+			vm.OrderDate.Time = new TimeSpan(9, 15, 0);
+			Assert.Equal(DateTime.Today.AddDays(2).AddHours(9).AddMinutes(15), order.Date);
+
+			vm.OrderDate.Date = DateTime.Today.AddDays(-1);
+			Assert.Equal(DateTime.MinValue, order.Date);
+			Assert.False(vm.IsValid());
+
+			order.Date = DateTime.Today.AddDays(3).AddHours(8);
+			Assert.Equal(new TimeSpan(8, 0, 0), new GMOrderDateSelectionViewModel().OrderDate.Time);
+		}
+
+		[Fact]
+		public void TripCostTextsAndSeatRange()
+		{
+			using var s = new PhoneSession();
+			var cost = new GMTripCost { Price = 0, Currency = Currency.NOK, IsFixed = true };
+			Assert.Equal("Price unknown", cost.PriceDescriptionString);
+			cost.Price = 128;
+			Assert.Equal("128 NOK (Fixed)", cost.PriceDescriptionString);
+			cost.IsFixed = false;
+			Assert.Equal("128 NOK (Estimated)", cost.PriceDescriptionString);
+
+			cost.Passengers = "5-8";
+			Assert.Equal((5, 8), ((int)cost.MinPassnegers, (int)cost.MaxPassengers));
+			cost.Passengers = "3";
+			Assert.Equal((3, 3), ((int)cost.MinPassnegers, (int)cost.MaxPassengers));
+			cost.Passengers = "";
+			Assert.Equal((1, 16), ((int)cost.MinPassnegers, (int)cost.MaxPassengers));
+
+			Assert.Equal("Waiting time Unknown", cost.WaitingTimeLabel);
+			cost.WaitingTime = "5";
+			Assert.Equal("Waiting time 5 min", cost.WaitingTimeLabel);
+			Assert.Equal(7.5f, new GMTripCost { Distance = 7500 }.DistanceInKm);
+		}
+
+		[Fact]
+		public void CheckInParsesTheTrackedCarAndTheActionsAfterTheTrip()
+		{
+			using var s = new PhoneSession();
+			s.Register(Phone);
+			var orderId = s.Server.BookTrip(Phone, "c1");
+			s.Server.AdvanceSteps(1);
+
+			var data = new GMUserService().CheckIn(new GMPosition(59.9111, 10.7528)).GetAwaiter().GetResult();
+			var car = data.TrackedCar;
+			Assert.NotNull(car);
+			Assert.Equal(orderId, car.OrderID);
+			Assert.Equal(GMCarStatus.Sent, car.Status);
+			Assert.Equal("Taxi One", car.CompanyName);
+			Assert.NotNull(car.Position);
+			Assert.InRange(car.ETA, 1, s.Server.StepLength.TotalSeconds);
+			Assert.DoesNotContain(data.NearbyCars, c => c.CarID == car.CarID);    // a busy car is not offered nearby
+			Assert.NotEmpty(data.NearbyCars);
+			var tracking = new GMCarTrackingViewModel(car);
+			Assert.Equal("The car is on its way", tracking.StatusLabel);
+			Assert.Equal(Math.Ceiling(car.ETA / 60) + " min", tracking.ETALabelString);
+
+			s.Server.AdvanceSteps(3);
+			data = new GMUserService().CheckIn().GetAwaiter().GetResult();
+			Assert.Null(data.TrackedCar);
+			Assert.Empty(data.NearbyCars);                                 // no position sent: no cars around it
+			Assert.Single(data.UserActions.OfType<GMPayForTripUserAction>());
+			Assert.Single(data.UserActions.OfType<GMRateTripUserAction>());
+		}
+
+		#endregion
+	}
+}
