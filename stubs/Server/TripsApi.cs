@@ -102,7 +102,7 @@ namespace QUAVOVEL.Server
 						continue;
 					if (to != null && stops.FindLastIndex(s => Distance(to.Value.lat, to.Value.lng, s.Lat, s.Lng) < 3000) <= first)
 						continue;
-					var next = Departures(c, when).FirstOrDefault(d => d.stop == first && d.time >= when);
+					var next = Departures(c, when).Concat(Departures(c, when.AddDays(1))).FirstOrDefault(d => d.stop == first && d.time >= when);
 					if (next.time == default)
 						continue;
 					price = c.Flexx.SeatPrice * people;
@@ -176,7 +176,7 @@ namespace QUAVOVEL.Server
 				"Info", Obj("ValidFrom", Fmt(Now.Date), "ValidTo", Fmt(Now.Date.AddDays(f.DaysInAdvance + 1).AddSeconds(-1)),
 					"OrderDaysInAdvance", f.DaysInAdvance > 0, "OrderDaysInAdvanceLimit", f.DaysInAdvance),
 				"Map", f.Stops.Select((s, i) => Obj("Index", i, "Latitude", s.Lat, "Longitude", s.Lng, "IsDeparture", i < last, "IsEndPoint", i == last, "Place", s.Name)).ToList(),
-				"Details", day > Now.Date.AddDays(f.DaysInAdvance) ? new List<Dictionary<string, object>>() : Departures(c, day).Select(d => Obj("Index", d.stop,
+				"Details", Enumerable.Range(0, f.DaysInAdvance + 1).Select(i => day.AddDays(i)).Where(x => x <= Now.Date.AddDays(f.DaysInAdvance)).SelectMany(x => Departures(c, x)).Select(d => Obj("Index", d.stop,
 					"DepartureDate", Fmt(d.time), "OrderDeadline", Fmt(d.time.AddMinutes(-f.DeadlineMinutes)),
 					"Destinations", Enumerable.Range(d.stop + 1, last - d.stop).ToList(),
 					"AvailableNoOfPassengerSeats", FreeSeats(c, d.run), "MaxNoOfPassengerSeats", f.Seats)).ToList()));

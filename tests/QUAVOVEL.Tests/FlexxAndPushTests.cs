@@ -1,35 +1,154 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using QUAVOVEL.Models;
+using QUAVOVEL.Notifications;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace QUAVOVEL.Tests
 {
+	/// <summary>J33 (Flexx ride) and J34 (pushes about the order), and the rules they rest on.</summary>
 	[Collection("phone")]
 	public class FlexxAndPushTests
 	{
-		readonly ITestOutputHelper log;
-		public FlexxAndPushTests(ITestOutputHelper log) { this.log = log; }
+		const string Phone = "91234567";
 
-		static string SignIn(PhoneSession s) =>
-			s.Run("gps 59.91 10.75", "type PhoneInput 91234567", "wait 1", "type PINEntry 1234", "wait 2");
+		/// <summary>Signs in with the seeded PIN account at Oslo S (a stop of the seeded Flexx route).</summary>
+		static void SignIn(PhoneSession s)
+		{
+			s.Run("gps 59.9115 10.7510", "type PhoneInput " + Phone);
+			s.WaitFor("PINEntry", 5);
+			s.Run("type PINEntry 1234");
+			s.WaitFor("PickUpPointValueLabel \"Karl");
+		}
+
+		/// <summary>Map → destination → offers list → the Flexx offer's order button: ConfirmFlexxOrderPage.</summary>
+		static string OpenFlexx(PhoneSession s)
+		{
+			s.Run("tap DestinationTouchView", "type AddressSearchBar Bogstadveien", "tap Bogstadveien", "wait 1", "tap Confirm pick-up point", "tap Show offers");
+			Assert.Contains("Flexx Sentrum", s.Screen);
+			return s.Run("tap ActionTouchView");
+		}
+
+		static string Tomorrow => DateTime.Today.AddDays(1).ToString("dddd, d MMMM yyyy", CultureInfo.InvariantCulture);
+
+		static string Push(string key, string arg, string order, string extra = "") =>
+			"push {\"alert\":{\"loc-key\":\"" + key + "\",\"loc-args\":[\"" + arg + "\"]},\"e\":{\"o\":\"" + order + "\"" + extra + "}}";
+
+		static int FlexxBookings(PhoneSession s) => s.Server.LogLines.Count(l => l.Contains("booked with Flexx Sentrum"));
 
 		[Fact]
-		public void Explore()
+		public void BookFlexxRide()
 		{
 			using var s = new PhoneSession();
-			s.Server.StepLength = TimeSpan.FromSeconds(60);
-			var all = new System.Text.StringBuilder();
-			void R(params string[] c) { foreach (var x in c) { all.AppendLine("> " + x); all.Append(s.Phone.Run(x)); } }
-			R("gps 59.91 10.75", "type PhoneInput 91234567", "wait 1", "type PINEntry 1234", "wait 2");
-			var r = s.Server.BookTrip("91234567");
-			R("wait 1");
-			string P(string key, string arg, string extra = "") => "push {\"alert\":{\"loc-key\":\"" + key + "\",\"loc-args\":[\"" + arg + "\"]},\"e\":{\"o\":\"" + r + "\"" + extra + "}}";
-			R(P("BFMT", r, ",\"r\":\"" + r + "\""), "wait 2");
-			R(P("MFMT", "Hi"), "wait 1");
-			R(P("OFMT_6", "x"), "wait 1");
-			R("back"); s.Server.AdvanceSteps(4); R(P("OFMT_3", r), "tap finished", "wait 2");
-			File.WriteAllText("/tmp/explore/out.txt", all.ToString() + "\n----\n" + string.Join("\n", s.Server.LogLines));
+			SignIn(s);
+			var screen = OpenFlexx(s);
+			Assert.Contains("ConfirmFlexxOrderPage", screen);
+			Assert.Contains("Picker PickUpPointPicker \"Oslo S\"", screen);
+
+			s.Run("tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 09:00", "tap PassengersTouchView", "type PassengersSlider 3", "tap OK");
+			Assert.Contains("Label \"3 (8 seats available)\"", s.Screen);
+			screen = s.Run("tap Confirm order");
+
+			Assert.Contains("OrderSummaryModalPage", screen);
+			Assert.Contains(s.Server.LogLines, l => l.Contains("booked with Flexx Sentrum for " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + "T09:00:00, 135 NOK"));
+		}
+
+		[Fact]
+		public void FlexxDepartureWithoutSeatsBooksNothing()
+		{
+			using var s = new PhoneSession();
+			SignIn(s);
+			OpenFlexx(s);
+			s.Run("tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 10:00", "tap PassengersTouchView", "type PassengersSlider 8", "tap OK", "tap Confirm order");
+			Assert.Equal(1, FlexxBookings(s));
+
+			s.Run("tap OK", "wait 1");
+			OpenFlexx(s);
+			var screen = s.Run("tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 10:00");
+			Assert.Contains("Label \"No seats available\"", screen);
+			Assert.Contains("[alert] : Only 0 seats are available.", s.Run("tap PassengersTouchView"));
+			screen = s.Run("answer OK", "tap Confirm order");
+			Assert.Contains("[alert] : No seats available", screen);
+			Assert.Equal(1, FlexxBookings(s));
+		}
+
+		[Fact]
+		public void FlexxStopSelectionAndCancel()
+		{
+			using var s = new PhoneSession();
+			SignIn(s);
+			OpenFlexx(s);
+			// A later from-stop leaves only the stops after it as destinations.
+			var screen = s.Run("type PickUpPointPicker Nationaltheatret");
+			Assert.Contains("Label \"Majorstuen\"", screen);
+			s.Run("tap MessageToCarTouchView", "type \"Message to the driver\" Ring twice", "tap OK");
+			Assert.Contains("Label \"Ring twice\"", s.Screen);
+
+			// Back cancels: the order gets its snapshot back, so the message is gone when the page opens again.
+			s.Run("back", "tap ActionTouchView");
+			Assert.DoesNotContain("Ring twice", s.Screen);
+			Assert.Contains("Picker PickUpPointPicker \"Oslo S\"", s.Screen);
+			Assert.Equal(0, FlexxBookings(s));
+		}
+
+		[Fact]
+		public void PushesAboutTheOrder()
+		{
+			using var s = new PhoneSession();
+			SignIn(s);
+			Assert.Contains(s.Server.LogLines, l => l.Contains("GET /api/User/enableParse"));
+			var order = s.Server.BookTrip(Phone);
+
+			// In the foreground pushes are toasts (GMAppStatusCheckService runs, so SelvinoApplication posts nothing).
+			var screen = s.Run(Push("BFMT", order, order, ",\"r\":\"" + order + "\""));
+			Assert.Contains("[toast] Your booking reference is " + order + ".", screen);
+			screen = s.Run(Push("MFMT", "Two minutes away", order));
+			Assert.Contains("[toast] Message from your driver: Two minutes away", screen);
+			Assert.DoesNotContain("[notification posted]", screen);
+
+			// In the background the finished trip becomes a notification; tapping it opens the receipt.
+			s.Run("back");
+			s.Server.AdvanceSteps(4);
+			screen = s.Run(Push("OFMT_3", order, order));
+			Assert.Contains("[notification posted] QUAVOVEL: Your trip is finished.", screen);
+			s.Run("tap Your trip is finished");
+			Assert.Contains(s.Server.LogLines, l => l.Contains("GET /api/Orders/receipt"));
+		}
+
+		[Fact]
+		public void LocKeyGivesTypeAndSubtype()
+		{
+			Assert.Equal(Tuple.Create(GMRemoteNotifications.MessageType.CarStatusWithCarID, 2), GMRemoteNotifications.GetRemoteMessageTypeInfoForMessageKey("TXFMT_2"));
+			Assert.Equal(Tuple.Create(GMRemoteNotifications.MessageType.OrderStatusWithReferenceID, 9), GMRemoteNotifications.GetRemoteMessageTypeInfoForMessageKey("OXFMT_9"));
+			Assert.Equal(Tuple.Create(GMRemoteNotifications.MessageType.BookingReference, 0), GMRemoteNotifications.GetRemoteMessageTypeInfoForMessageKey("BFMT"));
+			Assert.Equal(Tuple.Create(GMRemoteNotifications.MessageType.Unknown, 1), GMRemoteNotifications.GetRemoteMessageTypeInfoForMessageKey("XFMT_1"));
+			Assert.Equal(Tuple.Create(GMRemoteNotifications.MessageType.Unknown, -1), GMRemoteNotifications.GetRemoteMessageTypeInfoForMessageKey(null));
+			Assert.Throws<FormatException>(() => GMRemoteNotifications.GetMessageSubtypeForMessageKey("TFMT_x"));
+			Assert.Equal(GMOrderStatus.Finished, GMPushService.GetOrderStatus((PushOrderStatus)3));
+			Assert.Equal(GMOrderStatus.Unknown, GMPushService.GetOrderStatus((PushOrderStatus)2));
+			Assert.Equal(GMCarStatus.Sent, GMPushService.GetCarStatus((PushCarStatus)2));
+		}
+
+		[Fact]
+		public void SamePayloadTwiceIsDropped()
+		{
+			using var s = new PhoneSession();
+			SignIn(s);
+			// A loc-key in the extras sets the type of a plain-text alert: a canceled order is a toast.
+			IDictionary<string, object> payload = new Dictionary<string, object> {
+				{ "alert", "Order canceled by the operator" },
+				{ "e", new Dictionary<string, object> { { "o", "x1" }, { "loc-key", "OFMT_6" } } } };
+			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(payload, null));
+			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(payload, null));
+			var screen = s.Run("wait 0.5");
+			Assert.Single(screen.Split('\n'), l => l.Contains("[toast] Order canceled by the operator"));
+
+			// A new payload object with the same content is shown again.
+			var copy = new Dictionary<string, object>(payload);
+			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(copy, null));
+			Assert.Contains("[toast] Order canceled by the operator", s.Run("wait 0.5"));
 		}
 	}
 }

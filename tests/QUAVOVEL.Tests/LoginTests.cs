@@ -99,7 +99,7 @@ namespace QUAVOVEL.Tests
 			s.Run("tap Log in with e-mail", "type EmailInput legacy@example.org", "type PasswordInput wrong12", "tap Log in");
 			var screen = s.WaitFor("[alert]", 5);
 			Assert.Contains("== LoginPage", screen);
-			Assert.Contains("[alert]", screen);
+			Assert.Contains("[alert] Unable to log in: Please check", screen);
 			Assert.Equal(1, Count(s, "POST /api/Account/Create -> 401"));
 		}
 

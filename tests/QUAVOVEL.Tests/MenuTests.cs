@@ -13,6 +13,14 @@ namespace QUAVOVEL.Tests
 	{
 		const string Phone = "98765432";
 
+		/// <summary>Runs the commands and returns every screen printed on the way (intents and alerts show once).</summary>
+		static string Do(PhoneSession s, params string[] commands)
+		{
+			var screens = "";
+			foreach (var command in commands) screens += s.Phone.Run(command);
+			return screens;
+		}
+
 		/// <summary>A registered user on the map.</summary>
 		static PhoneSession SignedIn()
 		{
@@ -32,8 +40,8 @@ namespace QUAVOVEL.Tests
 
 		static string OpenMenuEntry(PhoneSession s, string entry)
 		{
-			Assert.Contains("Cell \"" + entry + "\"", s.Run("tap menu"));
-			return s.Run("tap " + entry, "wait 0.5");
+			Assert.Contains("Cell \"" + entry + "\"", Do(s, "tap menu"));
+			return Do(s, "tap " + entry, "wait 0.5");
 		}
 
 		static string OpenHistory(PhoneSession s) => OpenMenuEntry(s, "My trips");
@@ -41,10 +49,9 @@ namespace QUAVOVEL.Tests
 		/// <summary>Opens the receipt of a finished order the way the app does: a tapped "trip finished" notification.</summary>
 		static string OpenReceiptFromNotification(PhoneSession s, string orderRef)
 		{
-			s.Run("back", "push {\"alert\":{\"loc-key\":\"OFMT_3\",\"loc-args\":[\"x\"]},\"e\":{\"o\":\"" + orderRef + "\",\"loc-key\":\"OFMT_3\"}}");
-			var screen = s.Run("tap trip is finished", "wait 0.5");
-			if (screen.Contains("RateTripModalPage")) screen = s.Run("tap Skip", "wait 0.5");
-			return screen;
+			Do(s, "back", "push {\"alert\":{\"loc-key\":\"OFMT_3\",\"loc-args\":[\"x\"]},\"e\":{\"o\":\"" + orderRef + "\",\"loc-key\":\"OFMT_3\"}}");
+			if (Do(s, "tap trip is finished", "wait 0.5").Contains("RateTripModalPage")) Do(s, "tap Skip", "wait 0.5");
+			return s.Screen;
 		}
 
 		static void InOrder(string screen, params string[] texts)
@@ -61,11 +68,12 @@ namespace QUAVOVEL.Tests
 		#region Jobs
 
 		[Fact]
-		public void MenuListsItsEntries()
+		public void MenuListsItsEntriesAndOpensPayment()
 		{
 			using var s = SignedIn();
-			var menu = s.Run("tap menu");
+			var menu = Do(s, "tap menu");
 			InOrder(menu, "MapMenuPage", "Cell \"Profile\"", "Cell \"My trips\"", "Cell \"Payment\"", "Cell \"Share\"", "Cell \"Help\"", "Cell \"Privacy\"");
+			Assert.Contains("PaymentInfoPage", Do(s, "tap Payment", "wait 0.5"));
 		}
 
 		[Fact]
@@ -85,12 +93,13 @@ namespace QUAVOVEL.Tests
 			using var s = SignedIn();
 			var order = Book(s);
 			OpenHistory(s);
-			var details = s.Run("tap " + order, "wait 0.5");
+			var details = Do(s, "tap " + order, "wait 0.5");
 			Assert.Contains("OrderDetailsPage \"" + order + "\"", details);
-			Assert.Contains("Do you want to cancel the order?", s.Run("tap Cancel order"));
-			Assert.Contains("[alert] : Canceled", s.Run("answer Yes", "wait 0.5"));
-			s.Run("answer OK", "wait 1");
-			InOrder(s.Run("back"), "OrderHistoryPage", "Cell \"Canceled\"", order);
+			Assert.DoesNotContain("E-mail receipt", details);
+			Assert.Contains("Do you want to cancel the order?", Do(s, "tap Cancel order"));
+			Assert.Contains("[alert] : Canceled", Do(s, "answer Yes", "wait 0.5"));
+			Do(s, "answer OK", "wait 1");
+			InOrder(Do(s, "back"), "OrderHistoryPage", "Cell \"Canceled\"", order);
 			Assert.Contains("Order " + order + " canceled", s.Server.LogLines);
 		}
 
@@ -100,13 +109,13 @@ namespace QUAVOVEL.Tests
 			using var s = SignedIn();
 			var order = Book(s);
 			OpenHistory(s);
-			s.Run("tap " + order, "wait 0.5");
+			Do(s, "tap " + order, "wait 0.5");
 			s.Server.AdvanceSteps(1);                        // meanwhile the car set off
-			s.Run("tap Cancel order");
-			var refused = s.Run("answer Yes", "wait 0.5");
+			Do(s, "tap Cancel order");
+			var refused = Do(s, "answer Yes", "wait 0.5");
 			Assert.Contains("too close to the pick-up time", refused);
 			Assert.Contains("[Call City Cab]", refused);
-			Assert.Contains("tel:+4722000002", s.Run("answer Call City Cab", "wait 1"));
+			Assert.Contains("tel:+4722000002", Do(s, "answer Call City Cab", "wait 1"));
 			Assert.DoesNotContain("Order " + order + " canceled", s.Server.LogLines);
 		}
 
@@ -116,11 +125,11 @@ namespace QUAVOVEL.Tests
 			using var s = SignedIn();
 			var order = Book(s, 4);
 			Assert.Contains(order, OpenHistory(s));
-			Assert.Contains("Do you want to remove", s.Run("tap Remove"));
-			var screen = s.Run("answer Yes", "wait 0.5");
-			Assert.DoesNotContain(order, screen);
+			Assert.Contains("Do you want to remove", Do(s, "tap Remove"));
+			Do(s, "answer Yes", "wait 0.5");
+			Assert.DoesNotContain(order, s.Screen);
 			Assert.Contains(s.Server.LogLines, l => l.StartsWith("GET /api/Orders/hide/") && l.EndsWith("200"));
-			s.Run("back");
+			if (Do(s, "back", "wait 0.5").Contains("RateTripModalPage")) Do(s, "tap Skip", "wait 0.5");     // the map's check-in asks to rate the trip
 			Assert.Contains("No orders", OpenHistory(s));
 		}
 
@@ -129,17 +138,17 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = SignedIn();
 			var order = Book(s, 4);
-			OpenHistory(s);
-			var details = s.Run("tap " + order, "wait 0.5");
-			InOrder(details, "OrderDetailsPage \"" + order + "\"", "Toolbar \"E-mail receipt\"", "Toolbar \"Call\"", "Pick-up point", "Jernbanetorget 1",
-				"Destination", "Karl Johans gate 22", "Amount", "58,00 NOK");
-			Assert.DoesNotContain("Cancel order", details);
-
 			var receipt = OpenReceiptFromNotification(s, order);
 			InOrder(receipt, "ReceiptPage \"Receipt\"", "Toolbar \"Done\"", "Toolbar \"E-mail receipt\"", order, "Pick-up point", "Jernbanetorget 1",
 				"Destination", "Karl Johans gate 22", "Arrival", "Car C-201", "Paid in the car", "Total", "58,00 NOK", "VAT 12 %", "6,21 NOK",
 				"City Cab", "Org. no. 999777666");
-			Assert.Contains("MapOrderPage", s.Run("tap Done"));
+			Assert.Contains("MapOrderPage", Do(s, "tap Done"));
+
+			OpenHistory(s);
+			var details = Do(s, "tap " + order, "wait 0.5");
+			InOrder(details, "OrderDetailsPage \"" + order + "\"", "Toolbar \"E-mail receipt\"", "Toolbar \"Call\"", "Pick-up point", "Jernbanetorget 1",
+				"Destination", "Karl Johans gate 22", "Amount", "58,00 NOK");
+			Assert.DoesNotContain("Cancel order", details);
 		}
 
 		[Fact]
@@ -148,7 +157,7 @@ namespace QUAVOVEL.Tests
 			using var s = SignedIn();
 			var order = Book(s, 4);
 			OpenReceiptFromNotification(s, order);
-			Assert.Contains("[alert] The receipt has been sent", s.Run("tap E-mail receipt", "wait 0.5"));
+			Assert.Contains("[alert] The receipt has been sent", Do(s, "tap E-mail receipt", "wait 0.5"));
 			Assert.Contains("E-mail to test@example.org: receipt for trip " + order + ", 58,00 NOK", s.Server.LogLines);
 		}
 
@@ -162,14 +171,14 @@ namespace QUAVOVEL.Tests
 			{
 				var profile = OpenMenuEntry(s, "Profile");
 				InOrder(profile, "UserProfilePage \"Profile\"", "NameInput \"Test User\"", "EmailInput \"test@example.org\"", Phone);
-				s.Run("type NameInput Kari Nordmann", "type EmailInput kari@example.org");
-				Assert.Contains("[Choose photo]", s.Run("tap Change profile picture"));
-				Assert.Contains("android.intent.action.PICK", s.Run("answer Choose photo"));
-				s.Run("pick " + image);
-				Assert.Contains("MapOrderPage", s.Run("tap Done", "wait 1"));
-				Assert.Contains("UserNameLabel \"Kari Nordmann\"", s.Run("tap menu"));
+				Do(s, "type NameInput Kari Nordmann", "type EmailInput kari@example.org");
+				Assert.Contains("[Choose photo]", Do(s, "tap Change profile picture"));
+				Assert.Contains("android.intent.action.PICK", Do(s, "answer Choose photo"));
+				Do(s, "pick " + image);
+				Assert.Contains("MapOrderPage", Do(s, "tap Done", "wait 1"));
+				Assert.Contains("UserNameLabel \"Kari Nordmann\"", Do(s, "tap menu"));
 				Assert.Contains("POST /api/Me/Picture -> 200", s.Server.LogLines);
-				Assert.Contains("EmailInput \"kari@example.org\"", s.Run("tap Profile", "wait 0.5"));
+				Assert.Contains("EmailInput \"kari@example.org\"", Do(s, "tap Profile", "wait 0.5"));
 			}
 			finally { File.Delete(image); }
 		}
@@ -178,9 +187,12 @@ namespace QUAVOVEL.Tests
 		public void LogOutShowsRegistrationAlsoAfterRestart()
 		{
 			using var s = SignedIn();
+			var push = Parse.ParseInstallation.CurrentInstallation;
+			Assert.NotEmpty(push.Channels);
 			OpenMenuEntry(s, "Profile");
-			Assert.Contains("Do you want to log out?", s.Run("tap Log out"));
-			Assert.Contains("CreateUserPageStep1", s.Run("answer Yes", "wait 1"));
+			Assert.Contains("Do you want to log out?", Do(s, "tap Log out"));
+			Assert.Contains("CreateUserPageStep1", Do(s, "answer Yes", "wait 1"));
+			Assert.Empty(push.Channels);
 			var restarted = s.Restart();
 			Assert.Contains("CreateUserPageStep1", restarted);
 			Assert.DoesNotContain("LoginUserPage", restarted);
@@ -191,7 +203,7 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = SignedIn();
 			Assert.Contains("SharingPage \"Share\"", OpenMenuEntry(s, "Share"));
-			var shared = s.Run("tap Share on Facebook", "wait 0.5");
+			var shared = Do(s, "tap Share on Facebook", "wait 0.5");
 			Assert.Contains("[intent] view https://www.facebook.com/sharer/sharer.php?u=http%3A%2F%2Fwww.cityride.example%2F&quote=", shared);
 			Assert.Contains("MapOrderPage", shared);
 		}
@@ -214,8 +226,8 @@ namespace QUAVOVEL.Tests
 			using var s = SignedIn();
 			var order = Book(s);
 			OpenHistory(s);
-			Assert.Contains("Do you want to cancel the order?", s.Run("tap Remove"));
-			InOrder(s.Run("answer Yes", "wait 0.5"), "Cell \"Canceled\"", order);
+			Assert.Contains("Do you want to cancel the order?", Do(s, "tap Remove"));
+			InOrder(Do(s, "answer Yes", "wait 0.5"), "Cell \"Canceled\"", order);
 			Assert.Contains("Order " + order + " canceled", s.Server.LogLines);
 		}
 
@@ -225,7 +237,7 @@ namespace QUAVOVEL.Tests
 			using var s = SignedIn();
 			var order = Book(s, 4, "c1");                   // Taxi One is paid in the app: not yet paid
 			var receipt = OpenReceiptFromNotification(s, order);
-			if (receipt.Contains("ConfirmPaymentPage")) receipt = s.Run("back", "wait 0.5");
+			if (receipt.Contains("ConfirmPaymentPage")) { Do(s, "back", "wait 0.5"); receipt = s.Screen; }
 			Assert.Contains("ReceiptPage", receipt);
 			Assert.Contains(order, receipt);
 			Assert.DoesNotContain("Total", receipt);
@@ -237,17 +249,17 @@ namespace QUAVOVEL.Tests
 		public void InvalidEmailIsRefusedAndBlankEmailClearsIt()
 		{
 			using var s = SignedIn();
-			var order = Book(s, 4);
 			OpenMenuEntry(s, "Profile");
-			s.Run("type EmailInput kari@");
-			var refused = s.Run("tap Done", "wait 0.5");
+			Do(s, "type EmailInput kari@");
+			var refused = Do(s, "tap Done", "wait 0.5");
 			Assert.Contains("UserProfilePage", refused);
 			Assert.Contains("[alert] Error", refused);
-			s.Run("answer OK", "type EmailInput  ");
-			Assert.Contains("MapOrderPage", s.Run("tap Done", "wait 0.5"));
+			Do(s, "answer OK", "type EmailInput  ");
+			Assert.Contains("MapOrderPage", Do(s, "tap Done", "wait 0.5"));
+			var order = Book(s, 4);
 			OpenHistory(s);
-			s.Run("tap " + order, "wait 0.5");
-			Assert.Contains("[alert] E-mail missing", s.Run("tap E-mail receipt"));
+			Do(s, "tap " + order, "wait 0.5");
+			Assert.Contains("[alert] E-mail missing", Do(s, "tap E-mail receipt"));
 			Assert.DoesNotContain(s.Server.LogLines, l => l.StartsWith("E-mail to"));
 		}
 

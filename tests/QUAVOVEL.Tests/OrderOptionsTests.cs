@@ -18,19 +18,27 @@ namespace QUAVOVEL.Tests
 	{
 		const string Phone = "98765432";
 
-		/// <summary>Registers, picks Operahuset as destination, shows the offers and opens the company's confirm page.</summary>
-		static string OpenConfirmOrderPage(PhoneSession s, string company = "Taxi One")
+		/// <summary>Registers, confirms the pickup, picks Operahuset as destination and opens Taxi One's offer (best rated).</summary>
+		static string OpenConfirmOrderPage(PhoneSession s)
 		{
 			s.Register(Phone);
-			s.Run("tap DestinationTouchView");
-			s.WaitFor("AddressSearchBar", 5);
+			s.Run("tap Confirm pick-up point", "wait 0.5", "tap DestinationTouchView");
+			s.WaitFor("SearchAddressPage", 5);
 			s.Run("type AddressSearchBar Operahuset");
 			s.WaitFor("Kirsten Flagstads", 5);
-			s.Run("tap Operahuset", "tap Show offers");
-			s.WaitFor(company, 10);
-			s.Run("tap " + company);
-			return s.WaitFor("ConfirmOrderPage", 10);
+			s.Run("tap Operahuset");
+			s.WaitFor("DestinationAddressLabel \"Operahuset", 5);
+			s.Run("tap Show offers");
+			s.WaitFor("PriceLabel", 10);
+			s.Run("type FilterPicker Rating", "tap Order");
+			return s.WaitFor("ConfirmOrderButton", 10);
 		}
+
+		/// <summary>The app's check-in call, waited for here (the test thread is the app's main loop between commands).</summary>
+		static GMNearbyData CheckIn(GMPosition position) =>
+#pragma warning disable xUnit1031
+			new GMUserService().CheckIn(position).GetAwaiter().GetResult();
+#pragma warning restore xUnit1031
 
 		static double Price(string screen) =>
 			double.Parse(Regex.Match(screen, "PriceValueLabel \"([0-9.,]+) ").Groups[1].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
@@ -82,9 +90,9 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			var before = Price(OpenConfirmOrderPage(s));
 
-			s.Run("tap Campaign code", "type \"Campaign code\" NOPE", "tap Verify code");
+			s.Run("tap Campaign code", "type CampaignCodeEntry NOPE", "tap Verify code");
 			Assert.Contains("The code is not valid", s.WaitFor("The code is not valid", 5));
-			s.Run("type \"Campaign code\" WELCOME10", "tap Verify code");
+			s.Run("type CampaignCodeEntry WELCOME10", "tap Verify code");
 			Assert.Contains("The code is valid", s.WaitFor("The code is valid", 5));
 			s.Run("tap OK");
 			var screen = s.WaitFor("Campaign code WELCOME10", 10);
@@ -132,13 +140,17 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
-		public void ConfirmOnAPhoneOnlyOfferDialsTheCompany()
+		public void CallButtonOfAnOrderDialsItsCompany()
 		{
 			using var s = new PhoneSession();
-			var screen = OpenConfirmOrderPage(s, "Phone Taxi");
-			Assert.Contains("Button ConfirmOrderButton \"Call\"", screen);
-			Assert.Contains("android.intent.action.DIAL dat=tel:+4722000003", s.Run("tap ConfirmOrderButton"));
-			Assert.DoesNotContain(s.Server.LogLines, l => l.Contains("POST /api/Orders"));
+			s.Register(Phone);
+			s.Server.BookTrip(Phone, "c2");
+			var reference = s.Server.LogLines.FindLast(l => l.Contains(" booked with ")).Split(' ')[1];
+			s.Run("tap menu", "tap My trips");
+			s.WaitFor(reference, 5);
+			s.Run("tap " + reference);
+			Assert.Contains("Toolbar \"Call\"", s.WaitFor("OrderDetailsPage", 5));
+			Assert.Contains("[intent] Intent { act=android.intent.action.DIAL dat=tel:+4722000002 }", s.Run("tap Call"));
 		}
 
 		#endregion
@@ -231,7 +243,7 @@ namespace QUAVOVEL.Tests
 			var orderId = s.Server.BookTrip(Phone, "c1");
 			s.Server.AdvanceSteps(1);
 
-			var data = new GMUserService().CheckIn(new GMPosition(59.9111, 10.7528)).GetAwaiter().GetResult();
+			var data = CheckIn(new GMPosition(59.9111, 10.7528));
 			var car = data.TrackedCar;
 			Assert.NotNull(car);
 			Assert.Equal(orderId, car.OrderID);
@@ -246,7 +258,7 @@ namespace QUAVOVEL.Tests
 			Assert.Equal(Math.Ceiling(car.ETA / 60) + " min", tracking.ETALabelString);
 
 			s.Server.AdvanceSteps(3);
-			data = new GMUserService().CheckIn().GetAwaiter().GetResult();
+			data = CheckIn(null);
 			Assert.Null(data.TrackedCar);
 			Assert.Empty(data.NearbyCars);                                 // no position sent: no cars around it
 			Assert.Single(data.UserActions.OfType<GMPayForTripUserAction>());

@@ -69,8 +69,7 @@ namespace QUAVOVEL.Tests
 			s.Run("tap Confirm pick-up point", "wait 0.5", "tap DestinationTouchView");
 			s.WaitFor("SearchAddressPage");
 			s.Run("tap Nearby");
-			var places = s.WaitFor("Operahuset");
-			Assert.Contains("Label \"Nearby\"", places);
+			Assert.Contains("Cell \"Oslo S\"", s.WaitFor("Operahuset"));
 			s.Run("type AddressSearchBar karl johans");
 			var typed = s.WaitFor("Karl Johans gate 22");
 			Assert.Contains("Karl Johans gate 1", typed);
@@ -129,9 +128,12 @@ namespace QUAVOVEL.Tests
 			var booked = s.Server.LogLines.Single(l => l.Contains(" booked with City Cab"));
 			var reference = Regex.Match(booked, "Order (\\w+) booked").Groups[1].Value;
 			Assert.Contains("Reference: " + reference, summary);
-			summary = s.Run("tap OK", "wait 1");
-			Assert.Contains("MapOrderPage", summary);
-			Assert.Contains("Confirm pick-up point", summary);
+			var map = s.Run("tap OK", "wait 1");
+			Assert.Contains("MapOrderPage", map);
+			Assert.Contains("Confirm pick-up point", map);
+			// The booked destination is now a recent address in the search.
+			s.Run("tap DestinationTouchView");
+			Assert.Contains("Label \"Recent\"", s.WaitFor("Cell \"Oslo lufthavn Gardermoen"));
 		}
 
 		#endregion
@@ -142,6 +144,8 @@ namespace QUAVOVEL.Tests
 		public void NoPositionOffersRetryAndSkipThenShowsLocationUnknown()
 		{
 			using var s = new PhoneSession();
+			// This phone has no position fix (the fix of an earlier test's phone is dropped).
+			typeof(Host.Screen).GetProperty("Location").SetValue(null, null);
 			s.Run("type PhoneInput 91234567");
 			s.WaitFor("PINEntry", 5);
 			s.Run("type PINEntry 1234");
@@ -234,8 +238,8 @@ namespace QUAVOVEL.Tests
 			Assert.Equal("b", from["HouseLetter"]);
 			Assert.False(sent.ContainsKey("To"));
 			Assert.False(sent.ContainsKey("PriceOfferId"));
-			Assert.Equal(1, sent["PaymentMethod"]);
-			Assert.Equal(2, sent["Passengers"]);
+			Assert.Equal(1, Convert.ToInt32(sent["PaymentMethod"]));
+			Assert.Equal(2, Convert.ToInt32(sent["Passengers"]));
 			Assert.Contains(s.Server.LogLines, l => l.Contains("Order " + result.ReferenceID + " booked with Taxi One"));
 		}
 

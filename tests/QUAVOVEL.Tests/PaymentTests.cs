@@ -35,12 +35,12 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			var order = FinishedTrip(s);
 			StoreCard(s, "4111111111111111");
-			Assert.Contains("ConfirmPaymentPage", s.Run("tap MessagesToolbarItem", "wait 1"));
+			Assert.Contains("ConfirmPaymentPage", s.Run("tap MessagesToolbarItem"));
 			Assert.Contains("---- 1111", s.Screen);
 			Assert.Contains("EnterPINPage", s.Run("tap 1111"));
 			Assert.Contains("Error: Please try again.", s.Run("type PINEntry " + Pin));      // the charge answers unpaid
 			s.Server.SetPaid(order);
-			s.Run("answer OK", "tap 1111", "type PINEntry " + Pin, "wait 1");
+			s.Run("answer OK", "tap 1111", "type PINEntry " + Pin);
 			Assert.Contains("paid with card 1", string.Join("\n", s.Server.LogLines));
 			Assert.DoesNotContain("ConfirmPaymentPage", s.WaitFor("RateTripModalPage", 5));  // the prompt stops; the next one comes
 		}
@@ -50,7 +50,7 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = new PhoneSession();
 			FinishedTrip(s);
-			s.Run("tap MessagesToolbarItem", "wait 1");
+			s.Run("tap MessagesToolbarItem");
 			Assert.Contains("MobilePay is not installed", s.Run("tap MobilePay"));
 			Assert.Contains("ConfirmPaymentPage", s.Run("answer Yes"));
 			Assert.Equal(0, Count(s, "pay/setPayment"));
@@ -61,13 +61,13 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = new PhoneSession();
 			FinishedTrip(s);
-			s.Run("tap MessagesToolbarItem", "wait 1");
+			s.Run("tap MessagesToolbarItem");
 			Assert.Contains("form -> /paymentView/save", s.Run("tap Add card"));
-			var screen = s.Run("open /paymentView/save?number=5555555555554444&month=11&year=29", "wait 1");
+			var screen = s.Run("open /paymentView/save?number=5555555555554444&month=11&year=29");
 			Assert.Contains("ConfirmPaymentPage", screen);
 			Assert.Contains("---- 4444", screen);
 			Assert.Contains("PaymentWindowPage", s.Run("tap Add card"));
-			screen = s.Run("tap Cancel", "wait 1");                                             // cancelling the form adds nothing
+			screen = s.Run("tap Cancel");                                             // cancelling the form adds nothing
 			Assert.Contains("ConfirmPaymentPage", screen);
 			Assert.Single(screen.Split('\n'), l => l.Contains("----"));
 		}
@@ -80,15 +80,16 @@ namespace QUAVOVEL.Tests
 			StoreCard(s, "4111111111111111");
 			StoreCard(s, "5555555555554444");
 			s.Run("tap menu");
-			var screen = s.Run("tap Payment", "wait 1");
+			var screen = s.Run("tap Payment");
 			Assert.Contains("PaymentInfoPage", screen);
 			Assert.Contains("CardsListView (2 items)", screen);
-			s.Run("tap 4444", "wait 1");
+			s.Run("tap 4444");
 			Assert.Equal(1, Count(s, "payment/setDefault?Id=2"));
-			screen = s.Run("tap Delete", "wait 1");                                             // the first row's delete action
+			screen = s.Run("tap Delete");                                             // the first row's delete action
 			Assert.Equal(1, Count(s, "DELETE /api/Account/payment?Id=1"));
 			Assert.Contains("CardsListView (1 items)", screen);
 			Assert.DoesNotContain("1111", screen);
+			Assert.Contains("MapOrderPage", s.Run("tap Done"));
 		}
 
 		[Fact]
@@ -98,10 +99,10 @@ namespace QUAVOVEL.Tests
 			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
 			StoreCard(s, "4111111111111111");
 			StoreCard(s, "5555555555554444");
-			s.Run("tap menu", "tap Payment", "wait 1");
-			s.Run("tap 1111", "wait 1");                                                        // the first card stored is the default
+			s.Run("tap menu", "tap Payment");
+			s.Run("tap 1111");                                                        // the first card stored is the default
 			Assert.Equal(0, Count(s, "setDefault"));
-			s.Run("tap 4444", "wait 1", "tap 4444", "wait 1");                                   // once default, a second tap sends nothing
+			s.Run("tap 4444", "tap 4444");                                   // once default, a second tap sends nothing
 			Assert.Equal(1, Count(s, "setDefault"));
 		}
 
@@ -110,16 +111,16 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = new PhoneSession();
 			FinishedTrip(s, "c2");                                                             // paid in the car: only the rating is asked
-			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
+			var screen = s.Run("tap MessagesToolbarItem");
 			Assert.Contains("RateTripModalPage", screen);
 			Assert.Contains("Jernbanetorget 1, Oslo", screen);
 			Assert.Contains("SendButton \"Send\" (disabled)", screen);
 			Assert.Contains("nothing happens on Send", s.Run("tap Send"));
 			s.Run("type RatingInput 4", "type CommentInput Friendly driver");
-			screen = s.Run("tap SendButton", "wait 1");
+			screen = s.Run("tap SendButton");
 			Assert.Contains("POST /api/Companies/rate/", string.Join("\n", s.Server.LogLines));
 			Assert.DoesNotContain("RateTripModalPage", screen);
-			s.Run("tap MessagesToolbarItem", "wait 1");                                         // nothing pending: just a check-in
+			s.Run("tap MessagesToolbarItem");                                         // nothing pending: just a check-in
 			Assert.DoesNotContain("RateTripModalPage", s.Screen);
 		}
 
@@ -129,7 +130,7 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
 			s.Server.PostMessage(Phone, "Road works", "Pick-ups at the station move to the north side.", new[] { "OK", "Call me" });
-			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
+			var screen = s.Run("tap MessagesToolbarItem");
 			Assert.Contains("GenericModalDialogPage", screen);
 			Assert.Contains("Pick-ups at the station move to the north side.", screen);
 			Host.MainLoop.Post(() =>
@@ -149,10 +150,10 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			FinishedTrip(s);
 			s.Server.PostMessage(Phone, "Hello", "A message from the operator", new[] { "OK" });
-			Assert.Contains("ConfirmPaymentPage", s.Run("tap MessagesToolbarItem", "wait 1"));
-			Assert.Contains("RateTripModalPage", s.Run("tap Decline", "wait 1"));
+			Assert.Contains("ConfirmPaymentPage", s.Run("tap MessagesToolbarItem"));
+			Assert.Contains("RateTripModalPage", s.Run("tap Decline"));
 			Assert.Equal(1, Count(s, "pay/decline"));
-			Assert.Contains("GenericModalDialogPage", s.Run("tap Skip", "wait 1"));
+			Assert.Contains("GenericModalDialogPage", s.Run("tap Skip"));
 			Assert.Contains("A message from the operator", s.Screen);
 		}
 
@@ -162,7 +163,7 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			FinishedTrip(s);
 			StoreCard(s, "4111111111111111");
-			s.Run("tap MessagesToolbarItem", "wait 1");
+			s.Run("tap MessagesToolbarItem");
 			var dialog = Application.Current.NavigationProxy.ModalStack.Last();
 			for (var i = 0; i < 2; i++)
 			{
@@ -171,7 +172,7 @@ namespace QUAVOVEL.Tests
 				Assert.Same(dialog, Application.Current.NavigationProxy.ModalStack.Last());
 			}
 			Assert.Contains("[alert] Error  [OK]", s.Run("tap 1111", "type PINEntry " + Pin));   // no retry offered
-			s.Run("answer OK", "wait 1");
+			s.Run("answer OK");
 			Assert.DoesNotContain(dialog, Application.Current.NavigationProxy.ModalStack);       // closed (the still unpaid trip may come again)
 			Assert.Equal(3, Count(s, "pay/accept"));
 		}
@@ -182,10 +183,10 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			var order = FinishedTrip(s);
 			Host.MainLoop.Post(() => Core.App.CurrentUser.SuccessfulPayments.Add(order));
-			var screen = s.Run("tap MessagesToolbarItem", "wait 1");
+			var screen = s.Run("tap MessagesToolbarItem");
 			Assert.DoesNotContain("ConfirmPaymentPage", screen);
 			Assert.Equal(0, Count(s, "Account/payment"));
-			Assert.Contains("RateTripModalPage", s.Run("tap MessagesToolbarItem", "wait 1"));     // the next pending action
+			Assert.Contains("RateTripModalPage", s.Run("tap MessagesToolbarItem"));     // the next pending action
 		}
 
 		[Fact]
@@ -194,11 +195,11 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			FinishedTrip(s);
 			StoreCard(s, "4111111111111111");
-			s.Run("tap MessagesToolbarItem", "wait 1", "tap 1111");
+			s.Run("tap MessagesToolbarItem", "tap 1111");
 			var screen = s.Run("type PINEntry 2468");
 			Assert.Contains("[toast] Wrong PIN", screen);
 			Assert.Contains("EnterPINPage", screen);
-			Assert.Contains("ConfirmPaymentPage", s.Run("tap Cancel", "wait 1"));
+			Assert.Contains("ConfirmPaymentPage", s.Run("tap Cancel"));
 			Assert.Equal(0, Count(s, "pay/accept"));
 		}
 	}

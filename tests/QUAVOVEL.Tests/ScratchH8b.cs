@@ -1,12 +1,6 @@
 // SCRATCH (helper 8b) - to be deleted
 using System;
 using System.Linq;
-using QUAVOVEL.Core;
-using QUAVOVEL.Location;
-using QUAVOVEL.Models;
-using QUAVOVEL.Pages;
-using QUAVOVEL.Services;
-using Xamarin.Forms;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -22,20 +16,16 @@ namespace QUAVOVEL.Tests
 		public void Explore()
 		{
 			using var s = new PhoneSession();
-			s.Run("gps 59.9111 10.7528", "type PhoneInput 91234567", "wait 1", "type PINEntry 1234", "wait 3");
-			Host.MainLoop.Post(async () =>
-			{
-				var order = App.CurrentUser.CurrentOrder;
-				if (order.PickUpPoint == null) order.PickUpPoint = new GMAddress(new GMPosition(59.9111, 10.7528));
-				order.Destination = new GMAddress(new GMPosition(59.9298, 10.7150));
-				var opts = await new GMCompaniesService().GetOptions(order.PickUpPoint, order.Destination, DateTime.Now);
-				order.TripOption = opts.First(x => x.Company.ID == (Environment.GetEnvironmentVariable("H8B_CO") ?? "c1"));
-				var map = Host.Screen.VisiblePages().OfType<MapOrderPage>().First();
-				await map.Navigation.PushAsync(new ConfirmOrderPage(order.TripOption.Company.SupportsInAppPayment));
-			});
-			o.WriteLine(s.Run("wait 2"));
+			s.Register("98765432");
 			var cmds = (Environment.GetEnvironmentVariable("H8B_CMDS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries);
-			foreach (var c in cmds) { o.WriteLine("> " + c); if (c.StartsWith("adv ")) { s.Server.AdvanceSteps(int.Parse(c.Substring(4))); continue; } o.WriteLine(s.Run(c)); }
+			foreach (var c in cmds)
+			{
+				o.WriteLine("> " + c);
+				if (c.StartsWith("adv ")) { s.Server.AdvanceSteps(int.Parse(c.Substring(4))); continue; }
+				if (c.StartsWith("book ")) { s.Server.BookTrip("98765432", c.Substring(5)); continue; }
+				if (c == "tapref") { var r = s.Server.LogLines.FindLast(l => l.Contains(" booked with ")).Split(' ')[1]; o.WriteLine(s.Phone.Run("tap " + r)); continue; }
+				o.WriteLine(s.Phone.Run(c));
+			}
 			o.WriteLine(string.Join("\n", s.Server.LogLines));
 		}
 	}

@@ -336,7 +336,7 @@ namespace QUAVOVEL.Pages
                 // The map fades in only once, while it is still fully transparent.
                 if (RouteMapView.Opacity == 0)
                 {
-                    this.Animate("revealMap", (o) => RouteMapView.Opacity = o, 0, 1);
+                    this.Animate("revealMap", (o) => RouteMapView.Opacity = o, 0d, 1d);
                 }
             }
         }

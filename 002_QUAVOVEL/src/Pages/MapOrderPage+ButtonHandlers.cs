@@ -37,7 +37,11 @@ namespace QUAVOVEL.Pages
 		private async void OfferSelected(object sender, GMTripOption offer)
 		{
 			ViewModel.Order.TripOption = offer;
-			if (Device.OS == TargetPlatform.WinPhone)
+			if (offer.Company.IsFlexx)
+			{
+				await Navigation.PushAsync(new ConfirmFlexxOrderPage());
+			}
+			else if (Device.OS == TargetPlatform.WinPhone)
 			{
 				await Navigation.PushModalAsync(new NavigationPage(new ConfirmOrderPageWP(offer.Company.SupportsInAppPayment)));
 			}

@@ -139,11 +139,10 @@ namespace QUAVOVEL.Pages
             this.ViewModel.DeleteCard(card.Id, DeleteCardSuccess, DeleteCardFailure);
         }
 
-        async void OnDoneClicked(object sender, EventArgs args)
+        void OnDoneClicked(object sender, EventArgs args)
         {
-            // This page is closed as a modal, while the add-card page is pushed onto the
-            // navigation stack.
-            await this.Navigation.PopModalAsync();
+            // The page that opened this one closes it, modal or pushed, as it opened it.
+            OnDone(this, args);
         }
 
         void CardSelected(object sender, SelectedItemChangedEventArgs args)
