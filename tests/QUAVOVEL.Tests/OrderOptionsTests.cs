@@ -112,7 +112,7 @@ namespace QUAVOVEL.Tests
 			Assert.Contains("The car is on its way", screen);
 			Assert.Contains("City Cab", screen);
 			Assert.Contains("Button \"Back to order\"", screen);
-			Assert.Matches("Label \"[C]-20[12]\"", screen);
+			Assert.Matches("Label \"C-20[12]\"", screen);
 
 			s.Server.AdvanceSteps(1);
 			Assert.Contains("The car has arrived", s.Run("tap MessagesToolbarItem"));

@@ -556,7 +556,7 @@ namespace QUAVOVEL.Pages
             Map.ClearFromAnnotation();
             Map.ClearToAnnotation();
             Map.ClearNearbyCars();
-            Map.SetRoute?.Invoke(null);
+            Map.ClearRoute();
 
             AddExitTrackingToolbarItem();
             RemovePrimaryToolbarItems();
