@@ -354,7 +354,8 @@ namespace QUAVOVEL.Launcher
 			return text.ToString();
 		}
 
-		/// <summary>Walking an element with Opacity 0 (and what it holds): on the screen but unseen, so found by name and not printed.</summary>
+		/// <summary>Walking an element with Opacity 0 (and what it holds): on the screen but unseen, so found by name and not printed
+		/// (an entry stays printed: it still takes what is typed, as the hidden entry of a PIN field does).</summary>
 		bool faded;
 
 		void Add(StringBuilder text, int depth, Item item)
@@ -367,7 +368,7 @@ namespace QUAVOVEL.Launcher
 		void Walk(StringBuilder text, Element element, int depth, Action outerTap = null)
 		{
 			if (element is VisualElement visual && !visual.IsVisible) return;
-			if (!faded && element is VisualElement faint && faint.Opacity == 0) { faded = true; Walk(text, element, depth, outerTap); faded = false; return; }
+			if (!faded && element is VisualElement faint && faint.Opacity == 0 && !(element is InputView)) { faded = true; Walk(text, element, depth, outerTap); faded = false; return; }
 			var name = NameOf(element);
 			var tap = TapOf(element);
 			string line = null, shown = null;

@@ -107,7 +107,7 @@ namespace QUAVOVEL.Tests
 			s.Run("tap Favorite");
 			screen = s.WaitFor("favActive.png");
 			Assert.True(Requested(s, "POST /api/Me/favourite"), "favourite set on the server");
-			Assert.Equal(1, Regex.Matches(screen, "favActive.png").Count);
+			Assert.Single(Regex.Matches(screen, "favActive.png"));
 
 			screen = s.Run("tap Call us");
 			Assert.Contains("+4722000003", screen);
