@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using QUAVOVEL.Models;
 using QUAVOVEL.Notifications;
+using Xamarin.Forms;
 using Xunit;
 
 namespace QUAVOVEL.Tests
@@ -13,23 +14,22 @@ namespace QUAVOVEL.Tests
 	public class FlexxAndPushTests
 	{
 		const string Phone = "91234567";
-		static string L(PhoneSession s, params string[] c) { foreach (var x in c) { var r = s.Run(x); System.IO.File.AppendAllText("/tmp/explore/dbg.txt", "> " + x + "\n" + r); } System.IO.File.WriteAllLines("/tmp/explore/dbglog.txt", s.Server.LogLines); return s.Screen; }
 
 		/// <summary>Signs in with the seeded PIN account at Oslo S (a stop of the seeded Flexx route).</summary>
 		static void SignIn(PhoneSession s)
 		{
-			L(s, "gps 59.9115 10.7510", "type PhoneInput " + Phone);
+			s.Run("gps 59.9115 10.7510", "type PhoneInput " + Phone);
 			s.WaitFor("PINEntry", 5);
-			L(s, "type PINEntry 1234");
+			s.Run("type PINEntry 1234");
 			s.WaitFor("PickUpPointValueLabel \"Karl");
 		}
 
 		/// <summary>Map → destination → offers list → the Flexx offer's order button: ConfirmFlexxOrderPage.</summary>
 		static string OpenFlexx(PhoneSession s)
 		{
-			L(s, "tap DestinationTouchView", "type AddressSearchBar Bogstadveien", "tap Bogstadveien", "wait 1", "tap Confirm pick-up point", "tap Show offers");
+			s.Run("tap DestinationTouchView", "type AddressSearchBar Bogstadveien", "tap Bogstadveien", "wait 1", "tap Confirm pick-up point", "tap Show offers");
 			Assert.Contains("Flexx Sentrum", s.Screen);
-			return L(s, "tap ActionTouchView");
+			return s.Run("tap ActionTouchView");
 		}
 
 		static string Tomorrow => DateTime.Today.AddDays(1).ToString("dddd, d MMMM yyyy", CultureInfo.InvariantCulture);
@@ -48,9 +48,9 @@ namespace QUAVOVEL.Tests
 			Assert.Contains("ConfirmFlexxOrderPage", screen);
 			Assert.Contains("Picker PickUpPointPicker \"Oslo S\"", screen);
 
-			L(s, "tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 09:00", "tap PassengersTouchView", "type PassengersSlider 3", "tap OK");
+			s.Run("tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 09:00", "tap PassengersTouchView", "type PassengersSlider 3", "tap OK");
 			Assert.Contains("Label \"3 (8 seats available)\"", s.Screen);
-			screen = L(s, "tap Confirm order");
+			screen = s.Run("tap Confirm order");
 
 			Assert.Contains("OrderSummaryModalPage", screen);
 			Assert.Contains(s.Server.LogLines, l => l.Contains("booked with Flexx Sentrum for " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + "T09:00:00"));
@@ -62,17 +62,17 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			SignIn(s);
 			OpenFlexx(s);
-			L(s, "tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 10:00", "tap PassengersTouchView", "type PassengersSlider 8", "tap OK", "tap Confirm order");
+			s.Run("tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 10:00", "tap PassengersTouchView", "type PassengersSlider 8", "tap OK", "tap Confirm order");
 			Assert.Equal(1, FlexxBookings(s));
 
-			L(s, "tap OK");
+			s.Run("tap OK");
 			s.WaitFor("Keep booking", 5);
-			L(s, "tap Keep booking");
+			s.Run("tap Keep booking");
 			OpenFlexx(s);
-			var screen = L(s, "tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 10:00");
+			var screen = s.Run("tap DateTouchView", "tap " + Tomorrow, "tap OK", "type TimePicker 10:00");
 			Assert.Contains("Label \"No seats available\"", screen);
-			Assert.Contains("[alert] : Only 0 seats are available.", L(s, "tap PassengersTouchView"));
-			screen = L(s, "answer OK", "tap Confirm order");
+			Assert.Contains("[alert] : Only 0 seats are available.", s.Run("tap PassengersTouchView"));
+			screen = s.Run("answer OK", "tap Confirm order");
 			Assert.Contains("[alert] : No seats available", screen);
 			Assert.Equal(1, FlexxBookings(s));
 		}
@@ -84,16 +84,33 @@ namespace QUAVOVEL.Tests
 			SignIn(s);
 			OpenFlexx(s);
 			// A later from-stop leaves only the stops after it as destinations.
-			var screen = L(s, "type PickUpPointPicker Nationaltheatret");
+			var screen = s.Run("type PickUpPointPicker Nationaltheatret");
 			Assert.Contains("Label \"Majorstuen\"", screen);
-			L(s, "tap AdditionalPropertiesTouchView", "tap Wheelchair", "tap OK");
+			s.Run("tap AdditionalPropertiesTouchView", "tap Wheelchair", "tap OK");
 			Assert.Contains("Label \"Wheelchair\"", s.Screen);
 
 			// Back cancels: the order gets its snapshot back, so the extra is gone when the page opens again.
-			L(s, "back", "tap ActionTouchView");
+			s.Run("back", "tap ActionTouchView");
 			Assert.DoesNotContain("Wheelchair", s.Screen);
 			Assert.Contains("Picker PickUpPointPicker \"Oslo S\"", s.Screen);
 			Assert.Equal(0, FlexxBookings(s));
+		}
+
+		[Fact]
+		public void MapStopBecomesFlexxPickup()
+		{
+			using var s = new PhoneSession();
+			SignIn(s);
+			// What the map does when the Nationaltheatret stop (from the check-in's Flexx routes) is tapped.
+			var page = (Pages.MapOrderPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).RootPage;
+			var stop = QUAVOVEL.Models.GMFlexxRoute.GetStopAnnotations(QUAVOVEL.Core.App.Services.UserDataService.CachedFlexxData).First(a => a.Title == "Nationaltheatret");
+			Host.MainLoop.Post(() => page.FindByName<Views.GMMapView>("Map").RaiseAnnotationSelected(stop));
+			Assert.Contains("PickUpPointValueLabel \"Nationaltheatret\"", s.Run("wait 0.5"));
+
+			// The Flexx page starts from the stop of that name.
+			var screen = OpenFlexx(s);
+			Assert.Contains("Picker PickUpPointPicker \"Nationaltheatret\"", screen);
+			Assert.Contains("Label \"Majorstuen\"", screen);
 		}
 
 		[Fact]
@@ -101,23 +118,32 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = new PhoneSession();
 			SignIn(s);
-			Assert.Contains(s.Server.LogLines, l => l.Contains("GET /api/User/enableParse"));
+			// Signed in, the app subscribes to the Parse channels (User/enableParse once per process).
+			Assert.Equal(new[] { "CPYOUR_CHANNEL_ID", QUAVOVEL.Core.App.CurrentUser.ParseChannelName }, Parse.ParseInstallation.CurrentInstallation.Channels);
 			var order = s.Server.BookTrip(Phone);
 
 			// In the foreground pushes are toasts (GMAppStatusCheckService runs, so SelvinoApplication posts nothing).
-			var screen = L(s, Push("BFMT", order, order, ",\"r\":\"" + order + "\""));
+			var screen = s.Run(Push("BFMT", order, order, ",\"r\":\"" + order + "\""));
 			Assert.Contains("[toast] Your booking reference is " + order + ".", screen);
-			screen = L(s, Push("MFMT", "Two minutes away", order));
+			screen = s.Run(Push("MFMT", "Two minutes away", order));
 			Assert.Contains("[toast] Message from your driver: Two minutes away", screen);
 			Assert.DoesNotContain("[notification posted]", screen);
 
+			// A canceled order: toast, and My trips marks it canceled.
+			s.Run("tap menu", "tap My trips");
+			Assert.Contains("Cell \"Upcoming\"", s.Screen);
+			screen = s.Run(Push("OFMT_6", order, order));
+			Assert.Contains("[toast] Your order has been canceled.", screen);
+			Assert.Contains("Cell \"Canceled\"", screen);
+			s.Run("back");
+
 			// In the background the finished trip becomes a notification; tapping it opens the receipt.
-			L(s, "back");
+			s.Run("back");
 			s.Server.AdvanceSteps(4);
-			screen = L(s, Push("OFMT_3", order, order));
+			screen = s.Run(Push("OFMT_3", order, order));
 			Assert.Contains("[notification posted] QUAVOVEL: Your trip is finished.", screen);
-			L(s, "tap Your trip is finished");
-			for (var i = 0; i < 20 && !s.Server.LogLines.Any(l => l.Contains("GET /api/Orders/receipt")); i++) L(s, "wait 0.25");
+			s.Run("tap Your trip is finished");
+			for (var i = 0; i < 20 && !s.Server.LogLines.Any(l => l.Contains("GET /api/Orders/receipt")); i++) s.Run("wait 0.25");
 			Assert.Contains(s.Server.LogLines, l => l.Contains("GET /api/Orders/receipt?Id=" + order));
 		}
 
@@ -140,20 +166,20 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = new PhoneSession();
 			SignIn(s);
-			L(s, "back");
+			s.Run("back");
 			// In the background a canceled order (loc-key in the extras of a plain alert) becomes a notification.
 			IDictionary<string, object> payload = new Dictionary<string, object> {
 				{ "alert", "Order canceled by the operator" },
 				{ "e", new Dictionary<string, object> { { "o", "x1" }, { "loc-key", "OFMT_6" } } } };
 			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(payload, null));
 			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(payload, null));
-			var screen = L(s, "wait 0.5");
+			var screen = s.Run("wait 0.5");
 			Assert.Single(screen.Split('\n'), l => l.Contains("[notification posted] QUAVOVEL: Order canceled by the operator"));
 
 			// A new payload object with the same content is posted again.
 			var copy = new Dictionary<string, object>(payload);
 			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(copy, null));
-			Assert.Contains("[notification posted] QUAVOVEL: Order canceled by the operator", L(s, "wait 0.5"));
+			Assert.Contains("[notification posted] QUAVOVEL: Order canceled by the operator", s.Run("wait 0.5"));
 		}
 	}
 }
