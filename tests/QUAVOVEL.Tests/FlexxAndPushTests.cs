@@ -180,6 +180,11 @@ namespace QUAVOVEL.Tests
 			var copy = new Dictionary<string, object>(payload);
 			Host.MainLoop.Post(() => GMPushService.ProcessParseMessage(copy, null));
 			Assert.Contains("[notification posted] QUAVOVEL: Order canceled by the operator", s.Run("wait 0.5"));
+
+			// The same push text from Parse twice is dropped the second time.
+			const string push = "push {\"alert\":\"Driver is waiting\",\"e\":{\"o\":\"x2\",\"loc-key\":\"OFMT_6\"}}";
+			Assert.Contains("[notification posted] QUAVOVEL: Driver is waiting", s.Run(push));
+			Assert.DoesNotContain("[notification posted] QUAVOVEL: Driver is waiting", s.Run(push));
 		}
 	}
 }

@@ -77,8 +77,6 @@ namespace QUAVOVEL.Notifications
 				return;
 			}
 
-			// LastStringPayload is never assigned in this class, so this check can only match if
-			// it is set from elsewhere.
 			if(LastStringPayload != null && stringPayload != null && LastStringPayload == stringPayload)
 			{
 				GMLog.CP ("identical payload string, exiting");
@@ -88,6 +86,7 @@ namespace QUAVOVEL.Notifications
 			// Recorded before the payload is used; a null payload passes both checks and then
 			// throws in ToDictionary below.
 			LastPayload = payload;
+			LastStringPayload = stringPayload;
 
 			// convert payload object to properly typed dictionary
 			Dictionary<string, object> serverResult = payload.ToDictionary (kvp => kvp.Key, kvp => kvp.Value);
