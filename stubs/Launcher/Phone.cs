@@ -403,6 +403,8 @@ namespace QUAVOVEL.Launcher
 				Add(text, depth, new Item { Name = name, Text = shown ?? placeholder, Line = line, Element = element, Tap = tap ?? outerTap });
 				if (element is WebView webView)
 					foreach (var webLine in WebPage(webView)) text.Append(' ', 2 * depth + 2).AppendLine(webLine);
+				if (element is Xamarin.Forms.Maps.Map && !faded)
+					foreach (var marker in Host.Screen.MapMarkers((VisualElement)element)) text.Append(' ', 2 * depth + 2).AppendLine(marker);
 				depth++;
 			}
 			else if (name != null)

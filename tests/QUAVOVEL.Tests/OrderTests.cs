@@ -63,6 +63,15 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
+		public void MapListsNearbyCarsFromCheckIn()
+		{
+			using var s = SignedIn();
+			var cars = Regex.Matches(s.WaitFor("Marker \"in_car\"", 30), "Marker \"in_car\" ([0-9.]+),([0-9.]+)");
+			Assert.NotEmpty(cars);
+			Assert.All(cars, m => Assert.True(Math.Abs(double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) - 59.9111) < 0.05));
+		}
+
+		[Fact]
 		public void SearchFillsDestinationFromNearbyTabAndTypedText()
 		{
 			using var s = SignedIn();

@@ -6,7 +6,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xamarin.Forms;
+using System.Runtime.CompilerServices;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
 
 namespace Host
 {
@@ -256,10 +258,41 @@ namespace Host
 			foreach (var root in new[] { app.MainPage }.Concat(app.NavigationProxy.ModalStack).Where(p => p != null))
 			{
 				foreach (var view in root.Descendants().OfType<VisualElement>()) view.IsPlatformEnabled = true;
+				foreach (var map in root.Descendants().OfType<Xamarin.Forms.Maps.Map>()) CreateRenderer(map);
 				if (root is IMasterDetailPageController split && split.DetailBounds.Width <= 0) split.MasterBounds = split.DetailBounds = new Rectangle(0, 0, 360, 640);
 				if (root.Bounds != new Rectangle(0, 0, 360, 640)) root.Layout(new Rectangle(0, 0, 360, 640));
 			}
 		}
+
+		static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+		/// <summary>As the platform does for an element it shows: creates the renderer registered for its type
+		/// ([assembly: ExportRenderer]) once and gives it the element. Only maps get one here (their renderer keeps the markers).</summary>
+		static void CreateRenderer(VisualElement element)
+		{
+			if (renderers.TryGetValue(element, out _)) return;
+			var type = Registrar.Registered.GetHandlerType(element.GetType());
+			if (type == null || !typeof(IVisualElementRenderer).IsAssignableFrom(type)) return;
+			var renderer = (IVisualElementRenderer)Activator.CreateInstance(type);
+			renderers.Add(element, renderer);
+			renderer.SetElement(element);
+		}
+
+		/// <summary>The markers on a shown map's Google map: each one's title, or its icon's drawable name, and position.</summary>
+		public static IEnumerable<string> MapMarkers(VisualElement map)
+		{
+			if (!renderers.TryGetValue(map, out var renderer) || !(renderer is Xamarin.Forms.Maps.Android.MapRenderer shown)) yield break;
+			foreach (var marker in shown.ShownMap.Markers.ToList())
+			{
+				var o = marker.Options;
+				var name = o.Icon == null ? null : DrawableName(o.Icon.ResourceId);
+				yield return FormattableString.Invariant($"Marker \"{name ?? "marker"}\" {o.Position?.Latitude:0.#####},{o.Position?.Longitude:0.#####}");
+			}
+		}
+
+		/// <summary>The name of a drawable id in the app's generated Resource class.</summary>
+		static string DrawableName(int id) => Activity?.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == "Drawable" && t.DeclaringType?.Name == "Resource")
+			?.GetFields().FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id)?.Name;
 
 		#endregion
 	}

@@ -13,5 +13,8 @@ namespace Xamarin.Forms.Maps.Android
 		{
 			get { return map; }
 		}
+
+		/// <summary>The map the screen shows (Host.Screen reads its markers).</summary>
+		internal GoogleMap ShownMap => map;
 	}
 }

@@ -21,7 +21,13 @@ namespace Xamarin.Forms.Platform.Android
 		public TElement NewElement { get; }
 	}
 
-	public abstract class VisualElementRenderer<TElement> : AViewGroup where TElement : VisualElement
+	/// <summary>What the platform calls on any renderer it created for an element.</summary>
+	public interface IVisualElementRenderer
+	{
+		void SetElement(VisualElement element);
+	}
+
+	public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
 	{
 		protected VisualElementRenderer() : base(Forms.Context) { }
 
@@ -37,6 +43,8 @@ namespace Xamarin.Forms.Platform.Android
 				element.PropertyChanged += OnElementPropertyChanged;
 			OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
 		}
+
+		void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
 		protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
 
