@@ -77,7 +77,7 @@ namespace QUAVOVEL.Launcher
 			}
 		}
 
-		/// <summary>Taps the element, toolbar item, cell or notification with this x:Name or text.</summary>
+		/// <summary>Taps the element, toolbar item, cell, map marker or notification with this x:Name or text.</summary>
 		public string Tap(string target) => Do(() =>
 		{
 			if (Host.Screen.Dialogs.Count > 0) { Host.Screen.Print("! a dialog is open: answer it"); return; }
@@ -404,7 +404,7 @@ namespace QUAVOVEL.Launcher
 				if (element is WebView webView)
 					foreach (var webLine in WebPage(webView)) text.Append(' ', 2 * depth + 2).AppendLine(webLine);
 				if (element is Xamarin.Forms.Maps.Map && !faded)
-					foreach (var marker in Host.Screen.MapMarkers((VisualElement)element)) text.Append(' ', 2 * depth + 2).AppendLine(marker);
+					foreach (var marker in Host.Screen.MapMarkers((VisualElement)element)) Add(text, depth + 1, new Item { Text = marker.Title, Line = marker.Line, Tap = marker.Tap });
 				depth++;
 			}
 			else if (name != null)

@@ -101,11 +101,9 @@ namespace QUAVOVEL.Tests
 		{
 			using var s = new PhoneSession();
 			SignIn(s);
-			// What the map does when the Nationaltheatret stop (from the check-in's Flexx routes) is tapped.
-			var page = (Pages.MapOrderPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).RootPage;
-			var stop = QUAVOVEL.Models.GMFlexxRoute.GetStopAnnotations(QUAVOVEL.Core.App.Services.UserDataService.CachedFlexxData).First(a => a.Title == "Nationaltheatret");
-			Host.MainLoop.Post(() => page.FindByName<Views.GMMapView>("Map").RaiseAnnotationSelected(stop));
-			Assert.Contains("PickUpPointValueLabel \"Nationaltheatret\"", s.Run("wait 0.5"));
+			// The check-in's Flexx routes put their stops on the map; tapping one makes it the pickup.
+			Assert.Contains("Marker \"Nationaltheatret\" 59.9146,10.7343", s.WaitFor("Marker \"Nationaltheatret\"", 5));
+			Assert.Contains("PickUpPointValueLabel \"Nationaltheatret\"", s.Run("tap Nationaltheatret", "wait 0.5"));
 
 			// The Flexx page starts from the stop of that name.
 			var screen = OpenFlexx(s);

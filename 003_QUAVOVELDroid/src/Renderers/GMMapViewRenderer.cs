@@ -143,7 +143,14 @@ namespace QUAVOVEL.Droid.Renderers
             FormsElement.SetToMarkerPosition = MarkerManager.SetToMarker;
             FormsElement.SetTrackingMarkerPosition = MarkerManager.SetCarMarker;
             FormsElement.SetNearbyCarMarkers = MarkerManager.SetNearbyCars;
+            FormsElement.SetFlexxData = MarkerManager.SetFlexxStops;
             FormsElement.SetRoute = DrawRoute;
+            NativeMap.MarkerClick += (sender, args) =>
+            {
+                var annotation = MarkerManager.GetAnnotation(args.Marker);
+                if (annotation != null)
+                    FormsElement.RaiseAnnotationSelected(annotation);
+            };
             MarkerManager.AfterMarkersReload = () =>
             {
                 DrawRoute(RouteData);

@@ -19,7 +19,7 @@ using QUAVOVEL.Services;
 namespace QUAVOVEL.Droid.Renderers
 {
     /// <summary>
-    /// Keeps the pickup, destination, tracked car and nearby car markers and redraws them all
+    /// Keeps the pickup, destination, tracked car, nearby car and Flexx stop markers and redraws them all
     /// together on the Google map.
     /// </summary>
     class GMMarkerManagerDroid
@@ -33,6 +33,7 @@ namespace QUAVOVEL.Droid.Renderers
         GMToAnnotation ToMarker;
         GMTrackingAnnotation CarMarker;
         List<GMCarAnnotation> NearbyCarMarkers;
+        List<GMFlexxStopAnnotation> FlexxStopMarkers;
 
         public GMMarkerManagerDroid(GoogleMap map)
         {
@@ -68,6 +69,7 @@ namespace QUAVOVEL.Droid.Renderers
 				// Clear removes every marker, so each reload rebuilds the full set from the stored
 				// annotations.
 				Map.Clear();
+				Annotations.Clear();
 			} catch (Exception ex) {
                 if (QUAVOVEL.Core.App.CurrentInstance != null) {
                     ex.AddDiagnosticData(string.Format("is app active = {0}", QUAVOVEL.Core.App.CurrentInstance.IsActive));
@@ -90,6 +92,12 @@ namespace QUAVOVEL.Droid.Renderers
             if (NearbyCarMarkers != null) {
                 foreach (var item in NearbyCarMarkers) {
                     AddMarker(item);
+                }
+            }
+
+            if (FlexxStopMarkers != null) {
+                foreach (var item in FlexxStopMarkers) {
+                    Annotations[item] = AddMarker(item);
                 }
             }
 
@@ -150,6 +158,21 @@ namespace QUAVOVEL.Droid.Renderers
 			ReloadMarkers();
         }
 
+        public void SetFlexxStops(IEnumerable<GMFlexxRoute> flexxData)
+        {
+            FlexxStopMarkers = GMFlexxRoute.GetStopAnnotations(flexxData)?.ToList();
+
+			ReloadMarkers();
+        }
+
+        /// <summary>
+        /// The annotation drawn as this marker, or null for a marker that nobody can select.
+        /// </summary>
+        public GMAnnotation GetAnnotation(Marker marker)
+        {
+            return Annotations.FirstOrDefault(pair => pair.Value.Id == marker.Id).Key;
+        }
+
         int GetResourceForAnnotation(GMAnnotation item)
         {
             switch (item.Tag)
@@ -164,6 +187,8 @@ namespace QUAVOVEL.Droid.Renderers
 					return Resource.Drawable.marker_car;
 				case GMAnnotation.NearbyCarTag:
 					return Resource.Drawable.marker_car;
+				case GMAnnotation.FlexxStopTag:
+					return Resource.Drawable.signpost;
 				default:
                     // An unknown tag returns -1, which is not a valid drawable resource for
                     // FromResource.
@@ -181,6 +206,7 @@ namespace QUAVOVEL.Droid.Renderers
 				.Draggable(false)
 				.Flat(true)
 				.SetRotation(rotation)
+				.SetTitle(annotation.Title)
                 .SetIcon(BitmapDescriptorFactory.FromResource(GetResourceForAnnotation(annotation)));
 
             return Map.AddMarker(options);

@@ -75,6 +75,28 @@ namespace Android.Gms.Maps
 			Markers.Clear();
 			Polylines.Clear();
 		}
+
+		public event EventHandler<MarkerClickEventArgs> MarkerClick;
+
+		/// <summary>A tap on a marker: the listeners first; unhandled, the map centres on the marker as Google maps do.</summary>
+		internal void ClickMarker(Marker marker)
+		{
+			var args = new MarkerClickEventArgs(false, marker);
+			MarkerClick?.Invoke(this, args);
+			if (!args.Handled) MoveCamera(CameraUpdateFactory.NewLatLng(marker.Options.Position));
+		}
+
+		public sealed class MarkerClickEventArgs : EventArgs
+		{
+			public MarkerClickEventArgs(bool handled, Marker marker)
+			{
+				Handled = handled;
+				Marker = marker;
+			}
+
+			public bool Handled { get; set; }
+			public Marker Marker { get; }
+		}
 	}
 
 	public sealed class Projection : Java.Lang.Object
@@ -172,6 +194,7 @@ namespace Android.Gms.Maps.Model
 	{
 		internal LatLng Position;
 		internal BitmapDescriptor Icon;
+		internal string Title;
 		internal float U, V, Rotation;
 		internal bool IsDraggable, IsFlat;
 
@@ -181,13 +204,22 @@ namespace Android.Gms.Maps.Model
 		public MarkerOptions Flat(bool flat) { IsFlat = flat; return this; }
 		public MarkerOptions SetRotation(float rotation) { Rotation = rotation; return this; }
 		public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
+		public MarkerOptions SetTitle(string title) { Title = title; return this; }
 	}
 
 	public sealed class Marker : Java.Lang.Object
 	{
 		internal readonly MarkerOptions Options;
 
-		internal Marker(MarkerOptions options) { Options = options; }
+		static int count;
+
+		internal Marker(MarkerOptions options)
+		{
+			Options = options;
+			Id = "m" + count++;
+		}
+
+		public string Id { get; }
 	}
 
 	public sealed class PolylineOptions : Java.Lang.Object

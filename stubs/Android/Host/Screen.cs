@@ -278,15 +278,17 @@ namespace Host
 			renderer.SetElement(element);
 		}
 
-		/// <summary>The markers on a shown map's Google map: each one's title, or its icon's drawable name, and position.</summary>
-		public static IEnumerable<string> MapMarkers(VisualElement map)
+		/// <summary>The markers on a shown map's Google map: each one's title, or its icon's drawable name, and position,
+		/// with the tap on it.</summary>
+		public static IEnumerable<(string Line, string Title, Action Tap)> MapMarkers(VisualElement map)
 		{
 			if (!renderers.TryGetValue(map, out var renderer) || !(renderer is Xamarin.Forms.Maps.Android.MapRenderer shown)) yield break;
 			foreach (var marker in shown.ShownMap.Markers.ToList())
 			{
 				var o = marker.Options;
-				var name = o.Icon == null ? null : DrawableName(o.Icon.ResourceId);
-				yield return FormattableString.Invariant($"Marker \"{name ?? "marker"}\" {o.Position?.Latitude:0.#####},{o.Position?.Longitude:0.#####}");
+				var name = o.Title ?? (o.Icon == null ? null : DrawableName(o.Icon.ResourceId));
+				yield return (FormattableString.Invariant($"Marker \"{name ?? "marker"}\" {o.Position?.Latitude:0.#####},{o.Position?.Longitude:0.#####}"),
+					o.Title, () => shown.ShownMap.ClickMarker(marker));
 			}
 		}
 
