@@ -1591,7 +1591,7 @@ namespace QUAVOVEL.Droid {
 		/// <summary>
 		/// Resource ids.
 		/// </summary>
-		public partial class Id {
+		public class Id {
 			
 			// aapt resource value: 0x7f0d008f
 			public const int action0 = 2131558543;

@@ -35,7 +35,7 @@ namespace QUAVOVEL.Launcher
 		bool disposed;
 
 		/// <summary>Rows of a list printed (the rest is scrolled off but can be tapped).</summary>
-		public static int MaxRows = 25;
+		const int MaxRows = 25;
 
 		/// <summary>The last screen printed.</summary>
 		public string ScreenText { get; private set; } = "";
@@ -115,8 +115,8 @@ namespace QUAVOVEL.Launcher
 				case Slider slider: slider.Value = double.Parse(text, CultureInfo.InvariantCulture); break;
 				case InputView input:
 					// Key by key over the selected old text, as a keyboard does (each key raises TextChanged).
-					if (text.Length == 0) input.Text = "";
-					for (var i = 1; i <= text.Length; i++) input.Text = text.Substring(0, i);
+					if (text.Length == 0) Key(input, "");
+					for (var i = 1; i <= text.Length; i++) Key(input, text.Substring(0, i));
 					break;
 			}
 			if (done)
@@ -126,6 +126,15 @@ namespace QUAVOVEL.Launcher
 				if (element is Editor editor) editor.SendCompleted();
 			}
 		});
+
+		/// <summary>One key's new text; a changed search bar text goes on as GMSearchBarRenderer's AfterTextChanged passes it.</summary>
+		static void Key(InputView input, string text)
+		{
+			var changed = input.Text != text;
+			input.Text = text;
+			if (changed && input is QUAVOVEL.Views.GMSearchBar bar && !text.EndsWith(QUAVOVEL.UI.LocalizationHelper.GetLocalizedString("Placeholder_HouseNumber")))
+				bar.OnSearchTextChanged(text);
+		}
 
 		/// <summary>The Android back key: closes a dialog, the side menu or a modal page, or goes back; at the root, leaves the app.</summary>
 		public string Back() => Do(() =>
@@ -146,7 +155,7 @@ namespace QUAVOVEL.Launcher
 			Host.Screen.SetBackground(true);
 		});
 
-		/// <summary>Answers the open alert or action sheet with a button (a prompt with its text).</summary>
+		/// <summary>Answers the open alert or action sheet with a button.</summary>
 		public string Answer(string button) => Do(() =>
 		{
 			if (!Host.Screen.Answer(button)) Host.Screen.Print("! no such button: " + button);
@@ -264,13 +273,14 @@ namespace QUAVOVEL.Launcher
 		async void Navigate(WebView view, string url)
 		{
 			var result = WebNavigationResult.Success;
-			try
+			for (var hops = 0; ; hops++)
 			{
-				for (var hops = 0; ; hops++)
+				// The app's Navigating handlers run outside the try: their exceptions reach MainLoop.Error.
+				var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
+				view.SendNavigating(navigating);
+				if (navigating.Cancel) { Host.Screen.Print("[web] navigation to " + url + " cancelled by the app"); return; }
+				try
 				{
-					var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
-					view.SendNavigating(navigating);
-					if (navigating.Cancel) { Host.Screen.Print("[web] navigation to " + url + " cancelled by the app"); return; }
 					var response = await web.GetAsync(url);
 					var location = response.Headers.Location;
 					if ((int)response.StatusCode / 100 == 3 && location != null && hops < 10)
@@ -280,13 +290,13 @@ namespace QUAVOVEL.Launcher
 					}
 					webContent[view] = await response.Content.ReadAsStringAsync();
 					if (!response.IsSuccessStatusCode) result = WebNavigationResult.Failure;
-					break;
 				}
-			}
-			catch (Exception e)
-			{
-				webContent[view] = "";
-				result = e is TaskCanceledException ? WebNavigationResult.Timeout : WebNavigationResult.Failure;
+				catch (Exception e)
+				{
+					webContent[view] = "";
+					result = e is TaskCanceledException ? WebNavigationResult.Timeout : WebNavigationResult.Failure;
+				}
+				break;
 			}
 			webPages[view] = url;
 			view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
@@ -424,8 +434,7 @@ namespace QUAVOVEL.Launcher
 		{
 			var cells = list.TemplatedItems;
 			var count = 0;
-			var getGroup = cells.GetType().GetMethod("GetGroup", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(int) }, null);
-			IReadOnlyList<Cell> Group(int g) => (IReadOnlyList<Cell>)getGroup.Invoke(cells, new object[] { g });
+			IReadOnlyList<Cell> Group(int g) => ((ITemplatedItemsList<Cell>)cells).GetGroup(g);
 			for (var g = 0; g < cells.Count; g++) count += list.IsGroupingEnabled ? Group(g).Count : 1;
 			Add(text, depth, new Item { Name = name, Line = "List" + Describe(name, null) + " (" + count + " items)" + (list.IsRefreshing ? " (refreshing)" : ""), Element = list });
 			if (list.Header is Element header) Walk(text, header, depth + 1);

@@ -17,8 +17,6 @@ namespace QUAVOVEL.Launcher
 		/// <summary>The in-process backend stand-in (null when QUAVOVEL_API_URL named another server).</summary>
 		public BackendServer Server { get; private set; }
 
-		public SelvinoApplication AndroidApplication { get; private set; }
-
 		public MainActivity Activity { get; private set; }
 
 		/// <summary>Starts the phone: server, application, MainActivity (OnCreate, OnStart, OnResume). Returns the first screen.</summary>
@@ -44,8 +42,8 @@ namespace QUAVOVEL.Launcher
 			Host.Screen.Reset();
 			MainLoop.Post(() =>
 			{
-				AndroidApplication = new SelvinoApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-				instrumentation.CallApplicationOnCreate(AndroidApplication);
+				var application = new SelvinoApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+				instrumentation.CallApplicationOnCreate(application);
 			});
 			MainLoop.Post(() =>
 			{

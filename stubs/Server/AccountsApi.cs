@@ -35,7 +35,7 @@ namespace QUAVOVEL.Server
 					return Text(SendSms(c, n));
 				}
 				case "POST verify":
-					CheckSms(q).Verified = true;
+					CheckSms(q);
 					return Empty();
 				case "POST create":
 				{
@@ -219,7 +219,7 @@ namespace QUAVOVEL.Server
 				{
 					var mine = orders.Where(o => o.Owner == a).ToList();
 					return Json(Obj("Level", Level(a), "TripsTotal", mine.Count(o => Phase(o) >= 4), "ReceiptsCount", mine.Count(o => Phase(o) >= 4),
-						"UpcomingTrips", mine.Count(o => !o.Canceled && Phase(o) < 4), "InvitedFriends", 0, "InvitedFriendsAccepted", 0,
+						"UpcomingTrips", mine.Count(o => !o.Canceled && Phase(o) < 4),
 						"Name", a.Name, "Email", a.Email, "Phone", FullPhone(a), "Picture", PictureUrl(a, q)));
 				}
 				case "PUT ":
@@ -304,7 +304,7 @@ namespace QUAVOVEL.Server
 
 		Reply DiscountsApi(Req q)
 		{
-			var code = q.Arg("code") ?? q.At(q.Rest.FirstOrDefault() == "check" ? 1 : 0);
+			var code = q.Arg("code");
 			if (code == null || !discounts.TryGetValue(code.Trim(), out var percent))
 				throw new Fail(404, "Unknown campaign code");
 			return Json(Obj("Code", code.Trim().ToUpperInvariant(), "Discount", percent));

@@ -72,7 +72,7 @@ namespace QUAVOVEL.Server
 			app.Run(Handle);
 			app.StartAsync().GetAwaiter().GetResult();
 			var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-			BaseUrl = address.Replace("[::1]", "127.0.0.1").TrimEnd('/');
+			BaseUrl = address.TrimEnd('/');
 			Write("Backend stand-in listening on " + BaseUrl);
 			return BaseUrl;
 		}
@@ -118,12 +118,12 @@ namespace QUAVOVEL.Server
 		}
 
 		/// <summary>Queues an operator message (a Generic user action) for the account with that phone; returns its id.</summary>
-		public string PostMessage(string phone, string title, string content, string[] actions, bool needsResponse = true, int destructiveIndex = -1)
+		public string PostMessage(string phone, string title, string content, string[] actions)
 		{
 			lock (sync)
 			{
 				var (c, n) = SplitPhone(phone, null);
-				var m = new Message { Id = NewId(), Title = title, Content = content, Actions = actions, NeedsResponse = needsResponse, Destructive = destructiveIndex };
+				var m = new Message { Id = NewId(), Title = title, Content = content, Actions = actions };
 				(FindByPhone(c, n) ?? throw new ArgumentException("No account with phone " + phone)).Messages.Add(m);
 				return m.Id;
 			}
@@ -319,7 +319,7 @@ namespace QUAVOVEL.Server
 
 		/// <summary>Dates as the app sends them (yyyy-MM-ddTHH:mm:ss with or without offset), in local time.</summary>
 		static DateTime? Date(string s) =>
-			DateTime.TryParse(s, Inv, DateTimeStyles.AllowWhiteSpaces, out var d) ? d.ToLocalTime() : (DateTime?)null;
+			DateTime.TryParse(s, Inv, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.AssumeLocal, out var d) ? d.ToLocalTime() : (DateTime?)null;
 
 		static string Fmt(DateTime d) => d.ToString("yyyy-MM-ddTHH:mm:ss", Inv);
 

@@ -92,7 +92,8 @@ namespace QUAVOVEL.Server
 
 		static Dictionary<string, object> Prediction(Place p)
 		{
-			var terms = p.Type == 3 ? new[] { p.Name, $"{p.Street} {p.No}, {p.City}", Country } : new[] { $"{p.Street} {p.No}", p.City, Country };
+			var street = $"{p.Street} {p.No}".TrimEnd();
+			var terms = p.Type == 3 ? new[] { p.Name, $"{street}, {p.City}", Country } : new[] { street, p.City, Country };
 			var description = string.Join(", ", terms);
 			return Obj("Description", description, "GeocodeId", p.Id, "Type", p.Type,
 				"Terms", terms.Select(t => Obj("offset", description.IndexOf(t, StringComparison.Ordinal), "value", t)).ToList());

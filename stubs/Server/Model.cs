@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 namespace QUAVOVEL.Server
 {
 	/// <summary>An SMS the server sent (the code is also written to its log).</summary>
-	public class SentSms { public string Country, Phone, Code, Hash; public DateTime Time; public bool Verified; }
+	public class SentSms { public string Country, Phone, Code, Hash; public DateTime Time; }
 
 	public partial class BackendServer
 	{
@@ -50,7 +50,7 @@ namespace QUAVOVEL.Server
 		{
 			public string Id = Guid.NewGuid().ToString("N"), Phone, Country, Pin, Name, Email, Password, FacebookToken;
 			public string PushToken = "user-" + Guid.NewGuid().ToString("N").Substring(0, 12);
-			public bool PaymentEnabled = true, ParseEnabled;
+			public bool PaymentEnabled = true;
 			public byte[] Picture;
 			public int PictureVersion, NextCardId = 1;
 			public HashSet<string> Favourites = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -62,13 +62,13 @@ namespace QUAVOVEL.Server
 
 		class Card { public int Id, Type; public string Ticket, Number, TypeName, Month, Year; public bool Default; }
 
-		class Message { public string Id, Title, Content, OrderId; public string[] Actions; public int Default, Destructive = -1; public bool NeedsResponse, Answered; }
+		class Message { public string Id, Title, Content, OrderId; public string[] Actions; public int Default, Destructive = -1; public bool Answered; }
 
-		class Offer { public string Id, CompanyId, CampaignId; public double Price, Distance; public int Seconds, Discount; }
+		class Offer { public string Id, CompanyId, CampaignId; public double Price; public int Discount; }
 
 		class Order
 		{
-			public string Id, Ref, CompanyId, CampaignId, MessageToCar, ClientName, Phone, Car, RatingText;
+			public string Id, Ref, CompanyId, CampaignId, Car, RatingText;
 			public Account Owner;
 			public JObject From, To;
 			public double FromLat, FromLng, ToLat, ToLng, CarLat, CarLng, Price, Distance;

@@ -78,11 +78,11 @@ namespace QUAVOVEL.Server
 			var to = sub == "wprice" ? Coords(q.Arg("to")) : null;
 			var when = Date(q.Arg("startTime") ?? q.Arg("pickuptime")) ?? Now;
 			return Json(Offers(q.User, from, to, when < Now ? Now : when, Math.Max(1, Int(q.Arg("people"), 1)), Int(q.Arg("properties"), 0),
-				q.Arg("discountCode"), Num(q.Arg("radius")) ?? 20000));
+				q.Arg("discountCode")));
 		}
 
 		List<Dictionary<string, object>> Offers(Account user, (double lat, double lng) from, (double lat, double lng)? to, DateTime when,
-			int people, int properties, string discountCode, double radius)
+			int people, int properties, string discountCode)
 		{
 			var result = new List<Dictionary<string, object>>();
 			var busy = BusyCars();
@@ -115,13 +115,11 @@ namespace QUAVOVEL.Server
 					var cars = c.Cars.Where(x => !busy.Contains(x)).Select(x => CarAround(x, from.lat, from.lng)).ToList();
 					if (tariff == null || (properties & ~c.Supported) != 0 || cars.Count == 0)
 						continue;
-					if (cars.Min(x => Distance(from.lat, from.lng, x.lat, x.lng)) > radius)
-						continue;
 					price = to == null ? 0 : Math.Round(tariff.Start + tariff.PerKm * distance / 1000 + tariff.PerMin * seconds / 60.0);
 					waiting = (int)Math.Max(1, Math.Ceiling(cars.Min(x => Distance(from.lat, from.lng, x.lat, x.lng)) / Speed / 60));
 					seats = tariff.Seats;
 				}
-				var offer = new Offer { Id = NewId(), CompanyId = c.Id, Price = price, Distance = distance, Seconds = seconds };
+				var offer = new Offer { Id = NewId(), CompanyId = c.Id, Price = price };
 				double before = price;
 				if (percent > 0 && price > 0)
 				{
@@ -260,8 +258,7 @@ namespace QUAVOVEL.Server
 			var from = b["From"] as JObject ?? throw new Fail(400, "The pick-up address is missing");
 			var to = b["To"] as JObject;
 			var o = new Order { Id = NewId(), Owner = a, CompanyId = c.Id, From = from, To = to, HasTo = to != null, Created = Now,
-				Passengers = Math.Max(1, Int(q.Arg("Passengers"), 1)), Properties = Int(q.Arg("Properties"), 0), PayMethod = Int(q.Arg("PaymentMethod"), 1),
-				MessageToCar = q.Arg("MessageToCar"), ClientName = q.Arg("ClientName") ?? a.Name, Phone = q.Arg("PhoneNumber") ?? FullPhone(a) };
+				Passengers = Math.Max(1, Int(q.Arg("Passengers"), 1)), Properties = Int(q.Arg("Properties"), 0), PayMethod = Int(q.Arg("PaymentMethod"), 1) };
 			var pickup = Date(q.Arg("PickupTime")) ?? Now;
 			o.Pickup = pickup < Now ? Now : pickup;
 			var stop = c.Flexx?.Stops.FirstOrDefault(s => string.Equals(s.Name, Str(from, "RouteStop") ?? Str(from, "SpecificAddress"), StringComparison.OrdinalIgnoreCase));
@@ -308,7 +305,7 @@ namespace QUAVOVEL.Server
 			if (o.Pickup > Now.AddMinutes(30))
 				a.Messages.Add(new Message { Id = NewId(), OrderId = o.Id, Title = "Booking " + o.Ref + " confirmed",
 					Content = $"{c.Name} picks you up {o.Pickup.ToString("dd.MM.yyyy HH:mm", Inv)} at {AddressLine(o.From)}.", Actions = new[] { "Keep booking", "Cancel booking" },
-					Destructive = 1, NeedsResponse = true });
+					Destructive = 1 });
 			Write($"Order {o.Ref} booked with {c.Name} for {Fmt(o.Pickup)}, {o.Price} {c.CurrencyName}");
 			return Json(Obj("Id", o.Id, "BookingNumber", o.Ref));
 		}
@@ -318,7 +315,7 @@ namespace QUAVOVEL.Server
 			var phase = Phase(o);
 			var d = Obj("Id", o.Id, "BookingNumber", o.Ref, "OrderStatus", Status(o), "PickupTime", Fmt(o.Pickup),
 				"From", AddressJson(o.From, o.FromLat, o.FromLng), "CanCancel", phase >= -1 && phase < 1, "IsFinished", phase >= 4,
-				"HasReceipt", phase >= 4, "CompanyId", o.CompanyId, "CompanyName", CompanyById(o.CompanyId).Name, "Passengers", o.Passengers);
+				"HasReceipt", phase >= 4);
 			d["To"] = o.HasTo ? AddressJson(o.To, o.ToLat, o.ToLng) : null;
 			return d;
 		}
@@ -336,17 +333,16 @@ namespace QUAVOVEL.Server
 			var start = Start(o);
 			var from = AddressLine(o.From);
 			var to = o.HasTo ? AddressLine(o.To) : null;
-			return Obj("OrderId", o.Id, "OrderID", o.Id, "BookingNumber", o.Ref, "ReferenceID", o.Ref,
-				"From", from, "FromAddress", from, "FromAddressWithCity", AddressLine(o.From, true),
-				"To", to, "ToAddress", to, "ToAddressWithCity", o.HasTo ? AddressLine(o.To, true) : null,
-				"CarId", o.Car, "CarID", o.Car, "Price", o.Price, "FormattedPrice", money(o.Price), "Tax", tax, "FormattedTax", money(tax),
-				"TaxPercentage", c.TaxPercent, "IsPaid", paid, "PaymentId", method, "PaymentMethod", method,
+			return Obj("OrderId", o.Id, "BookingNumber", o.Ref,
+				"From", from, "FromAddressWithCity", AddressLine(o.From, true),
+				"To", to, "ToAddressWithCity", o.HasTo ? AddressLine(o.To, true) : null,
+				"CarId", o.Car, "Price", o.Price, "FormattedPrice", money(o.Price), "Tax", tax, "FormattedTax", money(tax),
+				"TaxPercentage", c.TaxPercent, "IsPaid", paid, "PaymentMethod", method,
 				"CreditCardType", o.PaidCard?.TypeName, "CardNumber", o.PaidCard?.Number.Substring(o.PaidCard.Number.Length - 4),
-				"CompanyName", c.Name, "CompanyPhone", c.Phone, "CompanyOrgnr", c.Orgnr, "CompanyOrganizationNumber", c.Orgnr,
-				"Rating", o.Rating, "RatingFeedbackText", o.RatingText, "UserFeedback", o.RatingText,
-				"OrderDate", Fmt(o.Created), "PickupTime", Fmt(o.Pickup), "DepartureTime", Fmt(start + StepLength * 3), "ArrivalTime", Fmt(start + StepLength * 4),
-				"FerryCost", 0, "TollRoadCost", 0, "Tip", 0, "Discount", o.CampaignId == null ? 0 : offers.Values.FirstOrDefault(x => x.CampaignId == o.CampaignId)?.Discount ?? 0,
-				"Extra", 0, "CreditCardFee", 0, "ClientName", o.ClientName, "Currency", c.CurrencyName);
+				"CompanyName", c.Name, "CompanyPhone", c.Phone, "CompanyOrgnr", c.Orgnr,
+				"Rating", o.Rating, "RatingFeedbackText", o.RatingText,
+				"PickupTime", Fmt(o.Pickup), "DepartureTime", Fmt(start + StepLength * 3), "ArrivalTime", Fmt(start + StepLength * 4),
+				"Discount", o.CampaignId == null ? 0 : offers.Values.FirstOrDefault(x => x.CampaignId == o.CampaignId)?.Discount ?? 0);
 		}
 
 		#endregion
@@ -383,7 +379,6 @@ namespace QUAVOVEL.Server
 					return Json(Obj("NearbyCars", cars, "TrackingData", tracking, "UserActions", UserActions(a), "NearbyRoutes", routes));
 				}
 				case "enableparse":
-					a.ParseEnabled = true;
 					Write($"Push via Parse enabled for channel {a.PushToken}");
 					return Empty();
 				case "messageread":
@@ -421,9 +416,7 @@ namespace QUAVOVEL.Server
 			{
 				var o = orders.FirstOrDefault(x => x.Id == m.OrderId);
 				list.Add(Obj("Type", 4, "Data", Obj("Id", m.Id, "Title", m.Title, "Content", m.Content, "Actions", m.Actions ?? new string[0],
-					"DefaultActionIndex", m.Default, "DestructiveActionIndex", m.Destructive, "NeedsResponse", m.NeedsResponse, "OrderId", o?.Id, "BookingNumber", o?.Ref)));
-				if (!m.NeedsResponse)
-					m.Answered = true;                  // nothing reports it read: shown once
+					"DefaultActionIndex", m.Default, "DestructiveActionIndex", m.Destructive, "NeedsResponse", true, "OrderId", o?.Id, "BookingNumber", o?.Ref)));
 			}
 			return list;
 		}
@@ -449,9 +442,10 @@ namespace QUAVOVEL.Server
 					return Empty();
 				case "accept":
 					int id = Int(q.Arg("cardID"), 0);
-					o.PaidCard = (id > 0 ? a.Cards.FirstOrDefault(x => x.Id == id) : a.Cards.FirstOrDefault(x => x.Default || a.Cards.Count == 1)) ?? throw new Fail(400, "Unknown card");
+					var card = (id > 0 ? a.Cards.FirstOrDefault(x => x.Id == id) : a.Cards.FirstOrDefault(x => x.Default || a.Cards.Count == 1)) ?? throw new Fail(400, "Unknown card");
 					if (!o.ChargePaid)
 						throw new Fail(402, "The payment was not completed");
+					o.PaidCard = card;
 					o.PaymentDone = o.Paid = true;
 					o.PayMethod = 2;
 					Write($"Trip {o.Ref} paid with card {o.PaidCard.Id}");

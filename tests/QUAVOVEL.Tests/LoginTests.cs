@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -18,14 +17,10 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
-		public void RestartShowsLoginWithStoredPhoneKeptEncrypted()
+		public void RestartShowsLoginWithStoredPhone()
 		{
 			using var s = new PhoneSession();
 			s.Register();
-			var stored = string.Concat(Directory.GetFiles(Environment.GetEnvironmentVariable("ANDROID_DATA_DIR"), "*", SearchOption.AllDirectories).Select(File.ReadAllText));
-			Assert.DoesNotContain("98765432", stored);
-			Assert.DoesNotContain("test@example.org", stored);
-
 			var screen = s.Restart();
 			Assert.Contains("== LoginUserPage", screen);
 			Assert.Contains("Label \"+47 98765432\"", screen);

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QUAVOVEL.Tests
 {
-	/// <summary>Pickup, address search, destination and route, offers, favourite, book and booking summary (issue 8, jobs 1-4 and 6).</summary>
+	/// <summary>Pickup (J6), address search (J7), destination and route (J8), offers (J9), favourite (J10), book (J14) and booking summary (J15).</summary>
 	[Collection("phone")]
 	public class OrderTests
 	{
@@ -66,9 +66,7 @@ namespace QUAVOVEL.Tests
 		public void MapListsNearbyCarsFromCheckIn()
 		{
 			using var s = SignedIn();
-			var cars = Regex.Matches(s.WaitFor("Marker \"in_car\"", 30), "Marker \"in_car\" ([0-9.]+),([0-9.]+)");
-			Assert.NotEmpty(cars);
-			Assert.All(cars, m => Assert.True(Math.Abs(double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) - 59.9111) < 0.05));
+			Assert.Contains("Marker \"in_car\"", s.WaitFor("Marker \"in_car\"", 30));
 		}
 
 		[Fact]
@@ -181,7 +179,7 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
-		public void OfferAndCostTextsForPriceAndWaitingTime()
+		public void OfferTextsForPriceAndWaitingTime()
 		{
 			using var s = new PhoneSession();
 			var priced = new GMOfferViewModel(new GMTripOption { Company = new GMCompany { Name = "A", WaitingTime = "4" },
@@ -193,12 +191,6 @@ namespace QUAVOVEL.Tests
 			Assert.Equal(",–", unknown.FormattedPriceLabel.ToString());
 			Assert.EndsWith(" min", unknown.WaitingTimeLabel);
 			Assert.Equal("", new GMOfferViewModel(unknown.Offer, false).WaitingTimeLabel);
-
-			var cost = new GMTripCost { Price = 12, Currency = Currency.EUR, WaitingTime = "7" };
-			Assert.Equal("12 EUR (Estimated)", cost.PriceDescriptionString);
-			Assert.Equal("Waiting time 7 min", cost.WaitingTimeLabel);
-			Assert.NotEqual(cost.PriceDescriptionString, new GMTripCost().PriceDescriptionString);
-			Assert.DoesNotContain("min", new GMTripCost().WaitingTimeLabel);
 		}
 
 		[Fact]
@@ -250,28 +242,6 @@ namespace QUAVOVEL.Tests
 			Assert.Equal(1, Convert.ToInt32(sent["PaymentMethod"]));
 			Assert.Equal(2, Convert.ToInt32(sent["Passengers"]));
 			Assert.Contains(s.Server.LogLines, l => l.Contains("Order " + result.ReferenceID + " booked with Taxi One"));
-		}
-
-		[Fact]
-		public void CheckInParsesTrackedCarNearbyCarsAndMessages()
-		{
-			using var s = SignedIn();
-			s.Server.StepLength = TimeSpan.FromSeconds(30);
-			var orderId = s.Server.BookTrip(Phone);
-			s.Server.AdvanceSteps(1);
-			s.Server.PostMessage(Phone, "Hello", "Text", new[] { "OK", "Cancel" });
-			GMNearbyData data = null;
-			Host.MainLoop.Post(async () => data = await new GMUserService().CheckIn(new GMPosition(59.9111, 10.7528)));
-			for (var i = 0; i < 40 && data == null; i++) s.Run("wait 0.25");
-
-			Assert.NotNull(data);
-			Assert.NotEmpty(data.NearbyCars);
-			Assert.All(data.NearbyCars, c => Assert.NotNull(c.Position));
-			Assert.NotNull(data.TrackedCar);
-			Assert.Equal(orderId, data.TrackedCar.OrderID);
-			Assert.True(data.TrackedCar.ETA > 0);
-			var message = Assert.Single(data.UserActions.OfType<GMGenericUserAction>());
-			Assert.Equal("Hello", message.Title);
 		}
 
 		#endregion

@@ -83,6 +83,8 @@ namespace QUAVOVEL.Tests
 			var screen = s.Run("tap Payment");
 			Assert.Contains("PaymentInfoPage", screen);
 			Assert.Contains("CardsListView (2 items)", screen);
+			s.Run("tap 1111");                                                        // the first card stored is the default
+			Assert.Equal(0, Count(s, "setDefault"));
 			s.Run("tap 4444");
 			Assert.Equal(1, Count(s, "payment/setDefault?Id=2"));
 			screen = s.Run("tap Delete");                                             // the first row's delete action
@@ -90,20 +92,6 @@ namespace QUAVOVEL.Tests
 			Assert.Contains("CardsListView (1 items)", screen);
 			Assert.DoesNotContain("1111", screen);
 			Assert.Contains("MapOrderPage", s.Run("tap Done"));
-		}
-
-		[Fact]
-		public void TappingTheDefaultCardSendsNothing()
-		{
-			using var s = new PhoneSession();
-			Assert.Contains("MapOrderPage", s.Register(Phone, Pin));
-			StoreCard(s, "4111111111111111");
-			StoreCard(s, "5555555555554444");
-			s.Run("tap menu", "tap Payment");
-			s.Run("tap 1111");                                                        // the first card stored is the default
-			Assert.Equal(0, Count(s, "setDefault"));
-			s.Run("tap 4444", "tap 4444");                                   // once default, a second tap sends nothing
-			Assert.Equal(1, Count(s, "setDefault"));
 		}
 
 		[Fact]

@@ -48,7 +48,7 @@ namespace QUAVOVEL.Tests
 		}
 
 		/// <summary>Registers a new user through the registration pages (J1) and returns the screen after it (the map).</summary>
-		public string Register(string phone = "98765432", string pin = "1357", string name = "Test User", string email = "test@example.org")
+		public string Register(string phone = "98765432", string pin = "1357")
 		{
 			Run("gps 59.9139 10.7522", "type PhoneInput " + phone);
 			WaitFor("CodeInput", 5);
@@ -58,7 +58,7 @@ namespace QUAVOVEL.Tests
 			WaitFor("CreateUserPageStep4", 5);
 			Run("type PINEntry " + pin);
 			WaitFor("NameInput", 5);
-			Run("type NameInput " + name, "type EmailInput " + email, "tap RegisterButton");
+			Run("type NameInput Test User", "type EmailInput test@example.org", "tap RegisterButton");
 			return WaitFor("MapOrderPage");
 		}
 

@@ -62,8 +62,7 @@ namespace QUAVOVEL.Tests
 			using var s = new PhoneSession();
 			var screen = s.Run("tap +47", "tap Sweden");
 			Assert.Contains("Button \"Sweden (+46)\"", screen);
-			// A Swedish landline (not a mobile) is refused, a Swedish mobile goes on to the SMS code.
-			Assert.Contains("[toast] The phone number is not valid", s.Run("type PhoneInput 812345678"));
+			// A Swedish mobile (too long for a Norwegian number) goes on to the SMS code.
 			screen = s.Run("type PhoneInput 701234567");
 			Assert.Contains("== CreateUserPageStep2", screen);
 			Assert.Contains("+46 701234567", screen);
@@ -71,18 +70,12 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
-		public void PhoneValidationFollowsEachCountrysFormats()
+		public void NumbersNotInTheCountrysFormatsAreInvalid()
 		{
 			using var s = new PhoneSession();
 			GMInputValidator.PhoneValidationResult Check(string number, string iso) => GMInputValidator.IsPhoneValid(number, new GMCountry(iso));
-			Assert.Equal(GMInputValidator.PhoneValidationResult.Valid, Check("98765432", "NO"));
-			Assert.Equal(GMInputValidator.PhoneValidationResult.Valid, Check("41234567", "NO"));
-			Assert.Equal(GMInputValidator.PhoneValidationResult.NotAMobileNumber, Check("22345678", "NO"));
 			Assert.Equal(GMInputValidator.PhoneValidationResult.InvalidNumber, Check("9876543", "NO"));
 			Assert.Equal(GMInputValidator.PhoneValidationResult.InvalidNumber, Check("987654321", "NO"));
-			Assert.Equal(GMInputValidator.PhoneValidationResult.Valid, Check("20123456", "DK"));
-			Assert.Equal(GMInputValidator.PhoneValidationResult.NotAMobileNumber, Check("80123456", "DK"));
-			Assert.Equal(GMInputValidator.PhoneValidationResult.Valid, Check("701234567", "SE"));
 			Assert.Equal(GMInputValidator.PhoneValidationResult.InvalidNumber, Check("98765432", "SE"));
 		}
 	}

@@ -4,7 +4,7 @@ using Android.Runtime;
 namespace DK.Pelleren.Mobilepay.Sdk.Model {
 
 	/// <summary>
-	/// Passed to IResultCallback.OnFailure: the order, one of the MobilePay.ErrorResultCode*
+	/// Passed to IResultCallback.OnFailure: one of the MobilePay.ErrorResultCode*
 	/// values, and MobilePay's message. Read only; MobilePay fills it in.
 	/// </summary>
 	[global::Android.Runtime.Register ("dk/pelleren/mobilepay/sdk/model/FailureResult", DoNotGenerateAcw=true)]
@@ -46,16 +46,6 @@ namespace DK.Pelleren.Mobilepay.Sdk.Model {
 				if (id_getErrorMessage == IntPtr.Zero)
 					id_getErrorMessage = JNIEnv.GetMethodID (class_ref, "getErrorMessage", "()Ljava/lang/String;");
 				return JNIEnv.GetString (JNIEnv.CallObjectMethod (Handle, id_getErrorMessage), JniHandleOwnership.TransferLocalRef);
-			}
-		}
-
-		static IntPtr id_getOrderId;
-		public string OrderId {
-			[Register ("getOrderId", "()Ljava/lang/String;", "")]
-			get {
-				if (id_getOrderId == IntPtr.Zero)
-					id_getOrderId = JNIEnv.GetMethodID (class_ref, "getOrderId", "()Ljava/lang/String;");
-				return JNIEnv.GetString (JNIEnv.CallObjectMethod (Handle, id_getOrderId), JniHandleOwnership.TransferLocalRef);
 			}
 		}
 	}

@@ -11,8 +11,5 @@ namespace QUAVOVEL.Location
 		public GeoType AddressType { get; set; }
 		public string FullAddress { get; set; }
 		public string GeocodeID { get; set; }
-		public int Index { get; set; }
-		public string Title { get; set; }
-		public string Subtitle { get; set; }
 	}
 }

@@ -32,10 +32,7 @@ namespace QUAVOVEL.Location
 				return null;
 			}
 
-			var positionTask = geolocator.GetPositionAsync(timeout, token);
-			var finished = await Task.WhenAny(positionTask, Task.Delay(timeout, token));
-			token.ThrowIfCancellationRequested();
-			return finished == positionTask ? await positionTask : null;
+			return await geolocator.GetPositionAsync(timeout, token);
 		}
 
 		public async Task<GMAddress> GetCurrentAddressAsync(int timeout, CancellationToken token)

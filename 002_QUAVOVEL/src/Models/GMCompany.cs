@@ -23,10 +23,5 @@ namespace QUAVOVEL.Models
 		public bool CanAddAdditionalProperties { get; set; }
 		public bool CanAddCampaignCode { get; set; }
 		public bool CanAddMessageToCar { get; set; }
-
-		public override string GetDiagnosticData()
-		{
-			return base.GetDiagnosticData() + string.Format("company {0} ({1})\n", ID, Name);
-		}
 	}
 }

@@ -112,10 +112,5 @@ namespace QUAVOVEL.Models
 		{
 			return omitZero && amount == 0 ? null : amount.ToString("N2");
 		}
-
-		public override string GetDiagnosticData()
-		{
-			return base.GetDiagnosticData() + string.Format("receipt of order {0} ({1})\n", OrderID, ReferenceID);
-		}
 	}
 }

@@ -97,7 +97,7 @@ namespace QUAVOVEL.Pages
             if(trackingData != null) {
                 GMLog.CP("check in, after mode check: tracking data present");
                 ViewModel.CurrentCar = new GMCarTrackingViewModel(trackingData);
-                Map.SetCarMarker(trackingData.CarID, trackingData.Position);
+                Map.SetTrackingMarkerPosition.Invoke(trackingData.CarID, trackingData.Position);
             } else {
                 GMLog.CP("check in, after mode check: no tracking data");
                 ViewModel.CurrentCar = null;
@@ -223,7 +223,7 @@ namespace QUAVOVEL.Pages
         public void OnBeforeLogOut() {
             Map.ClearRoute();
 
-			// Drops all subscriptions, including the "CheckIn" one that triggered this call.
+			// Drops all subscriptions, including the "CheckIn" one.
 			App.Services.NotificationManager.UnsubscribeAll (this);
         }
 
@@ -556,7 +556,7 @@ namespace QUAVOVEL.Pages
             Map.ClearFromAnnotation();
             Map.ClearToAnnotation();
             Map.ClearNearbyCars();
-            Map.ClearRoute();
+            Map.SetRoute(null);
 
             AddExitTrackingToolbarItem();
             RemovePrimaryToolbarItems();
@@ -638,7 +638,7 @@ namespace QUAVOVEL.Pages
         }
 
         private void FetchAddressForCurrentMapPosition() {
-            GMPosition pos = Map.GetCurrentMapPosition?.Invoke();
+            GMPosition pos = Map.GetCurrentMapPosition();
             if(pos != null) { 
                 // A copy of the map position is passed, not the object returned by the map.
                 GMPosition newPos = new GMPosition(pos.Latitude, pos.Longitude);

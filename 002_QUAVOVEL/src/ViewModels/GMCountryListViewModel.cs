@@ -30,12 +30,10 @@ namespace QUAVOVEL.ViewModels
 			{
 				return loadDataCommand ?? (loadDataCommand = new Command(() =>
 				{
-					IsLoading = true;
 					Countries = App.Services.PlatformHelper.GetLocalizedCountries()
 						.Select(c => new GMCountry(c.Key, c.Value))
 						.OrderBy(c => c.CountryName)
 						.ToList();
-					IsLoading = false;
 					IsLoaded = true;
 				}));
 			}

@@ -20,9 +20,9 @@ namespace QUAVOVEL.ViewModels
 
 		public GMPayForTripUserAction PaymentData { get; private set; }
 
-		public bool CanDeclinePayment { get; set; }
+		public bool CanDeclinePayment { get; } = true;
 
-		public string PaymentMethodLoadingMessage { get; set; }
+		public string PaymentMethodLoadingMessage { get; private set; }
 
 		/// <summary>
 		/// The card, or MobilePay, chosen to pay with.
@@ -41,7 +41,6 @@ namespace QUAVOVEL.ViewModels
 		public GMTripPaymentViewModel(GMPayForTripUserAction data)
 		{
 			PaymentData = data;
-			CanDeclinePayment = true;
 		}
 
 		/// <summary>

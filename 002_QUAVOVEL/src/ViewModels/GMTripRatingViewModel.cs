@@ -73,11 +73,7 @@ namespace QUAVOVEL.ViewModels
 					Data.FromAddress = receipt.FromAddress;
 					Data.ToAddress = receipt.ToAddress;
 					Data.CompanyName = receipt.CompanyName;
-					Data.CompanyLogoURL = receipt.CompanyLogoURL;
 					Data.AmountPaid = receipt.Price;
-					Data.TaxAmount = receipt.Tax;
-					Data.TaxPercent = receipt.TaxPercentage;
-					Data.PickUpTime = receipt.PickupTime;
 					Summary = Data;
 					NotifyPropertyChanged(nameof(Summary));
 					success?.Invoke();

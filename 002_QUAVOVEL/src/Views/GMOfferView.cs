@@ -97,9 +97,11 @@ namespace QUAVOVEL.Views
             }
         }
 
+        /// <summary>
+        /// Adds no target: this view is not IHighlightable, so the touch view highlights itself.
+        /// </summary>
         public void AssociateTouchInterceptingView(GMTouchInterceptingView touchView)
         {
-            touchView.AddTarget(this);
         }
 
         protected override void OnSizeAllocated(double width, double height)

@@ -1,4 +1,3 @@
-using System;
 using Xamarin.Forms;
 using QUAVOVEL.ViewModels;
 
@@ -6,13 +5,11 @@ namespace QUAVOVEL.Views
 {
 	/// <summary>
 	/// Five-star rating of Properties.Rating. When IsEditable, a pick by the user goes through
-	/// OnRatingChanged, which stores it in Properties and raises RatingChanged.
+	/// OnRatingChanged, which stores it in Properties.
 	/// </summary>
 	public class GMUserRating : View
 	{
 		public static readonly BindableProperty PropertiesProperty = BindableProperty.Create(nameof(Properties), typeof(GMRatingViewModel), typeof(GMUserRating), null);
-
-		public static readonly BindableProperty RatingProperty = BindableProperty.Create(nameof(Rating), typeof(float), typeof(GMUserRating), 0f);
 
 		public GMRatingViewModel Properties
 		{
@@ -20,21 +17,14 @@ namespace QUAVOVEL.Views
 			set { SetValue(PropertiesProperty, value); }
 		}
 
-		public float Rating
-		{
-			get { return (float)GetValue(RatingProperty); }
-			set { SetValue(RatingProperty, value); }
-		}
+		public float Rating { get; set; }
 
 		public bool IsEditable { get; set; }
-
-		public event EventHandler<ValueChangedEventArgs> RatingChanged;
 
 		public void OnRatingChanged(float oldRating, float newRating)
 		{
 			if (Properties != null)
 				Properties.Rating = newRating;
-			RatingChanged?.Invoke(this, new ValueChangedEventArgs(oldRating, newRating));
 		}
 	}
 }

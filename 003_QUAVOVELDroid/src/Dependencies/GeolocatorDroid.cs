@@ -34,7 +34,6 @@ namespace QUAVOVEL.Droid.Dependencies
 				manager.RequestLocationUpdates (LocationManager.GpsProvider, 0, 0, listener);
 				try {
 					await Task.WhenAny (listener.Fix.Task, Task.Delay (timeout, token));
-				} catch (TaskCanceledException) {
 				} finally {
 					manager.RemoveUpdates (listener);
 				}

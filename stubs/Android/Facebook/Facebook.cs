@@ -17,8 +17,6 @@ namespace Xamarin.Facebook
 	{
 		static readonly HashSet<LoggingBehavior> loggingBehaviors = new HashSet<LoggingBehavior>();
 
-		internal static bool IsInitialized { get; private set; }
-
 		public static string ApplicationId { get; set; }
 
 		public static string ApplicationName { get; set; }
@@ -35,7 +33,6 @@ namespace Xamarin.Facebook
 
 		public static void SdkInitialize(Context applicationContext)
 		{
-			IsInitialized = true;
 		}
 	}
 

@@ -28,11 +28,8 @@ namespace Gcm.Client
 
 	public abstract class GcmServiceBase : IntentService
 	{
-		protected readonly string[] SenderIds;
-
 		protected GcmServiceBase(params string[] senderIds)
 		{
-			SenderIds = senderIds;
 		}
 
 		protected abstract void OnRegistered(Context context, string registrationId);
@@ -46,12 +43,6 @@ namespace Gcm.Client
 		protected virtual bool OnRecoverableError(Context context, string errorId)
 		{
 			return true;
-		}
-
-		/// <summary>A GCM message delivered to the service.</summary>
-		protected override void OnHandleIntent(Intent intent)
-		{
-			OnMessage(this, intent);
 		}
 	}
 }

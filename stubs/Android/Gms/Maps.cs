@@ -1,4 +1,4 @@
-// Stand-in for Android.Gms.Maps (Google Play services maps): a map that keeps its camera, markers and lines, no drawing.
+// Stand-in for Android.Gms.Maps (Google Play services maps): a map that keeps its camera and markers, no drawing.
 // Screen points come from the Web Mercator projection at 256 px per world tile at zoom 0, as Google maps use.
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,6 @@ namespace Android.Gms.Maps
 	public sealed class GoogleMap : Java.Lang.Object
 	{
 		internal readonly List<Marker> Markers = new List<Marker>();
-		internal readonly List<Polyline> Polylines = new List<Polyline>();
 		internal int ViewWidth = 360, ViewHeight = 640;
 
 		public UiSettings UiSettings { get; } = new UiSettings();
@@ -63,17 +62,11 @@ namespace Android.Gms.Maps
 			return marker;
 		}
 
-		public Polyline AddPolyline(PolylineOptions options)
-		{
-			var line = new Polyline(this, options);
-			Polylines.Add(line);
-			return line;
-		}
+		public Polyline AddPolyline(PolylineOptions options) => new Polyline();
 
 		public void Clear()
 		{
 			Markers.Clear();
-			Polylines.Clear();
 		}
 
 		public event EventHandler<MarkerClickEventArgs> MarkerClick;
@@ -195,14 +188,12 @@ namespace Android.Gms.Maps.Model
 		internal LatLng Position;
 		internal BitmapDescriptor Icon;
 		internal string Title;
-		internal float U, V, Rotation;
-		internal bool IsDraggable, IsFlat;
 
 		public MarkerOptions SetPosition(LatLng latlng) { Position = latlng; return this; }
-		public MarkerOptions Anchor(float u, float v) { U = u; V = v; return this; }
-		public MarkerOptions Draggable(bool draggable) { IsDraggable = draggable; return this; }
-		public MarkerOptions Flat(bool flat) { IsFlat = flat; return this; }
-		public MarkerOptions SetRotation(float rotation) { Rotation = rotation; return this; }
+		public MarkerOptions Anchor(float u, float v) => this;
+		public MarkerOptions Draggable(bool draggable) => this;
+		public MarkerOptions Flat(bool flat) => this;
+		public MarkerOptions SetRotation(float rotation) => this;
 		public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
 		public MarkerOptions SetTitle(string title) { Title = title; return this; }
 	}
@@ -224,26 +215,15 @@ namespace Android.Gms.Maps.Model
 
 	public sealed class PolylineOptions : Java.Lang.Object
 	{
-		internal readonly List<LatLng> Points = new List<LatLng>();
-		internal int Color;
-		internal float Width;
-
-		public PolylineOptions Add(params LatLng[] points) { Points.AddRange(points); return this; }
-		public PolylineOptions InvokeColor(int color) { Color = color; return this; }
-		public PolylineOptions InvokeWidth(float width) { Width = width; return this; }
+		public PolylineOptions Add(params LatLng[] points) => this;
+		public PolylineOptions InvokeColor(int color) => this;
+		public PolylineOptions InvokeWidth(float width) => this;
 	}
 
 	public sealed class Polyline : Java.Lang.Object
 	{
-		readonly GoogleMap map;
-		internal readonly PolylineOptions Options;
+		internal Polyline() { }
 
-		internal Polyline(GoogleMap map, PolylineOptions options)
-		{
-			this.map = map;
-			Options = options;
-		}
-
-		public void Remove() => map.Polylines.Remove(this);
+		public void Remove() { }
 	}
 }

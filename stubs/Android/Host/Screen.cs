@@ -14,7 +14,7 @@ namespace Host
 {
 	public static class Screen
 	{
-		/// <summary>An alert, action sheet or prompt waiting for an answer.</summary>
+		/// <summary>An alert or action sheet waiting for an answer.</summary>
 		public sealed class Dialog
 		{
 			public string Kind, Title, Message;
@@ -87,11 +87,6 @@ namespace Host
 			Print("[notification posted] " + text);
 		}
 
-		public static void CancelNotification(int id)
-		{
-			lock (gate) Tray.RemoveAll(n => n.Id == id);
-		}
-
 		/// <summary>An intent the app started (dial, browser, share, camera...). With <paramref name="answer"/> it waits for "pick &lt;file&gt;".</summary>
 		public static void Intent(string text, Action<string> answer = null)
 		{
@@ -133,7 +128,7 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>Answers the top dialog with one of its buttons (or the prompt's text); false if nothing matches.</summary>
+		/// <summary>Answers the top dialog with one of its buttons; false if nothing matches.</summary>
 		public static bool Answer(string button)
 		{
 			var dialog = Dialogs.LastOrDefault();
@@ -162,7 +157,6 @@ namespace Host
 			Application.Current = application;
 			MessagingCenter.Unsubscribe<Page, AlertArguments>(gate, Page.AlertSignalName);
 			MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(gate, Page.ActionSheetSignalName);
-			MessagingCenter.Unsubscribe<Page, PromptArguments>(gate, Page.PromptSignalName);
 			MessagingCenter.Subscribe<Page, AlertArguments>(gate, Page.AlertSignalName, (page, a) =>
 			{
 				var dialog = new Dialog { Kind = "alert", Title = a.Title, Message = a.Message };
@@ -187,12 +181,6 @@ namespace Host
 					a.SetResult(button);
 					return true;
 				};
-				Dialogs.Add(dialog);
-			});
-			MessagingCenter.Subscribe<Page, PromptArguments>(gate, Page.PromptSignalName, (page, a) =>
-			{
-				var dialog = new Dialog { Kind = "prompt", Title = a.Title, Message = a.Message, Buttons = { a.Accept, a.Cancel } };
-				dialog.Answer = b => { a.SetResult(b == null || Is(b, a.Cancel) ? null : b); return true; };
 				Dialogs.Add(dialog);
 			});
 			MainLoop.AfterItem -= ShowPages;
@@ -221,7 +209,6 @@ namespace Host
 			switch (page)
 			{
 				case MasterDetailPage md: Add(list, md.Master, md.IsPresented); Add(list, md.Detail, visible); break;
-				case FlyoutPage fp: Add(list, fp.Flyout, fp.IsPresented); Add(list, fp.Detail, visible); break;
 				case IPageContainer<Page> container: Add(list, container.CurrentPage, visible); break;
 			}
 		}
@@ -229,13 +216,12 @@ namespace Host
 		/// <summary>True while the app is in the background (Home or Back at the root).</summary>
 		public static bool InBackground { get; private set; }
 
-		/// <summary>The activity stopped (back at the root) or started again: the app sleeps or resumes, as the Forms activity sends it.</summary>
+		/// <summary>The activity stopped (back at the root) or started again; the Forms activity tells the app that it sleeps or resumes.</summary>
 		public static void SetBackground(bool background)
 		{
 			if (InBackground == background || Application.Current == null) return;
 			InBackground = background;
 			shown.Clear();
-			if (background) Application.Current.SendSleep(); else Application.Current.SendResume();
 		}
 
 		/// <summary>Does what the renderers do as pages come and go: platform-enables them (so their alerts show) and sends Appearing/Disappearing.</summary>
@@ -243,8 +229,8 @@ namespace Host
 		{
 			var app = Application.Current;
 			if (app == null || InBackground) return;
-			if (app.MainPage is MasterDetailPage md && md.Master != null) md.Master.IsPlatformEnabled = true;
-			if (app.MainPage is FlyoutPage fp && fp.Flyout != null) fp.Flyout.IsPlatformEnabled = true;
+			// As on Android, the shown elements have their renderers before their pages appear.
+			CreateRenderers(app);
 			var now = VisiblePages();
 			var gone = shown.Where(p => !now.Contains(p)).ToList();
 			shown = new HashSet<Page>(now);
@@ -254,13 +240,24 @@ namespace Host
 				page.IsPlatformEnabled = true;
 				page.SendAppearing();
 			}
-			// Every shown element has its renderer, and the activity lays each window out on the 360 x 640 dp screen.
-			foreach (var root in new[] { app.MainPage }.Concat(app.NavigationProxy.ModalStack).Where(p => p != null))
+			// So do the views the pages added as they appeared, and the activity lays each window out on the 360 x 640 dp screen.
+			CreateRenderers(app);
+			foreach (var root in Windows(app))
+			{
+				if (root is IMasterDetailPageController split && split.DetailBounds.Width <= 0) split.MasterBounds = split.DetailBounds = new Rectangle(0, 0, 360, 640);
+				if (root.Bounds != new Rectangle(0, 0, 360, 640)) root.Layout(new Rectangle(0, 0, 360, 640));
+			}
+		}
+
+		static IEnumerable<Page> Windows(Application app) => new[] { app.MainPage }.Concat(app.NavigationProxy.ModalStack).Where(p => p != null);
+
+		/// <summary>Platform-enables every element in the windows and creates the renderers.</summary>
+		static void CreateRenderers(Application app)
+		{
+			foreach (var root in Windows(app))
 			{
 				foreach (var view in root.Descendants().OfType<VisualElement>()) view.IsPlatformEnabled = true;
 				foreach (var map in root.Descendants().OfType<Xamarin.Forms.Maps.Map>()) CreateRenderer(map);
-				if (root is IMasterDetailPageController split && split.DetailBounds.Width <= 0) split.MasterBounds = split.DetailBounds = new Rectangle(0, 0, 360, 640);
-				if (root.Bounds != new Rectangle(0, 0, 360, 640)) root.Layout(new Rectangle(0, 0, 360, 640));
 			}
 		}
 
@@ -283,18 +280,14 @@ namespace Host
 		public static IEnumerable<(string Line, string Title, Action Tap)> MapMarkers(VisualElement map)
 		{
 			if (!renderers.TryGetValue(map, out var renderer) || !(renderer is Xamarin.Forms.Maps.Android.MapRenderer shown)) yield break;
-			foreach (var marker in shown.ShownMap.Markers.ToList())
+			foreach (var marker in shown.NativeMap.Markers.ToList())
 			{
 				var o = marker.Options;
-				var name = o.Title ?? (o.Icon == null ? null : DrawableName(o.Icon.ResourceId));
+				var name = o.Title ?? (o.Icon == null ? null : Android.Content.Res.Resources.ForApp.GetResourceEntryName(o.Icon.ResourceId));
 				yield return (FormattableString.Invariant($"Marker \"{name ?? "marker"}\" {o.Position?.Latitude:0.#####},{o.Position?.Longitude:0.#####}"),
-					o.Title, () => shown.ShownMap.ClickMarker(marker));
+					o.Title, () => shown.NativeMap.ClickMarker(marker));
 			}
 		}
-
-		/// <summary>The name of a drawable id in the app's generated Resource class.</summary>
-		static string DrawableName(int id) => Activity?.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == "Drawable" && t.DeclaringType?.Name == "Resource")
-			?.GetFields().FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id)?.Name;
 
 		#endregion
 	}

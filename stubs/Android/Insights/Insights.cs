@@ -8,11 +8,8 @@ namespace Xamarin
 {
 	public static class Insights
 	{
-		static string ApiKey;
-
 		public static void Initialize(string apiKey, Context appContext, bool blockOnStartupCrashReporting)
 		{
-			ApiKey = apiKey;
 		}
 
 		public static void Identify(string uid, IDictionary<string, string> table)

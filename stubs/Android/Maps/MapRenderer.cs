@@ -9,12 +9,10 @@ namespace Xamarin.Forms.Maps.Android
 	{
 		readonly GoogleMap map = new GoogleMap();
 
-		protected GoogleMap NativeMap
+		/// <summary>The map the screen shows (Host.Screen reads its markers).</summary>
+		protected internal GoogleMap NativeMap
 		{
 			get { return map; }
 		}
-
-		/// <summary>The map the screen shows (Host.Screen reads its markers).</summary>
-		internal GoogleMap ShownMap => map;
 	}
 }

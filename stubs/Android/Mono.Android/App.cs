@@ -77,11 +77,8 @@ namespace Android.App
 	{
 		Window window;
 
-		public Activity () { Current = this; }
-		protected Activity (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { Current = this; }
-
-		/// <summary>The activity on screen; notifications' intents go to it.</summary>
-		internal static Activity Current { get; private set; }
+		public Activity () { }
+		protected Activity (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
 		public Intent Intent { get; set; }
 		public bool IsFinishing { get; private set; }
@@ -97,15 +94,12 @@ namespace Android.App
 		protected virtual void OnNewIntent (Intent intent) { }
 		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
 		public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
-		public virtual void OnBackPressed () { Finish (); }
-
-		public void Finish () { IsFinishing = true; }
 
 		/// <summary>The answer ("pick &lt;file&gt;") comes back as OnActivityResult with the file in the extra "path".</summary>
 		public void StartActivityForResult (Intent intent, int requestCode)
 		{
 			Host.Screen.Intent (intent.ToString (), file => Host.MainLoop.Post (() =>
-				OnActivityResult (requestCode, file == null ? Result.Canceled : Result.Ok, new Intent ().PutExtra ("path", file))));
+				OnActivityResult (requestCode, Result.Ok, new Intent ().PutExtra ("path", file))));
 		}
 
 		internal void Create (Bundle state) { OnCreate (state); Application.Dispatch (c => c.OnActivityCreated (this, state)); }
@@ -113,9 +107,7 @@ namespace Android.App
 		internal void Resume () { OnResume (); Application.Dispatch (c => c.OnActivityResumed (this)); }
 		internal void Pause () { OnPause (); Application.Dispatch (c => c.OnActivityPaused (this)); }
 		internal void Stop () { OnStop (); Application.Dispatch (c => c.OnActivityStopped (this)); }
-		internal void Destroy () { OnDestroy (); Application.Dispatch (c => c.OnActivityDestroyed (this)); }
 		internal void NewIntent (Intent intent) => OnNewIntent (intent);
-		internal void ActivityResult (int requestCode, Result resultCode, Intent data) => OnActivityResult (requestCode, resultCode, data);
 	}
 
 	/// <summary>How the system calls into the app's components.</summary>
@@ -127,10 +119,6 @@ namespace Android.App
 		public void CallActivityOnResume (Activity activity) => activity.Resume ();
 		public void CallActivityOnPause (Activity activity) => activity.Pause ();
 		public void CallActivityOnStop (Activity activity) => activity.Stop ();
-		public void CallActivityOnDestroy (Activity activity) => activity.Destroy ();
-		public void CallActivityOnNewIntent (Activity activity, Intent intent) => activity.NewIntent (intent);
-		/// <summary>Answers a StartActivityForResult, as the started activity's finish would.</summary>
-		public void CallActivityOnResult (Activity activity, int requestCode, Result resultCode, Intent data) => activity.ActivityResult (requestCode, resultCode, data);
 	}
 
 	public abstract class Service : ContextWrapper
@@ -179,8 +167,6 @@ namespace Android.App
 		protected IntentService (string name) { }
 
 		public override IBinder OnBind (Intent intent) => null;
-
-		protected abstract void OnHandleIntent (Intent intent);
 	}
 
 	[Flags]
@@ -201,21 +187,18 @@ namespace Android.App
 
 	public class AlertDialog : Dialog
 	{
-		readonly List<Button> buttons = new List<Button> ();
+		readonly List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)> ();
 
 		AlertDialog (Builder builder)
 		{
 			Title = builder.Title;
 			Message = builder.Message;
-			if (builder.Positive != null) buttons.Add (builder.Positive);
-			if (builder.Negative != null) buttons.Add (builder.Negative);
+			if (builder.Positive != null) buttons.Add (builder.Positive.Value);
+			if (builder.Negative != null) buttons.Add (builder.Negative.Value);
 		}
 
 		public string Title { get; }
 		public string Message { get; }
-
-		/// <summary>-1: positive, -2: negative (DialogButtonType).</summary>
-		public Button GetButton (int whichButton) => buttons.Find (b => b.Id == whichButton);
 
 		/// <summary>Waits on the screen for "answer &lt;button&gt;"; back cancels it.</summary>
 		public override void Show ()
@@ -225,10 +208,11 @@ namespace Android.App
 			dialog.Answer = answer => {
 				if (answer == null)
 					return true;
-				var button = buttons.Find (b => string.Equals (b.Text, answer.Trim (), StringComparison.OrdinalIgnoreCase));
-				if (button == null)
+				var i = buttons.FindIndex (b => string.Equals (b.Text, answer.Trim (), StringComparison.OrdinalIgnoreCase));
+				if (i < 0)
 					return false;
-				Host.MainLoop.Post (() => button.PerformClick ());
+				var button = buttons [i];
+				Host.MainLoop.Post (() => button.Handler?.Invoke (this, new DialogClickEventArgs (button.Which)));
 				return true;
 			};
 			Host.Screen.Dialogs.Add (dialog);
@@ -236,23 +220,16 @@ namespace Android.App
 
 		public class Builder : Java.Lang.Object
 		{
-			readonly Context context;
 			internal string Title, Message;
-			internal Button Positive, Negative;
+			/// <summary>Which: -1 positive, -2 negative (DialogButtonType).</summary>
+			internal (string Text, int Which, EventHandler<DialogClickEventArgs> Handler)? Positive, Negative;
 
-			public Builder (Context context) { this.context = context; }
+			public Builder (Context context) { }
 
 			public Builder SetTitle (string title) { Title = title; return this; }
 			public Builder SetMessage (string message) { Message = message; return this; }
-			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { Positive = MakeButton (text, -1, handler); return this; }
-			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { Negative = MakeButton (text, -2, handler); return this; }
-
-			Button MakeButton (string text, int which, EventHandler<DialogClickEventArgs> handler)
-			{
-				var button = new Button (context) { Text = text, Id = which };
-				button.Click += (s, e) => handler?.Invoke (s, new DialogClickEventArgs (which));
-				return button;
-			}
+			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) { Positive = (text, -1, handler); return this; }
+			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) { Negative = (text, -2, handler); return this; }
 
 			public AlertDialog Show ()
 			{
@@ -286,7 +263,7 @@ namespace Android.App
 		/// <summary>Delivers the intent to the activity on screen (a single-top activity gets OnNewIntent).</summary>
 		public void Send ()
 		{
-			var activity = Host.Screen.Activity as Activity ?? Activity.Current;
+			var activity = Host.Screen.Activity as Activity;
 			if (activity != null && !activity.IsDestroyed)
 				activity.NewIntent (intent);
 		}

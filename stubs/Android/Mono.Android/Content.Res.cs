@@ -76,6 +76,13 @@ namespace Android.Content.Res
 			throw new NotFoundException ("String resource ID #0x" + id.ToString ("x"));
 		}
 
+		/// <summary>The name of a resource id of any kind.</summary>
+		public string GetResourceEntryName (int id)
+		{
+			var field = resourceClass?.GetNestedTypes ().SelectMany (t => Ids (t.Name)).FirstOrDefault (f => (int) f.GetValue (null) == id);
+			return field?.Name ?? throw new NotFoundException ("Unable to find resource ID #0x" + id.ToString ("x"));
+		}
+
 		public Drawable GetDrawable (int id)
 		{
 			if (!Ids ("Drawable").Any (f => (int) f.GetValue (null) == id))

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android (Android.Views): Android is a device; not available here.
-// Nothing is drawn: views keep their properties, children and size, and renderers that use them compile.
+// Nothing is drawn: views keep their properties, and renderers that use them compile.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -41,21 +41,7 @@ namespace Android.Views
 		public int PaddingRight { get; private set; }
 		float y;
 
-		public event EventHandler Click;
 		public event EventHandler<TouchEventArgs> Touch;
-
-		public bool PerformClick ()
-		{
-			Click?.Invoke (this, EventArgs.Empty);
-			return Click != null;
-		}
-
-		public void Layout (int l, int t, int r, int b)
-		{
-			bool changed = l != Left || t != Top || r - l != Width || b - t != Height;
-			Left = l; Top = t; Width = r - l; Height = b - t;
-			OnLayout (changed, l, t, r, b);
-		}
 
 		protected virtual void OnLayout (bool changed, int left, int top, int right, int bottom) { }
 		protected virtual void OnAttachedToWindow () { }
@@ -103,12 +89,6 @@ namespace Android.Views
 
 		public int ChildCount => children.Count;
 		public View GetChildAt (int index) => index >= 0 && index < children.Count ? children [index] : null;
-
-		public virtual void AddView (View child)
-		{
-			children.Add (child);
-			child.Parent = this;
-		}
 
 		public void RemoveViewAt (int index)
 		{

@@ -56,11 +56,6 @@ namespace Android.Widget
 		public void SetSelection (int start, int stop) { SelectionStart = start; SelectionEnd = stop; }
 	}
 
-	public class Button : TextView
-	{
-		public Button (Context context) : base (context) { }
-	}
-
 	public class ImageView : View
 	{
 		public ImageView (Context context) : base (context) { }

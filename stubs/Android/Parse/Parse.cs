@@ -35,13 +35,10 @@ namespace Parse
 
 		public IList<string> Channels { get; set; }
 
-		internal IList<string> SavedChannels { get; private set; } = new List<string>();
-
 		public Task SaveAsync()
 		{
 			if (ParseClient.ApplicationId == null)
 				throw new InvalidOperationException("You must call ParseClient.Initialize before using the Parse library.");
-			SavedChannels = (Channels ?? new List<string>()).ToList();
 			return Task.CompletedTask;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Square.TimesSquare (the calendar picker view binding): a date range, a filter and one selected date.
+// Stand-in for Square.TimesSquare (the calendar picker view binding): a date range and a filter for the dates that can be selected.
 using System;
 using System.Collections.Generic;
 using global::Android.Content;
@@ -47,19 +47,12 @@ namespace Square.TimesSquare
 				return this;
 			}
 
-			public FluentInitializer WithHighlightedDates(ICollection<DateTime> dates)
-			{
-				view.highlightedDates = new List<DateTime>(dates);
-				return this;
-			}
+			public FluentInitializer WithHighlightedDates(ICollection<DateTime> dates) => this;
 		}
 
 		public event EventHandler<DateSelectedEventArgs> DateSelected;
 
 		public event EventHandler<InvalidDateSelectedEventArgs> InvalidDateSelected;
-
-		DateTime selectedDate;
-		List<DateTime> highlightedDates = new List<DateTime>();
 
 		/// <summary>Days from minDate (inclusive) to maxDate (exclusive) can be shown.</summary>
 		public FluentInitializer Init(DateTime minDate, DateTime maxDate)
@@ -76,12 +69,7 @@ namespace Square.TimesSquare
 			this.filter = filter;
 		}
 
-		public bool SelectDate(DateTime date)
-		{
-			if (date.Date < minDate || date.Date >= maxDate || (filter != null && !filter.IsDateSelectable(date.Date)))
-				return false;
-			selectedDate = date.Date;
-			return true;
-		}
+		/// <summary>False for a date outside the range or refused by the filter.</summary>
+		public bool SelectDate(DateTime date) => date.Date >= minDate && date.Date < maxDate && (filter == null || filter.IsDateSelectable(date.Date));
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.Platform.Android.FormsApplicationActivity: the activity that hosts a Xamarin.Forms application.
-// It shows the app (Host.Screen), passes the back key to the app's pages and tells the app when it sleeps and resumes.
+// It shows the app (Host.Screen) and tells the app when it sleeps and resumes.
 using global::Android.App;
 using XApplication = Xamarin.Forms.Application;
 
@@ -29,13 +29,6 @@ namespace Xamarin.Forms.Platform.Android
 				paused = false;
 				XApplication.Current?.SendResume();
 			}
-		}
-
-		public override void OnBackPressed()
-		{
-			if (XApplication.Current?.MainPage?.SendBackButtonPressed() == true)
-				return;
-			base.OnBackPressed();
 		}
 	}
 }

@@ -15,17 +15,14 @@ namespace Xamarin.Forms.Maps
         public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
         {
             Center = center;
-            // at least one metre, at most the whole globe
-            LatitudeDegrees = Math.Min(Math.Max(latitudeDegrees, 1 / MetersPerDegreeLatitude), 180);
-            LongitudeDegrees = Math.Min(Math.Max(longitudeDegrees, 1 / MetersPerDegreeLatitude), 360);
+            LatitudeDegrees = latitudeDegrees;
+            LongitudeDegrees = longitudeDegrees;
         }
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
-            var latitudeDegrees = 2 * radius.Meters / MetersPerDegreeLatitude;
-            // a degree of longitude shrinks with the cosine of the latitude
-            var longitudeDegrees = latitudeDegrees / Math.Max(Math.Cos(center.Latitude * Math.PI / 180), 1e-6);
-            return new MapSpan(center, latitudeDegrees, longitudeDegrees);
+            var degrees = 2 * radius.Meters / MetersPerDegreeLatitude;
+            return new MapSpan(center, degrees, degrees);
         }
 
         /// <summary>Zooms in by the factor (a factor below 1 widens the span).</summary>
