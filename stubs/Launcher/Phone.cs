@@ -127,13 +127,11 @@ namespace QUAVOVEL.Launcher
 			}
 		});
 
-		/// <summary>One key's new text; a changed search bar text goes on as GMSearchBarRenderer's AfterTextChanged passes it.</summary>
+		/// <summary>One key's new text, in the entry's native text box where its renderer made one.</summary>
 		static void Key(InputView input, string text)
 		{
-			var changed = input.Text != text;
-			input.Text = text;
-			if (changed && input is QUAVOVEL.Views.GMSearchBar bar && !text.EndsWith(QUAVOVEL.UI.LocalizationHelper.GetLocalizedString("Placeholder_HouseNumber")))
-				bar.OnSearchTextChanged(text);
+			var box = Host.Screen.TextBox(input);
+			if (box != null) box.Text = text; else input.Text = text;
 		}
 
 		/// <summary>The Android back key: closes a dialog, the side menu or a modal page, or goes back; at the root, leaves the app.</summary>

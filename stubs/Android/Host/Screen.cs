@@ -257,14 +257,15 @@ namespace Host
 			foreach (var root in Windows(app))
 			{
 				foreach (var view in root.Descendants().OfType<VisualElement>()) view.IsPlatformEnabled = true;
-				foreach (var map in root.Descendants().OfType<Xamarin.Forms.Maps.Map>()) CreateRenderer(map);
+				foreach (var view in root.Descendants().OfType<Xamarin.Forms.Maps.Map>().Concat<VisualElement>(root.Descendants().OfType<Entry>())) CreateRenderer(view);
 			}
 		}
 
 		static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
 
 		/// <summary>As the platform does for an element it shows: creates the renderer registered for its type
-		/// ([assembly: ExportRenderer]) once and gives it the element. Only maps get one here (their renderer keeps the markers).</summary>
+		/// ([assembly: ExportRenderer]) once and gives it the element. Only maps (their renderer keeps the markers) and entries
+		/// (their renderer keeps the typed text) get one here.</summary>
 		static void CreateRenderer(VisualElement element)
 		{
 			if (renderers.TryGetValue(element, out _)) return;
@@ -274,6 +275,10 @@ namespace Host
 			renderers.Add(element, renderer);
 			renderer.SetElement(element);
 		}
+
+		/// <summary>The native text box of a shown entry whose renderer made one, where a keyboard types; else null.</summary>
+		public static global::Android.Widget.EditText TextBox(VisualElement entry) =>
+			renderers.TryGetValue(entry, out var renderer) && renderer is EntryRenderer shown ? shown.Control : null;
 
 		/// <summary>The markers on a shown map's Google map: each one's title, or its icon's drawable name, and position,
 		/// with the tap on it.</summary>

@@ -19,7 +19,8 @@ namespace Android.Widget
 	public class TextView : View
 	{
 		Drawable[] compound = new Drawable [4];
-		string text;
+		// as on Android, never null
+		string text = "";
 
 		public TextView (Context context) : base (context) { }
 
@@ -28,7 +29,7 @@ namespace Android.Widget
 		public string Text {
 			get { return text; }
 			set {
-				text = value;
+				text = value ?? "";
 				AfterTextChanged?.Invoke (this, new AfterTextChangedEventArgs ());
 			}
 		}

@@ -74,7 +74,30 @@ namespace Xamarin.Forms.Platform.Android
 		public EntryEditText(AContext context) : base(context) { }
 	}
 
-	public class EntryRenderer : ViewRenderer<Entry, EntryEditText> { }
+	/// <summary>Gives the entry a native text box: the element's text goes into it, and what is typed there goes back to the element.</summary>
+	public class EntryRenderer : ViewRenderer<Entry, EntryEditText>
+	{
+		protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+		{
+			base.OnElementChanged(e);
+			if (e.NewElement == null || Control != null)
+				return;
+			var control = new EntryEditText(Context) { Text = e.NewElement.Text, Hint = e.NewElement.Placeholder };
+			control.AfterTextChanged += (sender, args) =>
+			{
+				if (Element != null && (Element.Text ?? "") != control.Text)
+					Element.Text = control.Text;
+			};
+			SetNativeControl(control);
+		}
+
+		protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			base.OnElementPropertyChanged(sender, e);
+			if (e.PropertyName == Entry.TextProperty.PropertyName && Control != null && Control.Text != (Element.Text ?? ""))
+				Control.Text = Element.Text;
+		}
+	}
 
 	public class SliderRenderer : ViewRenderer<Slider, global::Android.Widget.SeekBar> { }
 
