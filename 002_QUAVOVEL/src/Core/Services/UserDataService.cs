@@ -25,6 +25,7 @@ namespace QUAVOVEL.Core.Services
         /// stops the timer.
         /// </summary>
         private bool ShouldStopCheckInTimer = false;
+        private int CheckInTimerGeneration = 0;
         public bool IsCheckInTimerRunning { get; private set; }
 
         public GMNearbyData CachedData { get; private set; }
@@ -81,7 +82,8 @@ namespace QUAVOVEL.Core.Services
 
             // The first tick comes after one interval, not at once; the flag is set right after
             // scheduling the timer.
-            Xamarin.Forms.Device.StartTimer(interval, CheckInTimerTriggered);
+            var generation = ++CheckInTimerGeneration;
+            Xamarin.Forms.Device.StartTimer(interval, () => generation == CheckInTimerGeneration && CheckInTimerTriggered());
 
             IsCheckInTimerRunning = true;
         }
