@@ -39,12 +39,17 @@ namespace QUAVOVEL.Models
 		}
 
 		/// <summary>
-		/// Used by List.Contains and Distinct. GetHashCode is not overridden, so Distinct compares
-		/// stops by reference hash before it calls Equals.
+		/// Used by List.Contains and Distinct. GetHashCode uses RouteIndex, so Distinct groups
+		/// stops by route index before it calls Equals.
 		/// </summary>
 		public bool Equals(FlexxStop other)
 		{
 			return RouteIndex.Equals(other.RouteIndex);
+		}
+
+		public override int GetHashCode()
+		{
+			return RouteIndex.GetHashCode();
 		}
 	}
 
