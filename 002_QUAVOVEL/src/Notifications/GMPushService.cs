@@ -124,9 +124,12 @@ namespace QUAVOVEL.Notifications
 						foreach (var keyValue in ((string)a).Substring(1).Split(new[] { "&amp;" }, StringSplitOptions.RemoveEmptyEntries))
 						{
 							var keyValueSplit = keyValue.Split (new[] {'='}, StringSplitOptions.RemoveEmptyEntries);
-							// A pair with no value after "=" yields one element and throws here; a
-							// repeated key throws in Add.
-							decodedExtras.Add (keyValueSplit [0], keyValueSplit [1]);
+							// A pair with no value after "=" gets an empty value; a repeated key
+							// keeps its last value.
+							if (keyValueSplit.Length > 0)
+							{
+								decodedExtras [keyValueSplit [0]] = keyValueSplit.Length > 1 ? keyValueSplit [1] : string.Empty;
+							}
 						}
 					}
 					if (decodedExtras != null)
