@@ -249,7 +249,7 @@ namespace QUAVOVEL.Pages
 
             if (Device.OS == TargetPlatform.Android)
             {
-                Title = ViewModel.Order.TripOption.Company.Name;
+                Title = ViewModel.Order?.TripOption?.Company?.Name;
 
 
             }
