@@ -98,12 +98,13 @@ namespace QUAVOVEL.Pages
 
 		protected override void OnAppearing ()
 		{
-			// Cards are reloaded on every appearance, including after modal pages pushed from here
-			// are popped.
+			// Cards are reloaded on every appearance while the page is not busy, including after
+			// modal pages pushed from here are popped.
 			base.OnAppearing ();
 
 			// autofetch the cards
-			ReloadCards ();
+			if ( !IsBusy )
+				ReloadCards ();
 		}
 
 		/*
@@ -280,6 +281,7 @@ namespace QUAVOVEL.Pages
 			// Wierd condition, but here we just dismiss
 			if ( !ViewModel.CanDeclinePayment )
 			{
+				CleanUp ();
 				await DismissDialogAsync ();
 				return;
 			}
@@ -376,12 +378,12 @@ namespace QUAVOVEL.Pages
 
 			enterPinPage.PINConfirmed += async ( sender , args ) => 
 			{
+				LockControlsAndSetBusy ();
 				await Navigation.PopModalAsync ();
 				PlatformHelper.UpdateStatusBarForPage ( this );
 				FailedDeclineAttempts = 0;
 				// Starting a charge resets the decline counter so declines get their own full set
 				// of retries.
-				LockControlsAndSetBusy ();
 				ViewModel.BeginDIBSPayment ( PaymentSuccess , DIBSFailure );
 			};
 
