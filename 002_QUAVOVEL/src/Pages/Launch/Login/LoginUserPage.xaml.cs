@@ -26,12 +26,12 @@ namespace QUAVOVEL.Pages.Launch.Login
 			InitializeComponent ();
 
 			// Building the view model from the stored user can throw; that case is logged and the
-			// registration first step is pushed, though the constructor goes on and the page still
-			// lacks a view model.
+			// registration first step is pushed, and the page falls back to an empty view model.
 			try {
 				ViewModel = new GMLogInViewModel (App.CurrentUser);
 			} catch (Exception e) {
 				GMLog.Log ("User auto login failed: {0}", e);
+				ViewModel = new GMLogInViewModel ();
 
                 Navigation.PushAsync(new Pages.Launch.Registration.CreateUserPageStep1());
 			}
