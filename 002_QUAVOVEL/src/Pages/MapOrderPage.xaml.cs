@@ -73,6 +73,10 @@ namespace QUAVOVEL.Pages
         /// the same subscriber name.
         /// </summary>
         private static readonly string SubscriberKey = typeof(MapOrderPage).ToString();
+        /// <summary>
+        /// The instance whose UserPropertyChanged handler is attached to the current user.
+        /// </summary>
+        private static MapOrderPage userListenerPage;
 
         public string SubscriberName
         {
@@ -287,6 +291,10 @@ namespace QUAVOVEL.Pages
 
 			ViewModel.LoadIfNeeded (null);
 
+			if (userListenerPage != null) {
+				App.CurrentUser.PropertyChanged -= userListenerPage.UserPropertyChanged;
+			}
+			userListenerPage = this;
 			App.CurrentUser.PropertyChanged += UserPropertyChanged;
 
             if(Device.OS == TargetPlatform.iOS) {
