@@ -23,6 +23,9 @@ namespace QUAVOVEL.Pages
 		private ViewCell FromCell;
 		private ViewCell ToCell;
 		private ViewCell CancelOrderCell;
+		private ViewCell CallCompanyCell;
+		private ToolbarItem CancelToolbarItem;
+		private ToolbarItem CallToolbarItem;
 
 		private ActivityIndicator ActionIndicator;
 		private Button CancelOrderButton;
@@ -270,23 +273,44 @@ namespace QUAVOVEL.Pages
 				{
 					var cancelIconFilePath = Device.OS == TargetPlatform.WinPhone ? ResourceHelper.GetStaticResource<FileImageSource>("CancelToolbarIconSource", null).File : null;
 
-					var cancelButton = new ToolbarItem(LocalizationHelper.GetLocalizedString("Label_CancelOrder"), cancelIconFilePath, () => { CancelOrderClicked(this, new EventArgs()); }, ToolbarItemOrder.Primary, 0);
-					ToolbarItems.Add(cancelButton);
+					if (CancelToolbarItem == null)
+					{
+						CancelToolbarItem = new ToolbarItem(LocalizationHelper.GetLocalizedString("Label_CancelOrder"), cancelIconFilePath, () => { CancelOrderClicked(this, new EventArgs()); }, ToolbarItemOrder.Primary, 0);
+					}
+
+					if (!ToolbarItems.Contains(CancelToolbarItem))
+					{
+						ToolbarItems.Add(CancelToolbarItem);
+					}
 				}
 			}
 
 			if (Device.OS == TargetPlatform.iOS)
 			{	
-				var callButton = GetCallCompanyButtonCell("CallCompanyLabel");
+				if (CallCompanyCell == null)
+				{
+					CallCompanyCell = GetCallCompanyButtonCell("CallCompanyLabel");
+				}
+
 				// Inserted at 0 after the cancel row, so the call row ends up above it.
-				ActionSection.Insert(0, callButton);
+				if (!ActionSection.Contains(CallCompanyCell))
+				{
+					ActionSection.Insert(0, CallCompanyCell);
+				}
 			}
 			else
 			{
 				var iconFilePath = Device.OS == TargetPlatform.WinPhone ? ResourceHelper.GetStaticResource<string>("CallItemIconSource", this) : null;
 
-				var callButton = new ToolbarItem(LocalizationHelper.GetLocalizedString("Label_Call"), iconFilePath, () => { CallCompanyClicked(this, new EventArgs()); }, ToolbarItemOrder.Primary, 0);
-				ToolbarItems.Add(callButton);	
+				if (CallToolbarItem == null)
+				{
+					CallToolbarItem = new ToolbarItem(LocalizationHelper.GetLocalizedString("Label_Call"), iconFilePath, () => { CallCompanyClicked(this, new EventArgs()); }, ToolbarItemOrder.Primary, 0);
+				}
+
+				if (!ToolbarItems.Contains(CallToolbarItem))
+				{
+					ToolbarItems.Add(CallToolbarItem);
+				}
 			}
 
 			// Fades the table in only while it is still hidden, in 16 ms steps over 250 ms.
