@@ -71,6 +71,7 @@ namespace QUAVOVEL.Pages
         private void LoadSuccessCallback()
         {
             IsBusy = false;
+            ToolbarItems.Clear();
 
             // The cancel toolbar item is offered only when the order allows cancelling; the call
             // item is always added.
