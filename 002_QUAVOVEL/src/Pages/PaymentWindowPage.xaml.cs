@@ -86,9 +86,9 @@ namespace QUAVOVEL.Pages
 			GMLog.Log ("Navigated, args: {0}, {1}, {2}, {3}", args.NavigationEvent, args.Result, args.Source, args.Url);
 			IsBusy = false;
 
-			// On WinPhone the exit check runs even after OnNavigating found an exit page, so the
-			// finished event can be raised twice there.
-			if (Device.OS == TargetPlatform.WinPhone || !WillExit) {
+			// The exit check is skipped once OnNavigating has found an exit page, so the
+			// finished event is raised only once.
+			if (!WillExit) {
 				if (!String.IsNullOrEmpty (args.Url)) {
 					var uri = new Uri (args.Url);
 
