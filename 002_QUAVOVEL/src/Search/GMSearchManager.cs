@@ -23,8 +23,11 @@ namespace QUAVOVEL.Search
 
         public void Clear()
         {
-            SearchCache.Clear();
-            SearchQueue.Clear();
+            lock (SearchCache)
+            {
+                SearchCache.Clear();
+                SearchQueue.Clear();
+            }
         }
 
         public void RequestSearchFor(string text, GMPosition position)
@@ -46,19 +49,24 @@ namespace QUAVOVEL.Search
                 return;
             }
 
-            if (this.SearchCache.ContainsKey(term))
+            // Searches run on worker threads, and requests come from them too, so the cache and
+            // the queue are only touched under this lock.
+            lock (this.SearchCache)
             {
-                SearchResult cachedResult = new SearchResult(text, this.SearchCache[term]);
-                this.SendResultNotification(cachedResult);
+                if (this.SearchCache.ContainsKey(term))
+                {
+                    SearchResult cachedResult = new SearchResult(text, this.SearchCache[term]);
+                    this.SendResultNotification(cachedResult);
 
-                return;
-            }
+                    return;
+                }
 
-            // A term already in flight is not requested twice; its result comes through the
-            // notification of the running search.
-            if (!this.SearchQueue.Contains(term))
-            {
-                Task.Run(() => SearchFor(term, position));
+                // A term already in flight is not requested twice; its result comes through the
+                // notification of the running search.
+                if (!this.SearchQueue.Contains(term))
+                {
+                    Task.Run(() => SearchFor(term, position));
+                }
             }
         }
 
@@ -72,9 +80,12 @@ namespace QUAVOVEL.Search
             term = term.ToLower();
             term = ParseUtils.TrimSpaces(term);
 
-            if (this.SearchCache.ContainsKey(term))
+            lock (this.SearchCache)
             {
-                return this.SearchCache[term];
+                if (this.SearchCache.ContainsKey(term))
+                {
+                    return this.SearchCache[term];
+                }
             }
 
             // Null means not cached yet, apart from the empty list returned for blank input.
@@ -100,9 +111,12 @@ namespace QUAVOVEL.Search
                 return;
             }
 
-            if (!this.SearchQueue.Contains(term))
+            lock (this.SearchCache)
             {
-                this.SearchQueue.Add(term);
+                if (!this.SearchQueue.Contains(term))
+                {
+                    this.SearchQueue.Add(term);
+                }
             }
 
             List<GMAddressItem> results = null;
@@ -120,28 +134,34 @@ namespace QUAVOVEL.Search
 
             // Failures are not cached, so the same term is tried again next time; a null result is
             // still sent so listeners can respond.
-            if (results != null && !this.SearchCache.ContainsKey(term))
+            lock (this.SearchCache)
             {
-                // cache the results
-                try
+                if (results != null && !this.SearchCache.ContainsKey(term))
                 {
-                    this.SearchCache.Add(term, results);
-                }
-                catch (Exception ex)
-                {
-                    GMLog.Log("Unable to get address from search cache: {0}", ex);
+                    // cache the results
+                    try
+                    {
+                        this.SearchCache.Add(term, results);
+                    }
+                    catch (Exception ex)
+                    {
+                        GMLog.Log("Unable to get address from search cache: {0}", ex);
 					
-                    // report this exception to Insights, without tracking it as a crash
-                    InsightsHelper.ReportException(ex, false);
-                }                
+                        // report this exception to Insights, without tracking it as a crash
+                        InsightsHelper.ReportException(ex, false);
+                    }                
+                }
             }
-            
+
             SearchResult result = new SearchResult(term, results);
             this.SendResultNotification(result);
 
-            if (this.SearchQueue.Contains(term))
+            lock (this.SearchCache)
             {
-                this.SearchQueue.Remove(term);
+                if (this.SearchQueue.Contains(term))
+                {
+                    this.SearchQueue.Remove(term);
+                }
             }
         }
     }
