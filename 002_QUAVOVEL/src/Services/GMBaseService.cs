@@ -535,9 +535,9 @@ namespace QUAVOVEL.Services
 
             byte[] response = null;
             ushort attempt = 0;
-            // retriesLeft starts at one and drops to zero on the first pass, so the loop body runs
-            // once. The retries argument does not feed this counter.
-            ushort retriesLeft = 1;
+            // retriesLeft starts at the retries argument (at least one), so the loop body runs
+            // once per allowed attempt.
+            ushort retriesLeft = Math.Max(retries, (ushort)1);
             bool shouldReauthorize = false;
             // LastStatusCode is reset to OK so that a status left by an earlier call is not
             // reported for this one.
@@ -550,7 +550,7 @@ namespace QUAVOVEL.Services
 
                 try
                 {
-                    response = await SendAndGetRawResponse(httpMethod, parameters, serviceMethod, expectBinaryResponse ? "application/octet-stream" : "application/json", attachments, null, timeout);
+                    response = await SendAndGetRawResponse(httpMethod, parameters, serviceMethod, expectBinaryResponse ? "application/octet-stream" : "application/json", attachments, cancelToken, timeout);
                     LastStatusCode = HttpStatusCode.OK;
                     retriesLeft = 0;
                 }
