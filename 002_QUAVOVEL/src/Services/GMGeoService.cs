@@ -385,11 +385,11 @@ namespace QUAVOVEL.Services
 			route.Append("&");
 			route.AppendFormat("{0}={1}", ToParameter, ParseUtils.GetCoordinateString(to));
 			route.Append("&");
-			// Width and height use the current culture's number format, so on a device with a
-			// comma decimal separator 320.5 is written as "320,5"; whole values are unaffected.
-			route.AppendFormat("{0}={1}", WidthParameter, width);
+			// Width and height use the invariant culture's number format, so a dot is the
+			// decimal separator regardless of the device locale.
+			route.AppendFormat(CultureInfo.InvariantCulture, "{0}={1}", WidthParameter, width);
 			route.Append("&");
-			route.AppendFormat("{0}={1}", HeightParameter, height);
+			route.AppendFormat(CultureInfo.InvariantCulture, "{0}={1}", HeightParameter, height);
 
 			return route.ToString();
 		}
