@@ -318,7 +318,9 @@ namespace QUAVOVEL.ViewModels
             }
             else
             {
-                IsLoading = true;
+                Device.BeginInvokeOnMainThread (() => {
+                    IsLoading = true;
+                });
 
                 GMPosition loc = App.CurrentUser.CurrentPosition;
                 // A search biases toward the point already chosen for the same field. It falls
