@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using QUAVOVEL.UI;
 using QUAVOVEL.Services;
@@ -112,6 +113,7 @@ namespace QUAVOVEL.ViewModels
         }
 
         bool isSaving = false;
+        int isPosting = 0;
         public bool IsSaving
         {
             get { return isSaving; }
@@ -381,9 +383,9 @@ namespace QUAVOVEL.ViewModels
 
         async Task<bool?> PostBooking()
         {
-            // IsSaving is set through the main thread, so two calls in quick succession can both
-            // pass this check before the flag changes.
-            if (IsSaving)
+            // IsSaving is set through the main thread, so an atomic flag also guards against two
+            // calls in quick succession.
+            if (IsSaving || Interlocked.CompareExchange(ref isPosting, 1, 0) != 0)
                 return null;
 
             Device.BeginInvokeOnMainThread(() => IsSaving = true);
@@ -456,6 +458,7 @@ namespace QUAVOVEL.ViewModels
                     IsSaving = false; // sets busy indicator to be invisible
                 });
             }
+            Interlocked.Exchange(ref isPosting, 0);
             return success;
         }
 
