@@ -52,10 +52,10 @@ namespace QUAVOVEL.ViewModels
 			IsLoading = true;
 
 			Task.Run(async () => {
-				await ChangePin();
+				var changed = await ChangePin();
 				Device.BeginInvokeOnMainThread(() => {
 					IsLoading = false;
-					if (callback != null) {
+					if (changed && callback != null) {
 						callback();
 					}
 				});
@@ -117,8 +117,8 @@ namespace QUAVOVEL.ViewModels
 		}
 
 		/// <summary>
-		/// Failures are only logged, and the boolean result is ignored by BeginChangePin, so its
-		/// callback always runs.
+		/// Failures are only logged, and BeginChangePin runs its callback only when this returns
+		/// true.
 		/// </summary>
 		async Task<bool> ChangePin()
 		{
