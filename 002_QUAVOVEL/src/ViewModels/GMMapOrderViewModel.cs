@@ -51,6 +51,12 @@ namespace QUAVOVEL.ViewModels
 			} else {
 				CurrentCar = null;
 			}
+
+			Device.BeginInvokeOnMainThread (() => {
+				NotifyPropertyChanged ("HasTrackingData");
+				NotifyPropertyChanged ("ShouldShowTrackingButton");
+				NotifyPropertyChanged ("TrackingButtonOpacity");
+			});
 		}
 
 		public bool HasTrackingData
@@ -140,6 +146,10 @@ namespace QUAVOVEL.ViewModels
 
 			SelectedAddressType = AddressType.PickUpPoint;
 			CurrentAddress = PickUpPoint;
+
+			NotifyPropertyChanged ("PickUpPointLabelString");
+			NotifyPropertyChanged ("DestinationLabelString");
+			NotifyPropertyChanged ("CanClearDestination");
 		}
 
 		public override void SetUp ()
@@ -491,6 +501,9 @@ namespace QUAVOVEL.ViewModels
 			Destination.PropertyChanged -= HandleAddressPropertyChanged;
 			Destination = new GMAddressViewModel (GMAddressViewModel.FetchStatus.None);
 			Destination.PropertyChanged += HandleAddressPropertyChanged;
+			if (SelectedAddressType == AddressType.Destination) {
+				CurrentAddress = Destination;
+			}
 
 			// Cleared so CanClearDestination becomes false.
 			Order.Destination = null;
