@@ -52,8 +52,8 @@ namespace QUAVOVEL.ViewModels
         public GMTripOption Offer { get; private set; }
 
         /// <summary>
-        /// Builds "&lt;type&gt; &lt;price&gt; &lt;CURRENCY&gt;" in full sizes. Offer.Cost must not
-        /// be null: showPrice checks it, but the currency check below reads Cost unguarded.
+        /// Builds "&lt;type&gt; &lt;price&gt; &lt;CURRENCY&gt;" in full sizes. Without Offer.Cost
+        /// only the placeholder is shown.
         /// </summary>
         public FormattedString FormattedPriceLabel
         {
@@ -79,7 +79,7 @@ namespace QUAVOVEL.ViewModels
                     formattedLabel.Spans.Add(new Span() { Text = string.Format("{0}{1}", ',', '–'), FontSize = PriceFontSize, FontFamily = FontFamilyName});
                 }
 
-                if (this.Offer.Cost.Currency != Currency.Unknown)
+                if (this.Offer.Cost != null && this.Offer.Cost.Currency != Currency.Unknown)
                 {
                     formattedLabel.Spans.Add(new Span() { Text = string.Format(" {0}", this.Offer.Cost.CurrencyLabel.ToUpper()), FontSize = PriceLabelFontSize, ForegroundColor = LightTextColor, FontFamily = FontFamilyName});
                 }
@@ -113,7 +113,7 @@ namespace QUAVOVEL.ViewModels
                     formattedLabel.Spans.Add(new Span() { Text = string.Format("{0}{1}", ',', '–'), FontSize = PriceCompactFontSize, FontFamily = FontFamilyName});
                 }
 
-                if (this.Offer.Cost.Currency != Currency.Unknown)
+                if (this.Offer.Cost != null && this.Offer.Cost.Currency != Currency.Unknown)
                 {
                     formattedLabel.Spans.Add(new Span() { Text = string.Format(" {0}", this.Offer.Cost.CurrencyLabel.ToUpper()), FontSize = PriceLabelCompactFontSize, ForegroundColor = LightTextColor, FontFamily = FontFamilyName});
                 }
