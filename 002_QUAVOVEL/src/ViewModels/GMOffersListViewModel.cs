@@ -33,7 +33,7 @@ namespace QUAVOVEL.ViewModels
 
 		public bool ShowLoadingOffersLabel
 		{
-			get { return IsLoadingOffers || !FinishedLoadingOffers || (AvailableOptions != null && AvailableOptions.Count != 0); }
+			get { return IsLoadingOffers || !FinishedLoadingOffers; }
 		}
 
 		public bool ShowNoOffersLabel
