@@ -251,6 +251,7 @@ namespace QUAVOVEL.ViewModels
 		}
 
 		Command changePasswordCommand;
+		int changeInProgress;
 		public Command ChangePasswordCommand
 		{
 			get
@@ -266,7 +267,7 @@ namespace QUAVOVEL.ViewModels
 
 		async Task ChangePassword(Action<AuthorizationStatus, String, String> callback)
 		{
-			if (IsSaving)
+			if (IsSaving || System.Threading.Interlocked.CompareExchange(ref changeInProgress, 1, 0) != 0)
 			{
 				return;
 			}
@@ -325,6 +326,7 @@ namespace QUAVOVEL.ViewModels
 			Device.BeginInvokeOnMainThread(() =>
 				{
 					IsSaving = false;
+					System.Threading.Interlocked.Exchange(ref changeInProgress, 0);
 					if (callback != null)
 						callback(status,errorTitle,errorMessage);
 				});
