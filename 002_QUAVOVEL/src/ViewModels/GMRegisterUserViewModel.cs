@@ -52,7 +52,7 @@ namespace QUAVOVEL.ViewModels
 		{
 			// With a country, the code is prefixed to the trimmed input, e.g. code "+44" and input
 			// " 7700 " give "+447700"; without one, only the trimmed input is used.
-			get { return Country != GMCountry.Empty ? String.Format ("{0}{1}", Country.PhoneCode, (PhoneInputValue ?? string.Empty).Trim()) : (PhoneInputValue ?? string.Empty).Trim(); }
+			get { return Country != null && Country != GMCountry.Empty ? String.Format ("{0}{1}", Country.PhoneCode, (PhoneInputValue ?? string.Empty).Trim()) : (PhoneInputValue ?? string.Empty).Trim(); }
 		}
 
 		public string Email
@@ -112,6 +112,9 @@ namespace QUAVOVEL.ViewModels
 					// stays in place.
 					if (country != GMCountry.Empty)
 						user.PhoneCountryISOCode = country.ISOCode;
+
+					if (user != null && !string.IsNullOrEmpty(phoneInputValue))
+						user.Phone = PhoneNumber;
 
 					NotifyPropertyChanged ("Country");
 
