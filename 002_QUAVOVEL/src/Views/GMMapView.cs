@@ -84,6 +84,7 @@ namespace QUAVOVEL.Views
         /// ShowEntireRoute instead of the cached span.
         /// </summary>
         Tuple<GMPosition, float> AfterShowRoutePosition;
+        GMPosition[] AfterShowRoutePositionRoute;
 
         static Xamarin.Forms.Maps.MapSpan GetInitialMapSpan()
         {
@@ -195,9 +196,9 @@ namespace QUAVOVEL.Views
             }
             else
             {
-                // Once a camera has been captured after fitting, it wins over the cached span and
-                // the capture step is skipped.
-                if (AfterShowRoutePosition != null)
+                // Once a camera has been captured after fitting this route, it wins over the cached
+                // span and the capture step is skipped.
+                if (AfterShowRoutePosition != null && AfterShowRoutePositionRoute == Route)
                 {
                     MoveToPosition(false, AfterShowRoutePosition.Item1, AfterShowRoutePosition.Item2);
                     return;
@@ -218,7 +219,10 @@ namespace QUAVOVEL.Views
             if (GetCurrentMapPosition != null && GetCurrentMapZoom != null && 
                 Device.OS == TargetPlatform.Android)
             {
+                var route = Route;
                 await Task.Delay(750);
+
+                AfterShowRoutePositionRoute = route;
 
                 AfterShowRoutePosition = 
                     new Tuple<GMPosition, float>(
@@ -314,8 +318,8 @@ namespace QUAVOVEL.Views
                 
             if (routeData == null)
             {
-                // App.CurrentUser is not null-checked here, unlike in GetInitialMapSpan.
-                if (App.CurrentUser.CurrentPosition != null)
+                // App.CurrentUser is null-checked here, as in GetInitialMapSpan.
+                if (App.CurrentUser != null && App.CurrentUser.CurrentPosition != null)
                 {
                     var mapSpan = Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(
                 new Xamarin.Forms.Maps.Position(
