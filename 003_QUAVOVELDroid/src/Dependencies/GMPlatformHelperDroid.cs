@@ -171,16 +171,21 @@ namespace QUAVOVEL.Droid.Dependencies {
 				if (Geolocator == null) {
 					Geolocator = new GeolocatorDroid ();
 				}
-				var pos = await Geolocator.GetPositionAsync (15000, CancellationToken.None);
-				if (pos != null) {
-					Geocoder geocoder = new Geocoder (Android.App.Application.Context);
-					var addresses = await geocoder.GetFromLocationAsync (pos.Latitude, pos.Longitude, maxResults: 1);
-					if (addresses != null && addresses.Count > 0) {
-						var address = addresses.FirstOrDefault ();
-						if (address != null) {
-							retVal = address.CountryCode;
+				try {
+					var pos = await Geolocator.GetPositionAsync (15000, CancellationToken.None);
+					if (pos != null) {
+						Geocoder geocoder = new Geocoder (Android.App.Application.Context);
+						var addresses = await geocoder.GetFromLocationAsync (pos.Latitude, pos.Longitude, maxResults: 1);
+						if (addresses != null && addresses.Count > 0) {
+							var address = addresses.FirstOrDefault ();
+							if (address != null) {
+								retVal = address.CountryCode;
+							}
 						}
 					}
+				} catch (Exception ex) {
+					GMLog.Log ("Unable to detect country using GPS: {0}", ex);
+					InsightsHelper.ReportException (ex);
 				}
 				// The locator is dropped after each use, so the next call without a telephony
 				// country builds a new one.
