@@ -51,7 +51,7 @@ namespace QUAVOVEL.Droid.Renderers
             InitializeCalendar(calendarView);
             // DateTime.MinValue means no date chosen, so the calendar keeps the first valid date
             // selected by InitializeCalendar.
-            if (Element.SelectedDate != DateTime.MinValue)
+            if (Element.SelectedDate != DateTime.MinValue && ValidDatesAdjusted.Count > 0)
             {
                 calendarView.SelectDate(Element.SelectedDate);
             }
@@ -112,7 +112,8 @@ namespace QUAVOVEL.Droid.Renderers
                     SetValidDates();
                     var calendarView = Control as CalendarPickerView;
                     InitializeCalendar(calendarView);
-                } else if (e.PropertyName == GMCalendar.SelectedDateProperty.PropertyName) {
+                } else if (e.PropertyName == GMCalendar.SelectedDateProperty.PropertyName
+                           && Element.SelectedDate != DateTime.MinValue) {
                     Control.SelectDate(Element.SelectedDate);
                 }
             }
@@ -135,7 +136,12 @@ namespace QUAVOVEL.Droid.Renderers
         {
             InitializeDateFilter();
 
-            var minMonth = ValidDatesAdjusted.First();
+            if (ValidDatesAdjusted.Count == 0)
+            {
+                return;
+            }
+
+            var minMonth = ValidDates.First();
             var maxMonth = ValidDatesAdjusted.Last();
             calendar.Init(minMonth, maxMonth)
                     .InMode(CalendarPickerView.SelectionMode.Single)
