@@ -78,8 +78,11 @@ namespace QUAVOVEL.Droid.Renderers
                     AddUnderline();
                 }
                 if (GMPlatformHelperDroid.HitTest (e, nativeElement, formsElement.HitDetectionTolerance)) {
-                    // The Uri constructor throws if LinkUrl is null or not an absolute URI.
-                    Device.OpenUri(new Uri(formsElement.LinkUrl));
+                    // LinkUrl is opened only when it is an absolute URI.
+                    Uri uri;
+                    if (Uri.TryCreate(formsElement.LinkUrl, UriKind.Absolute, out uri)) {
+                        Device.OpenUri(uri);
+                    }
 				}
 			} else if (e.Action == MotionEventActions.Cancel) {
                 if (formsElement.ShowUnderline) {
