@@ -52,9 +52,25 @@ namespace QUAVOVEL.Droid.Renderers
 
         public override bool ShouldOverrideUrlLoading(Android.Webkit.WebView view, string url)
         {
+            if (!IsSourceOrigin(url))
+            {
+                return false;
+            }
             var token = QUAVOVEL.Core.App.CurrentUser.AuthToken.Token;
             view.LoadUrl(url, new Dictionary<string, string> { { "Authorization", string.Format("Bearer {0}", token) } });
             return true;
+        }
+
+        private bool IsSourceOrigin(string url)
+        {
+            var source = formsElement.Source as UrlWebViewSource;
+            Uri target, origin;
+            return source != null && source.Url != null
+                && Uri.TryCreate(url, UriKind.Absolute, out target)
+                && Uri.TryCreate(source.Url.ToString(), UriKind.Absolute, out origin)
+                && string.Equals(target.Scheme, origin.Scheme, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(target.Host, origin.Host, StringComparison.OrdinalIgnoreCase)
+                && target.Port == origin.Port;
         }
 
         public override void OnPageStarted(Android.Webkit.WebView view, string url, Bitmap favicon)
