@@ -105,7 +105,7 @@ namespace QUAVOVEL.Droid.Renderers
 
                 formsElement.RemoveHouseNumberPlaceholder = () =>
                 {
-                    if (nativeElement.Selected)
+                    if (nativeElement.IsFocused)
                     {
                         if (nativeElement.SelectionStart != nativeElement.SelectionEnd)
                         {

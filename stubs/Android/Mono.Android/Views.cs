@@ -33,6 +33,7 @@ namespace Android.Views
 		public Drawable Background { get; set; }
 		public bool Enabled { get; set; } = true;
 		public bool Selected { get; set; }
+		public bool IsFocused { get; private set; }
 		public ViewStates Visibility { get; set; }
 		public int Left { get; private set; }
 		public int Top { get; private set; }
@@ -47,7 +48,7 @@ namespace Android.Views
 		protected virtual void OnAttachedToWindow () { }
 		public void ForceLayout () { }
 		public void Invalidate () { }
-		public bool RequestFocus () => Enabled;
+		public bool RequestFocus () => IsFocused = Enabled;
 		public float GetY () => y;
 		public void SetY (float y) { this.y = y; }
 		public void SetPadding (int left, int top, int right, int bottom) { PaddingRight = right; }
