@@ -22,16 +22,20 @@ namespace QUAVOVEL.Droid.Renderers
 			set;
 		}
 
+		int lastProgress;
+
 		public void OnProgressChanged (SeekBar seekBar, int progress, bool fromUser)
 		{
             GMLog.Log("progress changed from: {0} to {1}, from user: {2}, max: {3}", seekBar.Progress, progress, fromUser, seekBar.Max);
+            var previousProgress = lastProgress;
+            lastProgress = progress;
             // Programmatic progress changes are ignored so only user drags raise events.
             if (!fromUser)
                 return;
 
 			// Progress is converted to a 0..1 fraction of Max; with Max 100, moving from 25 to 40
 			// reports 0.25 and 0.4.
-			var from = (double)seekBar.Progress / (double)seekBar.Max;
+			var from = (double)previousProgress / (double)seekBar.Max;
 			var to = (double)progress / (double)seekBar.Max;
 
 			if (ValueChangedHandler != null) {
@@ -41,6 +45,7 @@ namespace QUAVOVEL.Droid.Renderers
 
 		public void OnStartTrackingTouch (SeekBar seekBar)
 		{
+			lastProgress = seekBar.Progress;
 		}
 
 		/// <summary>
