@@ -22,6 +22,8 @@ namespace QUAVOVEL.Droid
     {
         GMActivityLifecycleCallbacks ActivityCallbacksListener;
 
+        readonly object parseInitLock = new object();
+
         public SelvinoApplication(IntPtr handle, JniHandleOwnership ownership) : base(handle, ownership) { }
 
         Activity GetCurrentActivity()
@@ -80,10 +82,16 @@ namespace QUAVOVEL.Droid
                 return false;
             }
 
-            ParseClient.Initialize("YOUR_PARSE_APP_ID", "YOUR_PARSE_DOTNET_KEY");
-            ParsePush.ParsePushNotificationReceived += ParseHandler;
+            lock (parseInitLock)
+            {
+                if (!ParseInitialized)
+                {
+                    ParseClient.Initialize("YOUR_PARSE_APP_ID", "YOUR_PARSE_DOTNET_KEY");
+                    ParsePush.ParsePushNotificationReceived += ParseHandler;
 
-            ParseInitialized = true;
+                    ParseInitialized = true;
+                }
+            }
             return true;
         }
 
