@@ -76,6 +76,20 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
+		public void ForgottenPinRefusedByTheServerIsNotReportedChanged()
+		{
+			using var s = new PhoneSession();
+			ToSeededPinLogin(s);
+			s.Run("type PINEntry 1111", "tap Create a new PIN", "tap Next");
+			s.Run("type CodeInput " + s.Server.LastSmsCode("91234567"));
+			s.Server.Advance(TimeSpan.FromMinutes(11));   // the code runs out before the new PIN is sent
+			var screen = s.Run("type PINEntry 2468", "type PINEntry 2468", "wait 0.5");
+			Assert.Contains("POST /api/Auth/forgot -> 401", s.Server.LogLines);
+			Assert.Contains("== ForgotPinPageStep4", screen);
+			Assert.DoesNotContain("PinHasBeenChangedPage", screen);
+		}
+
+		[Fact]
 		public void OldEmailLoginReachesMap()
 		{
 			using var s = new PhoneSession();
@@ -165,6 +179,10 @@ namespace QUAVOVEL.Tests
 			Assert.Contains("== MapOrderPage", screen);
 			var rejected = s.Server.LogLines.FindLastIndex(l => l.EndsWith("-> 401"));
 			Assert.True(rejected >= 0 && s.Server.LogLines.Skip(rejected).Any(l => l.StartsWith("POST /api/Auth/login -> 200")));
+			// The refused request is sent again with the new token.
+			var login = s.Server.LogLines.FindLastIndex(l => l.StartsWith("POST /api/Auth/login -> 200"));
+			var request = string.Join(" ", s.Server.LogLines[rejected].Split(' ', '?').Take(2));
+			Assert.Contains(s.Server.LogLines.Skip(login), l => l.StartsWith(request) && l.EndsWith("-> 200"));
 		}
 	}
 }

@@ -70,6 +70,17 @@ namespace QUAVOVEL.Tests
 		}
 
 		[Fact]
+		public void CyclicCheckInRunsOnceAfterAMenuPage()
+		{
+			using var s = SignedIn();
+			int CheckIns() => s.Server.LogLines.Count(l => l.StartsWith("GET /api/User/Start"));
+			s.Run("tap menu", "tap My trips", "back");   // a menu page stops the timer, the map starts it again
+			var checkIns = CheckIns();
+			s.Run("wait 16");
+			Assert.Equal(checkIns + 1, CheckIns());
+		}
+
+		[Fact]
 		public void SearchFillsDestinationFromNearbyTabAndTypedText()
 		{
 			using var s = SignedIn();
