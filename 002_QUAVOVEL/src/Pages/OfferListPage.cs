@@ -158,8 +158,8 @@ namespace QUAVOVEL.Pages
 				OffersList.Children.RemoveAt(0);
 			}
 
-			// isScheduled is true when the order date is DateTime.MinValue.
-			var isScheduled = ViewModel.Order.Date == DateTime.MinValue;
+			// The waiting time is shown for an order for now, whose date is DateTime.MinValue.
+			var showWaitingTime = ViewModel.Order.Date == DateTime.MinValue;
 
 			if (offers != null && offers.Count > 0)
 			{
@@ -169,7 +169,7 @@ namespace QUAVOVEL.Pages
 				{
 					var offer = offers[i];
 
-					var viewModel = new GMOfferViewModel(offer, isScheduled);
+					var viewModel = new GMOfferViewModel(offer, showWaitingTime);
 					var view = new GMOfferView();
 					view.BindingContext = viewModel;
 					view.CallClicked += CallClicked;
@@ -216,10 +216,10 @@ namespace QUAVOVEL.Pages
 			}
 
 			var offer = offers[index];
-			var isScheduled = ViewModel.Order.Date == DateTime.MinValue;
+			var showWaitingTime = ViewModel.Order.Date == DateTime.MinValue;
 			// Only this row's binding context is replaced. This assumes the displayed children are
 			// in the same order as GetSortedOffers.
-			OffersList.Children[index].BindingContext = new GMOfferViewModel(offer, isScheduled);
+			OffersList.Children[index].BindingContext = new GMOfferViewModel(offer, showWaitingTime);
 		}
 
 		async void OnCancelClicked(object sender, EventArgs e)
