@@ -101,13 +101,13 @@ namespace QUAVOVEL.Services
 		{
 			// The card id goes in the query string, e.g. id 42 gives "?Id=42".
 			var requestString = string.Format ("?{0}={1}", CardIDKey, id.ToString ());
-			var result = await Delete<Dictionary<string, object>> (null, "payment"+ requestString);
+			await Delete<Dictionary<string, object>> (null, "payment"+ requestString);
 		}
 
 		public async Task SetDefaultPaymentMethod(int id)
 		{
 			var requestString = string.Format ("?{0}={1}", CardIDKey, id.ToString ());
-			var result = await Get<Dictionary<string, object>> (null, "payment/setDefault"+ requestString);
+			await Get<Dictionary<string, object>> (null, "payment/setDefault"+ requestString);
 		}
 
 		public GMAccountService():base("Account")

@@ -75,7 +75,7 @@ namespace QUAVOVEL.Services
                                                                 {HashParameter, hash}};
 
             // The response body is ignored; the call succeeding is the only signal.
-            byte[] whatever = await Post<byte[]>(parameters, "verify");
+            await Post<byte[]>(parameters, "verify");
         }
 
         public async Task ForgotPIN(string phoneNumber, string countryCode, string smsCode, string newPIN, string hash)
@@ -86,7 +86,7 @@ namespace QUAVOVEL.Services
                                                                 { NewPINParameter, newPIN },
                                                                 {HashParameter, hash}};
 
-            byte[] whatever = await Post<byte[]>(parameters, "forgot");
+            await Post<byte[]>(parameters, "forgot");
         }
 
         public async Task<Tuple<GMAuthToken, GMUserProfile>> RegisterNewUser(string phone, string countryCode, string smsCode, string PIN, string email, string name, string hash)
