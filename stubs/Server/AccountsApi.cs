@@ -98,7 +98,7 @@ namespace QUAVOVEL.Server
 
 		static string ReadPin(string pin) => pin != null && Regex.IsMatch(pin, "^[0-9]{4}$") ? pin : throw new Fail(400, "The PIN must be 4 digits");
 
-		/// <summary>The token+profile object of A4/A5/B4/B5, with a new bearer token.</summary>
+		/// <summary>The token+profile object of create, login and the old e-mail and Facebook logins, with a new bearer token.</summary>
 		Dictionary<string, object> TokenResult(Account a, Req q)
 		{
 			var token = Guid.NewGuid().ToString("N");

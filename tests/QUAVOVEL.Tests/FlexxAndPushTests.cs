@@ -9,7 +9,7 @@ using Xunit;
 
 namespace QUAVOVEL.Tests
 {
-	/// <summary>J33 (Flexx ride) and J34 (pushes about the order), and the rules they rest on.</summary>
+	/// <summary>Flexx ride and pushes about the order, and the rules they rest on.</summary>
 	[Collection("phone")]
 	public class FlexxAndPushTests
 	{

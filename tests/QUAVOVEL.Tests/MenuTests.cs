@@ -1,5 +1,5 @@
-// Jobs of the side menu: order history (J18), cancel (J19), remove (J20), details and receipt (J21), e-mail receipt
-// (J22), profile and avatar (J29), log out (J30), share (J31), help/privacy (J32). Orders are set up with the backend
+// Jobs of the side menu: order history, cancel, remove, details and receipt, e-mail receipt, profile and avatar,
+// log out, share, help/privacy. Orders are set up with the backend
 // stand-in's BookTrip (as the app's Orders call books) for City Cab ("c2", paid in the car), and moved on with AdvanceSteps.
 using System;
 using System.IO;

@@ -1,5 +1,5 @@
-// Order options (J11), order for later (J12), campaign code (J13), tracking the car (J16),
-// pending alerts (J28), calling the company (J17); then the rules they rest on.
+// Order options, order for later, campaign code, tracking the car, pending alerts, calling the company;
+// then the rules they rest on.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -120,7 +120,7 @@ namespace QUAVOVEL.Tests
 			s.Server.AdvanceSteps(2);                                      // the trip is over
 			screen = s.Run("tap MessagesToolbarItem");
 			Assert.DoesNotContain("Back to order", screen);
-			Assert.Contains("RateTripModalPage", screen);                  // the pending rating opens by itself (J28)
+			Assert.Contains("RateTripModalPage", screen);                  // the pending rating opens by itself
 		}
 
 		[Fact]

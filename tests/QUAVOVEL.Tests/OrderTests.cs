@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QUAVOVEL.Tests
 {
-	/// <summary>Pickup (J6), address search (J7), destination and route (J8), offers (J9), favourite (J10), book (J14) and booking summary (J15).</summary>
+	/// <summary>Pickup, address search, destination and route, offers, favourite, book and booking summary.</summary>
 	[Collection("phone")]
 	public class OrderTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace QUAVOVEL.Tests
 {
-	/// <summary>After a trip: pay (J23), add a card (J24), manage cards (J25), rate (J26), answer an operator message (J27).</summary>
+	/// <summary>After a trip: pay, add a card, manage cards, rate, answer an operator message.</summary>
 	[Collection("phone")]
 	public class PaymentTests
 	{

@@ -47,7 +47,7 @@ namespace QUAVOVEL.Tests
 			return Phone.Start();
 		}
 
-		/// <summary>Registers a new user through the registration pages (J1) and returns the screen after it (the map).</summary>
+		/// <summary>Registers a new user through the registration pages and returns the screen after it (the map).</summary>
 		public string Register(string phone = "98765432", string pin = "1357")
 		{
 			Run("gps 59.9139 10.7522", "type PhoneInput " + phone);
