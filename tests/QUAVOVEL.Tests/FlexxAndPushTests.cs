@@ -94,6 +94,11 @@ namespace QUAVOVEL.Tests
 			Assert.DoesNotContain("Wheelchair", s.Screen);
 			Assert.Contains("Picker PickUpPointPicker \"Oslo S\"", s.Screen);
 			Assert.Equal(0, FlexxBookings(s));
+
+			// The stop pickers are refilled with SetItems, which leaves the first stop selected.
+			var picker = new Views.GMPicker();
+			picker.SetItems(new[] { "Oslo S", "Nationaltheatret" });
+			Assert.Equal(0, picker.SelectedIndex);
 		}
 
 		[Fact]

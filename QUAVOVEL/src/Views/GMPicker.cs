@@ -12,9 +12,6 @@ namespace QUAVOVEL.Views
 
         public void SetItems(IEnumerable<string> items)
         {
-            // The index is set before the items are replaced, so it can point at an item the new
-            // list lacks.
-            SelectedIndex = 0;
             if (Items.Count > 0)
             {
                 Items.Clear();
@@ -24,6 +21,8 @@ namespace QUAVOVEL.Views
             {
                 Items.Add(i);
             }
+            // Set after the items are replaced, since clearing them resets the selection.
+            SelectedIndex = 0;
 
             // Runs after the whole new list has been added.
             if (SetItemsCallback != null)
